@@ -1,0 +1,7 @@
+/*
+ * A fighter type adding nothing; all its behaviour comes from BaseCharacter.
+ */
+using UnityEngine;
+
+public class GokuMaster : BaseCharacter {
+}

@@ -1,0 +1,42 @@
+/// <summary>
+/// Thirty-five item origins, from NONE at 0 to UseExpFrag at 34, and since numbering is implicit,
+/// inserting a member anywhere but the end shifts every later value.
+/// </summary>
+public enum ItemSource
+{
+	NONE,
+	StoreNormal,
+	StoreLimited,
+	StorePromo,
+	ArenaSeason,
+	ArenaAP,
+	GalaxyNode,
+	GalaxyAP,
+	ScanAP,
+	Versus,
+	Cube,
+	CubeHeroMax,
+	DailyQuest,
+	Achievement,
+	DailyReward,
+	VideoGift,
+	ArenaVideo,
+	GalaxyVideo,
+	VersusVideo,
+	GiftCode,
+	VIPLevelUp,
+	Colony,
+	Cheat,
+	GalaxyPreFight,
+	StorePromoRefresh,
+	StoreLimitedRefresh,
+	DailyQuestRefresh,
+	VersusRefresh,
+	ScanRefresh,
+	SkipUpgrade,
+	StatUpgrade,
+	GalaxyReviveAP,
+	ArenaRevive,
+	RankUp,
+	UseExpFrag
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using Firebase.Analytics;
+using LitJson;
+
+public class PopUpAvatarChange : PopUpBase2
+{
+
+    public PopUpAvatarChange() { }
+
+    public void OnClickToOk()
+    {
+        Close();
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using LitJson;
+
+
+
+
+public class PopUpEquip : PopUpBase {
+
+	
+
+
+
+}

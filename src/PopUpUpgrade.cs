@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+using JsonFx.Json;
+using LitJson;
+
+public class PopUpUpgrade : PopUpBase 
+{
+}
