@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// Reads the device's keys and hands each press to the key processors while keys are enabled.
+public class InputManager : MonoBehaviour
+{
+	public static InputManager instance;
+	public static bool isKeysEnabled = true;
+	public static List<BaseGameObject> processors = new List<BaseGameObject>();
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void Update()
+	{
+		if(isKeysEnabled && Input.GetKeyDown(KeyCode.Escape))
+		{
+			ProcessKey(KeyCode.Escape);
+		}
+	}
+
+	public bool ProcessKey(KeyCode key)
+	{
+		processors.RemoveAll(p => p == null);
+		foreach(BaseGameObject p in processors.ToArray())
+		{
+			if(p.isActiveAndEnabled && p.ProcessKey(key))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+}

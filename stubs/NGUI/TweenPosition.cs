@@ -1,0 +1,13 @@
+// Stand-in for NGUI's TweenPosition (NGUI plug-in): tweens the transform's local position.
+using UnityEngine;
+
+public class TweenPosition : UITweener
+{
+    public Vector3 from, to;
+
+    public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
+
+    protected override void OnUpdate(float factor, bool isFinished) { value = from + (to - from) * factor; }
+    public override void SetStartToCurrentValue() { from = value; }
+    public override void SetEndToCurrentValue() { to = value; }
+}

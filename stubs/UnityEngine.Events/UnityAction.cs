@@ -1,0 +1,6 @@
+// Stand-in for UnityEngine.Events.UnityAction (Unity engine): the callback delegates UnityEvents call.
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+}
