@@ -50,7 +50,7 @@ public static class Host
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                     break;
                 default:
-                    Call(words[0], words[1], words.Skip(2).ToList());
+                    Engine.RunOnMainThread(() => Call(words[0], words[1], words.Skip(2).ToList()));
                     break;
             }
         }
@@ -90,9 +90,10 @@ public static class Host
         foreach (Component target in Named(objectName))
             foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .Where(m => m.Name == methodName && m.GetParameters().Length >= args.Count
-                    && m.GetParameters().Skip(args.Count).All(p => p.IsOptional)))
+                    && m.GetParameters().Skip(args.Count).All(p => p.IsOptional || p.IsDefined(typeof(ParamArrayAttribute)))))
             {
-                object[] values = m.GetParameters().Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+                object[] values = m.GetParameters().Select((p, i) => i < args.Count ? Convert(args[i], p.ParameterType)
+                    : p.IsDefined(typeof(ParamArrayAttribute)) ? Array.CreateInstance(p.ParameterType.GetElementType(), 0) : p.DefaultValue).ToArray();
                 if (values.Contains(Missing)) continue;
                 m.Invoke(target, values);
                 return;
@@ -122,7 +123,7 @@ public static class Host
         foreach (Component c in Engine.AllOfType<Component>(false))
         {
             string text = (c as UnityEngine.UI.Text)?.text ?? (c as TMPro.TextMeshProUGUI)?.text;
-            if (!((Behaviour)c).enabled || string.IsNullOrEmpty(text)) continue;
+            if (string.IsNullOrEmpty(text) || !((Behaviour)c).enabled) continue;
             string path = c.name;
             for (Transform t = c.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
             Console.Out.WriteLine(path + ": " + text.Replace("\n", "\\n"));

@@ -1,13 +1,67 @@
-// The player's Build Settings: each scene a name and the component types of its root objects.
+// The player's Build Settings: each scene a name and the component types of its root objects; some scenes also give
+// an array field its size (sizes) or leave a referenced object inactive (setup), as the scene file would.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class Scenes
 {
-    public static void Register()
-    {
-        if (SceneManager.buildSettings.Count > 0) return;
-        SceneManager.buildSettings.Add(new BuildScene("Loading"));
-        SceneManager.buildSettings.Add(new BuildScene("Main Menu"));
-        SceneManager.buildSettings.Add(new BuildScene("Main Ingame"));
-    }
+	public static void Register()
+	{
+		if (SceneManager.buildSettings.Count > 0) return;
+		SceneManager.buildSettings.Add(new BuildScene("Loading", typeof(ConfigManager), typeof(AudioManager), typeof(InputManager),
+			typeof(SceneLoadingBar), typeof(CornerNotification), typeof(AccExpNotification), typeof(BufferManager))
+		{
+			sizes = () =>
+			{
+				Size<AudioManager>("acPrio", 5);
+				Size<AudioManager>("acUpgrade", 2);
+			}
+		});
+		SceneManager.buildSettings.Add(new BuildScene("Main Menu", MainMenuShown.Concat(MainMenuHidden).ToArray())
+		{
+			// The forms and pop-ups wait inactive until they are opened.
+			setup = () =>
+			{
+				foreach (Type t in MainMenuHidden) ((Component)Engine.AllOfType<Component>(true).First(c => c.GetType() == t)).gameObject.SetActive(false);
+			}
+		});
+		SceneManager.buildSettings.Add(new BuildScene("Main Ingame", typeof(GameManager), typeof(CharController), typeof(AnalogControl),
+			typeof(AnalogControlV2Right), typeof(CameraFollow), typeof(PopUpReviveAP), typeof(UIPowerMult), typeof(TutorialManager),
+			typeof(TestManager))
+		{
+			// The scene's fighters come from the match; the placeholder the controller points at stays inactive.
+			setup = () => Find<CharController>().targetBC.gameObject.SetActive(false)
+		});
+		SceneManager.buildSettings.Add(new BuildScene("TestFirebaseMP", typeof(TestFirebaseMP), typeof(ConfigManager), typeof(AudioManager)));
+		SceneManager.buildSettings.Add(new BuildScene("TestFB", typeof(TestFB)));
+	}
+
+	static readonly Type[] MainMenuShown = { typeof(GUIManager2), typeof(TopBar), typeof(FromMainMenu), typeof(TutorialManagerGUI) };
+	static readonly Type[] MainMenuHidden =
+	{
+		typeof(FormHero), typeof(FormUpdate), typeof(FormCube), typeof(FormCubeSpin), typeof(FormFight), typeof(FormChapter),
+		typeof(FormPlanet), typeof(FormLanding), typeof(FormFightArena), typeof(FormArena), typeof(FormVSArena),
+		typeof(PopUpWarning), typeof(PopUpYesNo), typeof(PopUpInventory), typeof(PopUpUpgradeIndex), typeof(PopUpRankUp),
+		typeof(PopUpBuy), typeof(PopUpCongratulation), typeof(PopUpRateUs), typeof(PopUpDailyRewards), typeof(PopUpStarterPack),
+		typeof(PopUpSetting), typeof(PopUpCredits), typeof(PopUpUpdateLog), typeof(PopUpTraining), typeof(PopUpLoading),
+		typeof(PopUpStore), typeof(PopUpScan), typeof(PopUpQuestionLand), typeof(PopUpLeavePlanet), typeof(PopUpArenaRank),
+		typeof(PopUpFindMatch), typeof(PopUpCongratulationArenaEnd), typeof(PopUpCongratulationRankUp), typeof(PopUpLeaderBoard),
+		typeof(PopUpLoginFB), typeof(PopUpGiftCode), typeof(PopUpAvatarChange), typeof(PopUpUserInfo)
+	};
+
+	static T Find<T>() where T : Component
+	{
+		foreach (T c in Engine.AllOfType<T>(true)) return c;
+		throw new InvalidOperationException("No " + typeof(T).Name + " in the scene");
+	}
+
+	// Gives the array field of the scene's T its size.
+	static void Size<T>(string field, int size) where T : Component
+	{
+		FieldInfo f = typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		f.SetValue(Find<T>(), Array.CreateInstance(f.FieldType.GetElementType(), size));
+	}
 }

@@ -1,37 +1,6 @@
-using Arena;
-using Firebase;
-using Firebase.Analytics;
-using Firebase.Database;
-using Gs2.Core;
-using Gs2.Unity;
-using Gs2.Unity.Gs2Account.Model;
-using JsonFx.Json;
-using LitJson;
-using MarchingBytes;
 using System;
 using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.Networking;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-
-using C = ConfigBase.C;
-using static ExtensionMethods;
-using static FBConstants;
-using static GoogleSheet;
-using static FirebaseMP.RS;
-using static UnityEngine.Debug;
-using Random = UnityEngine.Random;
-
-using static Arena.FBConstants;
-using Gs2.Unity.Gs2Inventory.Model;
-using Gs2.Unity.Gs2Stamina.Model;
-using Gs2.Unity.Gs2Experience.Model;
-using Gs2.Unity.Gs2Money.Model;
-using Gs2.Unity.Gs2Ranking.Model;
-
-using gs = Gs2.Unity.Game.Gs2Manager;
+using LitJson;
 
 public class ArenaBuff
 {

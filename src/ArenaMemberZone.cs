@@ -1,5 +1,3 @@
-using Arena;
-using MarchingBytes;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Arena;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -6,7 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static ExtensionMethods;
-using static MGNet.Utils;
+using static EvneLin.Utils;
 
 public class ArenaMemberZoneGroup : MonoBehaviour {
 

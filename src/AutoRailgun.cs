@@ -1,8 +1,6 @@
 using UnityEngine;
-using Facebook.Unity;
 
 #region libs
-using JsonFx.Json;
 #endregion
 
 

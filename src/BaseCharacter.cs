@@ -11,14 +11,8 @@
  */
 using System;
 using System.Collections.Generic;
-using JsonFx.Json;
-using Security;
-using Stores;
 using UnityEngine;
-using UnityEngine.Audio;
-using UnityEngine.SocialPlatforms.Impl;
 using Random = UnityEngine.Random;
-using Firebase.Analytics;
 
 public partial class BaseCharacter : MonoBehaviour
 {
@@ -495,7 +489,7 @@ public partial class BaseCharacter : MonoBehaviour
             // queued.
             if (skd.type == "throw" && spreads!=null)
             {
-                skillMediumProjectile.spreadDir = spreads[remainingKiblastShots + 1];
+                skillMediumProjectile.spreadDir = spreads[remainingKiblastShots];
             }
             // Bombs get the current target, and the marker is snapped to that x even when not
             // tracking. Other skills get a zero target.

@@ -5,11 +5,9 @@ using UnityEngine.UI;
 using Facebook.Unity;
 using LitJson;
 
-using Stores;
 using UnityEngine.Purchasing;
 using System.Linq;
 using UnityEngine.SceneManagement;
-using MobileNativePopups;
 
 public partial class ConfigManager : UnityEngine.MonoBehaviour
 {

@@ -59,6 +59,7 @@ public class CubeComponentSpin : MonoBehaviour
             else
             {
                 velocity = 0;
+                isDecreaseVelocity = false;
                 StartCoroutine(DelayTime());
             }
 

@@ -75,7 +75,7 @@ public class FormArena : FormBase2
         get
         {
             if (_instance == null)
-                _instance = MGNet.Utils.FindSceneObjectsOfTypeAll<FormArena>()[0];
+                _instance = EvneLin.Utils.FindSceneObjectsOfTypeAll<FormArena>()[0];
 
             return _instance;
         }
@@ -353,7 +353,7 @@ public class FormArena : FormBase2
     {
         yield return new WaitForSeconds(1);
         StartCoroutine(CountdownTime());
-        if (!isOpened || rankStage > (int)ArenaState.caculating)
+        if (!isOpened || rankStage > (int)ArenaState.sum)
             yield break;
 
         for (int i = 0; listUser3 != null && i < listUser3.Length; i++)
@@ -376,7 +376,7 @@ public class FormArena : FormBase2
             TimeSpan countdown = FirebaseMP.myArena.endTime - FirebaseMP.GetServerTime();
             switch (rankStage)
             {
-                case (int)ArenaState.preparing:
+                case (int)ArenaState.prep:
                     imgStage.fillAmount = 0.14f;
                     countdown = FirebaseMP.myArena.goingTime - FirebaseMP.GetServerTime();
                     txtPreparing.text = "Preparing: " + countdown.Days + "d " + countdown.Hours + "h " + countdown.Minutes + "m " + countdown.Seconds + "s ";
@@ -399,7 +399,7 @@ public class FormArena : FormBase2
                     txtCaculating.text = "Caculating: " + countdown.Hours + "h " + countdown.Minutes + "m " + countdown.Seconds + "s ";
                     txtCaculating.SetAlpha(0.3f);
                 break;
-                case (int)ArenaState.caculating:
+                case (int)ArenaState.sum:
                     imgStage.fillAmount = 1;
                     countdown = FirebaseMP.myArena.endTime - FirebaseMP.GetServerTime();
                     txtPreparing.text = "Preparing: 0h 0m 0s";
@@ -546,7 +546,7 @@ public class FormArena : FormBase2
 
     public void ClickToSlotHero(CardHero card)
 	{
-        if (rankStage <= (int)ArenaState.caculating)
+        if (rankStage <= (int)ArenaState.sum)
         {
             if (!popUpEditTeam.activeSelf)
                 OpenPopUpEditTeam();
@@ -622,7 +622,7 @@ public class FormArena : FormBase2
 
 	public void OpenPopUpEditTeam()
 	{
-        if (rankStage <= (int)ArenaState.caculating)
+        if (rankStage <= (int)ArenaState.sum)
         {
             TopBar.instance.lockObj.SetActive(true);
             CountdownDie();
@@ -673,7 +673,7 @@ public class FormArena : FormBase2
 	{
         AnalyticManager.SetScreen(FirebaseMP.selectedRankType == ArenaRankType.solo ? ScreenName.ScreenArenaItemSolo : ScreenName.ScreenArenaItemTeam);
 
-        if (rankStage <= (int)ArenaState.caculating)
+        if (rankStage <= (int)ArenaState.sum)
         {
             tableUser.transform.SetParent(tableRight.transform);
             if (rateScreen < 1f)
@@ -904,12 +904,12 @@ public class FormArena : FormBase2
     public void OnClickStartGame()
     {
         TutorialManagerGUI.OnFinishAction(TutorialActionGUI.FightArenaSolo);
-        if (rankStage == (int)ArenaState.preparing)
+        if (rankStage == (int)ArenaState.prep)
         {
             txtPreparing.GetComponent<TweenColor>().PlayFromStart();
             return;
         }
-        if (rankStage == (int)ArenaState.caculating)
+        if (rankStage == (int)ArenaState.sum)
         {
             txtCaculating.GetComponent<TweenColor>().PlayFromStart();
             return;
@@ -1003,7 +1003,7 @@ public class FormArena : FormBase2
                         PopUpLoading.instance.gameObject.SetActive(false);
 
                         ReloadStage();
-                        if (rankStage == (int)ArenaState.preparing)
+                        if (rankStage == (int)ArenaState.prep)
                         {
                             for (int i = 0; i < ConfigManager.DATA_GAMESAVE["bosses"].Count; i++)
                             {
@@ -1228,7 +1228,7 @@ public class FormArena : FormBase2
             }
         }
         string nameRank = (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(oldRankID[0]) + " " + (oldRankID[1] + 1).ToRoman();
-        PopUpCongratulationArenaEnd.instance.Show(inventoryReward, nameRank, (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(oldRankID[0]) + oldRankID[1], FirebaseMP.GetCurrentArenaStats().GetRankName(), (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(currentRankID[0]) + currentRankID[1], reward, isExpired: isExpired);
+        PopUpCongratulationArenaEnd.instance.Show(inventoryReward, nameRank, (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(oldRankID[0]) + oldRankID[1], FirebaseMP.GetCurrentArenaStats().GetRankName(), (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(currentRankID[0]) + currentRankID[1], reward, 0, isExpired: isExpired);
         TopBar.instance.RefreshResource();
 
         FirebaseMP.ClaimReward(FirebaseMP.selectedRankType);
@@ -1278,7 +1278,7 @@ public class FormArena : FormBase2
 
     public void OnSelectItem(string idItem)
     {
-        if (rankStage == (int)ArenaState.preparing)
+        if (rankStage == (int)ArenaState.prep)
             return;
 
         Debug.Log("???1" + invData.GetIndexByKey(idItem) + "_" + idItem + "_" + invData[idItem].ToInt());
@@ -1333,7 +1333,7 @@ public class FormArena : FormBase2
 
     public bool ReloadStage()
     {
-        if (rankStage == (int)ArenaState.preparing && FirebaseMP.myArena.GetState() == ArenaState.going)
+        if (rankStage == (int)ArenaState.prep && FirebaseMP.myArena.GetState() == ArenaState.going)
             Match();
 
         rankStage = (int)FirebaseMP.myArena.GetState();

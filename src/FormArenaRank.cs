@@ -1,8 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MG;
-using MGNet;
+using EvneLin;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -36,7 +35,7 @@ public class FormArenaRank : FormBase2
 		int[] indexRank;
 		switch (FirebaseMP.selectedRankType)
 		{
-			case MString.RankType.solo_match:
+			case ArenaRankType.solo:
 				indexRank = FirebaseMP.myUser.soloStats.GetRankIndex();
 				break;
 			default:

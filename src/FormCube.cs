@@ -13,7 +13,7 @@ public class FormCube : FormBase2 {
     public static FormCube instance {
         get {
             if (_instance == null) {
-                _instance = MGNet.Utils.FindSceneObjectsOfTypeAll<FormCube>()[0];
+                _instance = EvneLin.Utils.FindSceneObjectsOfTypeAll<FormCube>()[0];
             }
             return _instance;
         }
@@ -272,7 +272,7 @@ public class FormCube : FormBase2 {
     public void OpenFormCubeSpin() {
         FormCubeSpin.idCube = listTypeCube[indexCardSelected].idCube;
         FormCubeSpin.indexReward = GetIndexReward();
-        ChangeForm(FormCubeSpin.instance);
+        ChangeForm(FormCubeSpin.instance, 0);
     }
 
     public void OpenAll() {

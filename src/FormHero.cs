@@ -302,7 +302,7 @@ public class FormHero : FormBase2 {
 
     public void OpenFormPowerUp() {
         FormUpdate.idHeroActive = idHeroActive;
-        ChangeForm(FormUpdate.instance);
+        ChangeForm(FormUpdate.instance, 0);
     }
 
     public void AwakeHero() {

@@ -1,9 +1,7 @@
-using DarkTonic.MasterAudio;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Tabtale.TTPlugins;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
 using LitJson;
-using MGNet;
+using EvneLin;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -38,7 +38,7 @@ public class FormVSArena : FormBase2
 
             //show my heroes
             myHero.powerUp.text = "" + FirebaseMP.myUser.soloStats.heroes[0].powerRating;
-            myHero.imageHero.sprite = ConfigManager.GetHeroSprite((HeroId)FirebaseMP.myUser.soloStats.heroes[0].heroId, HeroSprite.Full);
+            myHero.imageHero.sprite = ConfigManager.GetHeroSprite(FirebaseMP.myUser.soloStats.heroes[0].heroId, HeroSprite.Full);
             myHero.nameHero.text = ConfigManager.DATA_GAMESAVE["nameAccount"].ToString();
 
             myHero.GetComponent<TweenPosition>().to = new Vector3(myHero.transform.position.x, myHero.transform.position.y, 0);
@@ -55,7 +55,7 @@ public class FormVSArena : FormBase2
             if ((resultFindMatch) != null)
             {
                 emenyHero.nameHero.text = resultFindMatch.name;
-                emenyHero.imageHero.sprite = ConfigManager.GetHeroSprite((HeroId)resultFindMatch.soloStats.heroes[0].heroId, HeroSprite.Full);
+                emenyHero.imageHero.sprite = ConfigManager.GetHeroSprite(resultFindMatch.soloStats.heroes[0].heroId, HeroSprite.Full);
                 emenyHero.powerUp.text = "" + resultFindMatch.soloStats.heroes[0].powerRating;
             }
             else
@@ -71,7 +71,7 @@ public class FormVSArena : FormBase2
             {
                 // show my heroes
                 listMyHero[i].powerUp.text = "" + FirebaseMP.myUser.teamStats.heroes[i].powerRating;
-                listMyHero[i].imageHero.sprite = ConfigManager.GetHeroSprite((HeroId)FirebaseMP.myUser.teamStats.heroes[i].heroId, HeroSprite.Full);
+                listMyHero[i].imageHero.sprite = ConfigManager.GetHeroSprite(FirebaseMP.myUser.teamStats.heroes[i].heroId, HeroSprite.Full);
                 listMyHero[i].nameHero.text = ConfigManager.DATA_GAMESAVE["nameAccount"].ToString();
                 if (i == 1)
                 {
@@ -101,7 +101,7 @@ public class FormVSArena : FormBase2
                 for (int i = 0; i < listMyHero.Length; i++)
                 {
                     listemenyHero[i].nameHero.text = resultFindMatch.name;
-                    listemenyHero[i].imageHero.sprite = ConfigManager.GetHeroSprite((HeroId)resultFindMatch.teamStats.heroes[i].heroId, HeroSprite.Full);
+                    listemenyHero[i].imageHero.sprite = ConfigManager.GetHeroSprite(resultFindMatch.teamStats.heroes[i].heroId, HeroSprite.Full);
                     listemenyHero[i].powerUp.text = "" + resultFindMatch.teamStats.heroes[i].powerRating;
                 }
             }

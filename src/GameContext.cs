@@ -1,8 +1,6 @@
-using UnityEngine.Purchasing;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Facebook.Unity;
 
 public class GameAdData
 {

@@ -326,14 +326,14 @@ public class HeroStats
 			if (UpgradableHeroStats.Contains(id))// Hero Level
 			{
 				this.addedStats_heroLevel.AddOrSet<HeroStatId, float>(id, this.heroLevelStats.addedValues[id]);
-				statVal = MGNet.Utils.AddStat(id, statVal, this.addedStats_heroLevel[id]);
+				statVal = EvneLin.Utils.AddStat(id, statVal, this.addedStats_heroLevel[id]);
 			}
 			if (this.upgradeStats != null)// Upgrades
 			{
 				if (this.upgradeStats.addedValues.ContainsKey(id))
 				{
 					this.addedStats_upgrade.AddOrSet<HeroStatId, float>(id, this.upgradeStats.addedValues[id]);
-					statVal = MGNet.Utils.AddStat(id, statVal, this.addedStats_upgrade[id]);
+					statVal = EvneLin.Utils.AddStat(id, statVal, this.addedStats_upgrade[id]);
 				}
 			}
 			if (this.emblemStats != null) // Emblems
@@ -341,7 +341,7 @@ public class HeroStats
 				if (this.emblemStats.rates.ContainsKey(id))
 				{
 					this.addedStats_emblem.AddOrSet<HeroStatId, float>(id, this.emblemStats.GetAddedValue(id, statVal));
-					statVal = MGNet.Utils.AddStat(id, statVal, this.addedStats_emblem[id]);
+					statVal = EvneLin.Utils.AddStat(id, statVal, this.addedStats_emblem[id]);
 				}
 			}
 			if (this.consumableStats != null)// Consumables
@@ -349,7 +349,7 @@ public class HeroStats
 				if (this.consumableStats.rates.ContainsKey(id))
 				{
 					this.addedStats_consumable.AddOrSet<HeroStatId, float>(id, this.consumableStats.GetAddedValue(id, statVal));
-					statVal = MGNet.Utils.AddStat(id, statVal, this.addedStats_consumable[id]);
+					statVal = EvneLin.Utils.AddStat(id, statVal, this.addedStats_consumable[id]);
 				}
 			}
 			if (this.buffStats != null)// Buffs
@@ -357,7 +357,7 @@ public class HeroStats
 				if (this.buffStats.rates.ContainsKey(id))
 				{
 					this.addedStats_buff.AddOrSet<HeroStatId, float>(id, this.buffStats.GetAddedValue(id, statVal));
-					statVal = MGNet.Utils.AddStat(id, statVal, this.addedStats_buff[id]);
+					statVal = EvneLin.Utils.AddStat(id, statVal, this.addedStats_buff[id]);
 				}
 			}
 
@@ -367,7 +367,7 @@ public class HeroStats
 				float bonus = ConfigManager.GetHeroStatBonus(heroId, id);
 				float add = bonus - 1f;
 				this.addedStats_heroBonus.AddOrSet<HeroStatId, float>(id, absoluteStats.Contains(id) ? statVal * add : add); // if absolute, multiply by stat value;
-				statVal = MGNet.Utils.AddStat(id, statVal, this.addedStats_heroBonus[id]);
+				statVal = EvneLin.Utils.AddStat(id, statVal, this.addedStats_heroBonus[id]);
 			}
 
 
@@ -501,7 +501,7 @@ public class HeroStats
 		foreach (HeroStatId id in statIds)
 		{
 			float add = ((absoluteStats.Contains(id) || isMultiply) && oriStats[id] != 0) ? mult * oriStats[id] : mult;
-			addedValues.Add(id, MGNet.Utils.AddStat(id, oriStats[id], add) - oriStats[id]);
+			addedValues.Add(id, EvneLin.Utils.AddStat(id, oriStats[id], add) - oriStats[id]);
 		}
 		return addedValues;
 	}
@@ -554,7 +554,7 @@ public class HeroStats
 				probArray[i] = i == favoriteEmblem ? probArray.Length/4f : 1f;
 			}
 
-			int index = MGNet.Utils.RollChance(probArray);
+			int index = EvneLin.Utils.RollChance(probArray);
 			if (chance >= Random.value)
 			{
 				emblemType = ConfigManager.CONFIG_Equips["emblem"].GetKeyByIndex(index);

@@ -18,7 +18,7 @@ public class KeepLookingAt : MonoBehaviour
 		{
 			float num = distance;
 			distance = (target.parent.InverseTransformPoint(base.transform.position) - target.localPosition).magnitude;
-			base.transform.rotation = Quaternion.Euler(0f, 0f, MGNet.Utils.Get2DRotationToward(target.position, base.transform.position) + offset);
+			base.transform.rotation = Quaternion.Euler(0f, 0f, EvneLin.Utils.Get2DRotationToward(target.position, base.transform.position) + offset);
 			if (ps != null && Mathf.Abs(distance - num) > 2f)
 			{
 				ParticleSystem.MainModule main = ps.main;

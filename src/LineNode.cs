@@ -1,4 +1,3 @@
-using MGNet;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MGNet;
+using EvneLin;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using UnityEngine.UI;
-using Firebase.Analytics;
 using LitJson;
 using EvneLin;
 
@@ -34,7 +33,7 @@ public class PopUpArenaRank : PopUpBase2
     public void OnEnable()
     {
         int[] rankIndex;
-        if (FirebaseMP.selectedRankType == RankType.solo)
+        if (FirebaseMP.selectedRankType == ArenaRankType.solo)
         {
             rankIndex = FirebaseMP.myUser.soloStats.GetRankIndex();
         }

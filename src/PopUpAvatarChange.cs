@@ -1,5 +1,4 @@
 using UnityEngine;
-using Firebase.Analytics;
 using LitJson;
 
 public class PopUpAvatarChange : PopUpBase2

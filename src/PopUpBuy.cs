@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using LitJson;
-using Firebase.Analytics;
 using EvneLin;
 
 public class PopUpBuy : PopUpBase2

@@ -1,7 +1,6 @@
 /*
  * A character that hides its beam animator when it spawns and after medium skills.
  */
-using DG.Tweening;
 using EvneLin;
 using UnityEngine;
 

@@ -5,6 +5,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -132,17 +134,31 @@ namespace UnityEngine
         }
 
         // One frame of the player loop, 1/60 s of game time scaled by Time.timeScale.
-        public static void Frame()
+        public static void Frame() { RunOnMainThread(FrameBody); }
+
+        // Runs game code as the main thread does: task continuations it starts come back to the main thread.
+        public static void RunOnMainThread(Action body)
         {
+            Task task = new Task(body);
+            MainThreadScheduler.Instance.mainThread = System.Threading.Thread.CurrentThread;
+            task.RunSynchronously(MainThreadScheduler.Instance);
+            if (task.IsFaulted) ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
+        }
+
+        static void FrameBody()
+        {
+            MainThreadScheduler.Instance.Drain();
             Time.frameCount++;
             Time.deltaTime = Time.frameStep * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.unscaledTime += Time.frameStep;
             Input.BeginFrame();
-            physicsStep?.Invoke();
             List<Behaviour> live = AllOfType<Behaviour>(false).Where(b => b.enabled && b.awoken).ToList();
             foreach (Behaviour b in live)
                 if (!b.started && b.isActiveAndEnabled && !b.destroyed) { b.started = true; Call(b, "Start"); }
+            // One fixed step a frame: FixedUpdate, then the physics and its trigger messages.
+            foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "FixedUpdate");
+            physicsStep?.Invoke();
             foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "Update");
             StepCoroutines(false);
             foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "LateUpdate");
@@ -252,9 +268,41 @@ namespace UnityEngine
             Build(() =>
             {
                 List<GameObject> made = scene.roots.Select(t => new GameObject(t.Name, t)).ToList();
+                scene.sizes?.Invoke();
+                SceneFill.sceneName = scene.name;
                 SceneFill.Fill(made);
+                SceneFill.sceneName = null;
                 scene.setup?.Invoke();
             });
+        }
+    }
+
+    // The main thread's task scheduler: continuations and awaits of game code queue here and run at the next frame.
+    public sealed class MainThreadScheduler : TaskScheduler
+    {
+        public static readonly MainThreadScheduler Instance = new MainThreadScheduler();
+        readonly Queue<Task> queue = new Queue<Task>();
+        internal System.Threading.Thread mainThread;
+
+        protected override void QueueTask(Task task) { lock (queue) queue.Enqueue(task); }
+        protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
+        {
+            return System.Threading.Thread.CurrentThread == mainThread && TryExecuteTask(task);
+        }
+        protected override IEnumerable<Task> GetScheduledTasks() { lock (queue) return queue.ToArray(); }
+
+        internal void Drain()
+        {
+            while (true)
+            {
+                Task task;
+                lock (queue)
+                {
+                    if (queue.Count == 0) return;
+                    task = queue.Dequeue();
+                }
+                TryExecuteTask(task);
+            }
         }
     }
 }

@@ -71,7 +71,8 @@ namespace UnityEngine
         }
         static void Collect<T>(Transform t, bool includeInactive, List<T> list)
         {
-            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+            // A prefab asset is never in the scene: its objects count as active by their own state.
+            if (!includeInactive && !(t.gameObject.IsAsset ? t.gameObject.activeSelf : t.gameObject.activeInHierarchy)) return;
             list.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform child in t.children.ToArray()) Collect(child, includeInactive, list);
         }

@@ -11,6 +11,7 @@ namespace UnityEngine
     public enum LogType { Error, Assert, Warning, Log, Exception }
     public enum RuntimePlatform { WindowsEditor = 7, Android = 11, WebGLPlayer = 17 }
     public enum KeyCode { None = 0, Escape = 27 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Debug
     {
@@ -35,6 +36,8 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static string version { get { return "1.0"; } }
         public static bool isQuitting { get; private set; }
+        // The game's online services are in-process stand-ins, so they are reachable; a test may set NotReachable to play offline.
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string persistentDataPath
         {
             get
@@ -137,6 +140,33 @@ namespace UnityEngine
             Object placeholder = (Object)Activator.CreateInstance(type, true);
             placeholder.name = Path.GetFileName(path);
             return placeholder;
+        }
+
+        // Every asset of type T at path: for a folder, each asset in it and its subfolders (one per name, in name order);
+        // for a sheet of art (sprites cut from one texture) whose Resources/<path>.json lists its parts' names, a blank
+        // placeholder per part in that order; else the one asset at path.
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string dir = Path.Combine(root, path);
+            if (Directory.Exists(dir))
+                return Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
+                    .Select(f => Path.ChangeExtension(Path.GetRelativePath(root, f), null).Replace('\\', '/'))
+                    .Distinct().OrderBy(p => p, StringComparer.Ordinal)
+                    .Select(p => Load(p, typeof(T)) as T).Where(a => a != null).ToArray();
+            string sheet = Path.Combine(root, path) + ".json";
+            if (typeof(T) != typeof(TextAsset) && typeof(T) != typeof(GameObject) && File.Exists(sheet))
+            {
+                JsonElement parts = JsonDocument.Parse(File.ReadAllText(sheet)).RootElement;
+                if (parts.ValueKind == JsonValueKind.Array)
+                    return parts.EnumerateArray().Select(part =>
+                    {
+                        T placeholder = (T)Activator.CreateInstance(typeof(T), true);
+                        placeholder.name = part.GetString();
+                        return placeholder;
+                    }).ToArray();
+            }
+            T single = Load<T>(path);
+            return single == null ? new T[0] : new[] { single };
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for a Unity scene's serialized references (Unity engine): scenes are not written, so a loaded scene is filled as
 // a blank scene would be. Every null serialized field of the game's components that holds one of the game's own component
 // types points at the scene's object of that type if there is one; any other component or GameObject field gets a new blank
-// child object carrying that component; [Serializable] plain class fields get a new instance; strings, arrays and lists are empty.
+// child object carrying that component; asset fields (sprites, clips, materials) get a blank placeholder; [Serializable] plain class fields get a new instance; strings, arrays and lists are empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +12,8 @@ namespace UnityEngine
 {
     public static class SceneFill
     {
+        internal static string sceneName;
+
         internal static bool Serialized(FieldInfo f)
         {
             return !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized
@@ -39,31 +41,49 @@ namespace UnityEngine
             for (Type t = target.GetType(); t != null && !IsStub(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!Serialized(f) || !(f.GetValue(target) is null)) continue;
-                    object value = Make(f, owner, todo, depth);
+                    if (!Serialized(f)) continue;
+                    object current = f.GetValue(target);
+                    if (current is Array arr && !(current is byte[]))
+                    {
+                        // An array the scene gave a size: each empty element is filled like a field of its own.
+                        for (int i = 0; i < arr.Length; i++)
+                            if (arr.GetValue(i) is null) arr.SetValue(Make(arr.GetType().GetElementType(), f.Name + i, owner, todo, depth, true), i);
+                        continue;
+                    }
+                    if (!(current is null)) continue;
+                    object value = Make(f.FieldType, f.Name, owner, todo, depth, false);
                     if (value != null) f.SetValue(target, value);
                 }
         }
 
-        static object Make(FieldInfo f, GameObject owner, Queue<GameObject> todo, int depth)
+        static object Make(Type type, string name, GameObject owner, Queue<GameObject> todo, int depth, bool element)
         {
-            Type type = f.FieldType;
             if (type == typeof(string)) return "";
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (type == typeof(GameObject)) return Child(f.Name, owner, todo);
+            GameObject given = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? FromSceneData(name, owner, todo) : null;
+            if (given != null) return type == typeof(GameObject) ? (object)given : given.GetComponent(type);
+            if (type == typeof(GameObject)) return Child(name, owner, todo);
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (!IsStub(type))
+                if (!IsStub(type) && !element)
                 {
                     IEnumerable<Component> candidates = owner.IsAsset
                         ? owner.transform.root.GetComponentsInChildren<Component>(true) : Engine.AllOfType<Component>(true);
-                    Object found = candidates.FirstOrDefault(c => type.IsInstanceOfType(c));
-                    if (found != null) return found;
+                    Component[] found = candidates.Where(c => type.IsInstanceOfType(c)).Take(2).ToArray();
+                    if (found.Length == 1) return found[0];
+                    if (found.Length > 1) return null; // several could be meant: the field stays empty
                 }
                 if (type.IsAbstract) return null;
-                GameObject child = Child(f.Name, owner, todo);
+                GameObject child = Child(name, owner, todo);
                 return child.AddComponent(type);
+            }
+            if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                // An asset the scene would point at (a sprite, a clip, a material): missing art is a blank placeholder.
+                Object asset = (Object)Activator.CreateInstance(type);
+                asset.name = name;
+                return asset;
             }
             if (depth < 7 && type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
                 && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(type))
@@ -73,6 +93,19 @@ namespace UnityEngine
                 return value;
             }
             return null;
+        }
+
+        static GameObject FromSceneData(string field, GameObject owner, Queue<GameObject> todo)
+        {
+            if (sceneName == null || owner.IsAsset) return null;
+            string path = owner.name;
+            for (Transform t = owner.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+            string asset = "Scenes/" + sceneName + "/" + path + "." + field;
+            if (!System.IO.File.Exists(System.IO.Path.Combine(Resources.root, asset + ".json"))) return null;
+            GameObject copy = Engine.Clone(Resources.Load<GameObject>(asset), owner.transform);
+            copy.name = field;
+            foreach (Transform t in copy.GetComponentsInChildren<Transform>(true)) todo.Enqueue(t.gameObject);
+            return copy;
         }
 
         static GameObject Child(string name, GameObject owner, Queue<GameObject> todo)

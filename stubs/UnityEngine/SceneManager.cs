@@ -5,15 +5,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    // One entry of the Build Settings: a name, the component types of its root objects, and an optional step run
-    // after the scene is built and filled, before it wakes (for an object left inactive or an array given its size).
+    // One entry of the Build Settings: a name, the component types of its root objects, and two optional steps:
+    // sizes runs once the root objects stand, before the fill (to give an array field its size); setup runs after the
+    // fill, before the scene wakes (to leave a referenced object inactive).
     public class BuildScene
     {
         public string name;
         public Type[] roots;
-        public Action setup;
+        public Action sizes, setup;
         public BuildScene(string name, params Type[] roots) { this.name = name; this.roots = roots; }
     }
+
+    public enum LoadSceneMode { Single, Additive }
 
     public struct Scene
     {
@@ -33,6 +36,10 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             return LoadSceneAsync(buildSettings.FindIndex(s => s.name == sceneName));
+        }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            return LoadSceneAsync(sceneName);
         }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {

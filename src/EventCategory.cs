@@ -1,0 +1,5 @@
+// Kinds of events reported to the analytics service.
+public enum EventCategory
+{
+	AchievementUnlocked
+}

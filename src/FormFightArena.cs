@@ -1,0 +1,35 @@
+using System.Threading.Tasks;
+
+// The arena's entry form: the player picks the solo or the team arena; FirebaseMP shows a season's result first,
+// else the arena opens.
+public class FormFightArena : FormBase2
+{
+	public static FormFightArena instance;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		instance = this;
+	}
+
+	public void OpenArenaSolo()
+	{
+		OpenArena(ArenaRankType.solo);
+	}
+
+	public void OpenArenaTeam()
+	{
+		OpenArena(ArenaRankType.team);
+	}
+
+	private void OpenArena(ArenaRankType rankType)
+	{
+		FirebaseMP.RefreshRank(rankType).ContinueWith((Task<bool> shownResult) =>
+		{
+			if (!shownResult.Result)
+			{
+				ChangeForm(FormArena.instance, 0);
+			}
+		}, TaskScheduler.Current);
+	}
+}

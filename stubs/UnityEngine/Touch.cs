@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Touch (Unity engine): one finger on the screen, holding its position in screen pixels.
+namespace UnityEngine
+{
+    public struct Touch
+    {
+        public Vector2 position;
+    }
+}
