@@ -1,6 +1,6 @@
 // Stand-in for a Unity scene's serialized references (Unity engine): scenes are not written, so a loaded scene is filled as
 // a blank scene would be. Every null serialized field of the game's components that holds one of the game's own component
-// types points at the scene's object of that type if there is one; any other component or GameObject field gets a new blank
+// types points at the scene's object of that type if there is just one (with several it stays empty); any other component or GameObject field gets a new blank
 // child object carrying that component; asset fields (sprites, clips, materials) get a blank placeholder; [Serializable] plain class fields get a new instance; strings, arrays and lists are empty.
 using System;
 using System.Collections;
@@ -98,14 +98,27 @@ namespace UnityEngine
         static GameObject FromSceneData(string field, GameObject owner, Queue<GameObject> todo)
         {
             if (sceneName == null || owner.IsAsset) return null;
-            string path = owner.name;
-            for (Transform t = owner.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-            string asset = "Scenes/" + sceneName + "/" + path + "." + field;
-            if (!System.IO.File.Exists(System.IO.Path.Combine(Resources.root, asset + ".json"))) return null;
+            string asset = "Scenes/" + sceneName + "/" + PathOf(owner) + "." + field;
+            string file = System.IO.Path.Combine(Resources.root, asset + ".json");
+            if (!System.IO.File.Exists(file)) return null;
+            string json = System.IO.File.ReadAllText(file).Trim();
+            if (json.StartsWith("\""))
+            {
+                // A reference to another object of the scene, by its path from the root.
+                string target = System.Text.Json.JsonSerializer.Deserialize<string>(json);
+                return Engine.AllOfType<GameObject>(true).First(go => PathOf(go) == target);
+            }
             GameObject copy = Engine.Clone(Resources.Load<GameObject>(asset), owner.transform);
             copy.name = field;
             foreach (Transform t in copy.GetComponentsInChildren<Transform>(true)) todo.Enqueue(t.gameObject);
             return copy;
+        }
+
+        static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+            return path;
         }
 
         static GameObject Child(string name, GameObject owner, Queue<GameObject> todo)
