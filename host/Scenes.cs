@@ -22,6 +22,17 @@ public static class Scenes
 		});
 		SceneManager.buildSettings.Add(new BuildScene("Main Menu", MainMenuShown.Concat(MainMenuHidden).ToArray())
 		{
+			sizes = () =>
+			{
+				Size<FormHero>("pointInfoCore", 6);
+				Size<FormHero>("infoSkill", 5);
+				Size<FormUpdate>("indexUpdate", 6);
+				Size<FormUpdate>("classItemExp", 7);
+				Size<FormUpdate>("classItemExpTitle", 7);
+				Size<FormUpdate>("listStarCurrent", 5);
+				Size<FormUpdate>("listStarNext", 5);
+				Size<FormUpdate>("skillList", 5);
+			},
 			// The forms and pop-ups wait inactive until they are opened.
 			setup = () =>
 			{

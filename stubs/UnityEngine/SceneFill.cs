@@ -102,8 +102,10 @@ namespace UnityEngine
             for (Transform t = owner.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
             string asset = "Scenes/" + sceneName + "/" + path + "." + field;
             if (!System.IO.File.Exists(System.IO.Path.Combine(Resources.root, asset + ".json"))) return null;
-            GameObject copy = Engine.Clone(Resources.Load<GameObject>(asset), owner.transform);
-            copy.name = field;
+            GameObject prefab = Resources.Load<GameObject>(asset);
+            GameObject copy = Engine.Clone(prefab, owner.transform);
+            // The object keeps the name its data gives (a stat row named after its stat), else it is named after the field.
+            copy.name = prefab.name == System.IO.Path.GetFileName(asset) ? field : prefab.name;
             foreach (Transform t in copy.GetComponentsInChildren<Transform>(true)) todo.Enqueue(t.gameObject);
             return copy;
         }
