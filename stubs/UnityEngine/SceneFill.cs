@@ -108,8 +108,10 @@ namespace UnityEngine
                 string target = System.Text.Json.JsonSerializer.Deserialize<string>(json);
                 return Engine.AllOfType<GameObject>(true).First(go => PathOf(go) == target);
             }
-            GameObject copy = Engine.Clone(Resources.Load<GameObject>(asset), owner.transform);
-            copy.name = field;
+            GameObject prefab = Resources.Load<GameObject>(asset);
+            GameObject copy = Engine.Clone(prefab, owner.transform);
+            // The object keeps the name its data gives (a stat row named after its stat), else it is named after the field.
+            copy.name = prefab.name == System.IO.Path.GetFileName(asset) ? field : prefab.name;
             foreach (Transform t in copy.GetComponentsInChildren<Transform>(true)) todo.Enqueue(t.gameObject);
             return copy;
         }
