@@ -22,6 +22,12 @@ public static class Scenes
 		});
 		SceneManager.buildSettings.Add(new BuildScene("Main Menu", MainMenuShown.Concat(MainMenuHidden).ToArray())
 		{
+			sizes = () =>
+			{
+				Size<FormFight>("locks", 3);
+				Size<PopUpScan>("rarityColors", 3);
+				Size<PopUpQuestionLand>("txtTeamSlots", 3);
+			},
 			// The forms and pop-ups wait inactive until they are opened.
 			setup = () =>
 			{
