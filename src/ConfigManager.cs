@@ -643,10 +643,22 @@ public partial class ConfigManager : MonoBehaviour
                 DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["currentDefeatedEnemies"].Add(DATA_GAMESAVE["currentNodeId"].ToString());
             }
 
+            // Add to the enemies ever defeated in this planet
+            if (!DATA_GAMESAVE["galaxy"][starId]["planets"][planetId].ContainsKey("everDefeatedEnemies"))
+            {
+                DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["everDefeatedEnemies"] = JsonMapper.ToObject("[]");
+            }
+            if (!DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["everDefeatedEnemies"].ContainsString(DATA_GAMESAVE["currentNodeId"].ToString()))
+            {
+                DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["everDefeatedEnemies"].Add(DATA_GAMESAVE["currentNodeId"].ToString());
+            }
+
             DATA_GAMESAVE["playerLocation"] = (DATA_GAMESAVE["currentNodeId"].ToString());
 
             if (DATA_GAMESAVE["currentNodeId"].ToString() == "Boss")
             {
+                DATA_GAMESAVE["galaxy"][starId]["planets"][planetId].AddOrSetInt("bossKills", 1);
+
                 string[] currentPath = DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["currentPath"].ToArrayString();
                 for (int i = 0; i < currentPath.Length; i++)
                 {
@@ -667,6 +679,10 @@ public partial class ConfigManager : MonoBehaviour
 
                 if (DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["defeatedEnemies"].Count == DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["enemies"].Count)
                 {
+                    if (!DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["isConquered"].ToBool())
+                    {
+                        DATA_GAMESAVE["justCompletedPlanet"] = planetId;
+                    }
                     DATA_GAMESAVE["galaxy"][starId]["planets"][planetId]["isConquered"] = true;
                 }
 
@@ -675,6 +691,15 @@ public partial class ConfigManager : MonoBehaviour
                 {
                     string nextPlanetId = CONFIG_GALAXY[starIndex]["planets"].GetKeyByIndex(planetIndex - 1);
                     DATA_GAMESAVE["galaxy"][starId]["planets"][nextPlanetId]["isUnlocked"] = true;
+                    DATA_GAMESAVE["justUnlockedPlanet"] = nextPlanetId;
+                }
+                // The star boss opens the next star system (if not last) at its first planet
+                else if (starIndex + 1 < CONFIG_GALAXY.Count)
+                {
+                    string nextStarId = CONFIG_GALAXY.GetKeyByIndex(starIndex + 1);
+                    string nextPlanetId = CONFIG_GALAXY[starIndex + 1]["planets"].GetKeyByIndex(CONFIG_GALAXY[starIndex + 1]["planets"].Count - 1);
+                    DATA_GAMESAVE["galaxy"][nextStarId]["isUnlocked"] = true;
+                    DATA_GAMESAVE["galaxy"][nextStarId]["planets"][nextPlanetId]["isUnlocked"] = true;
                     DATA_GAMESAVE["justUnlockedPlanet"] = nextPlanetId;
                 }
 

@@ -572,6 +572,8 @@ public class GameManager : BaseGameObject
 	{
 		JsonData save = ConfigManager.DATA_GAMESAVE;
 		bool isScanned = isScannedNode || gameType == GameType.Scanned;
+		// Read before the win is saved: a won boss node leaves the planet.
+		string starId = save["currentStarSystem"].ToString();
 		if (!isScanned)
 		{
 			save["currentNodeDefeated"] = true;
@@ -579,7 +581,7 @@ public class GameManager : BaseGameObject
 		}
 		if (isSystemBoss)
 		{
-			save["galaxy"][save["currentStarSystem"].ToString()]["finalBossKilled"] = true;
+			save["galaxy"][starId]["finalBossKilled"] = true;
 			ConfigManager.UpdateAchievement(Achievement.achievementStarBoss);
 		}
 		int enemyIndex = Array.IndexOf(ConfigManager.baseHeroIds, teams[1][0].heroId);
