@@ -140,8 +140,15 @@ public class CampaignTests
 
 			game.Do("PopUpScan OnClickAnswer True");
 			Assert.True(game.Find<PopUpQuestionLand>().btnExplore.gameObject.activeSelf);
-			game.Do("PopUpQuestionLand CancelPlanet");
+			game.Do("PopUpQuestionLand ButtonExplore");
+			Assert.Equal(GameType.Scanned, GameManager.gameType);
+			WinFight(game);
+			Assert.Equal(string.Empty, Save["TX_location"].ToString());
 
+			game.Do("FromMainMenu ChangeForm FormChapter 0");
+			game.Wait(1);
+			form = game.Find<FormChapter>();
+			Assert.False(form.btnScan.interactable);
 			game.Do("FormChapter OnClickRefreshScan");
 			Assert.Equal(30, Save["diamond"].ToInt());
 			Assert.Equal("READY", form.txtBtnScan.text);
