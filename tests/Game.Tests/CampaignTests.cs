@@ -190,4 +190,37 @@ public class CampaignTests
 			Assert.False(game.Errors.Any(), string.Join("\n", game.Errors));
 		}
 	}
+	[Fact]
+	public void TheStarBossOpensTheNextSystem()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Wait(2);
+			Planet("TERRA", "TERRA II")["bossKills"] = 1;
+			Planet("TERRA", "TERRA PRIME")["isUnlocked"] = true;
+			game.Do("FromMainMenu ChangeForm FormFight 0");
+			game.Do("FormFight OpenFormGalaxy2");
+			game.Do("FormPlanet SelectPlanet 0");
+			game.Do("FormPlanet SelectPlanet 0");
+			game.Do("PopUpQuestionLand ButtonYes");
+			Assert.Equal("STAR BOSS - TERRA", game.Find<FormLanding>().txtPlanetName.text);
+			game.Do("FormLanding ClickToNode Node1");
+			game.Do("FormLanding ClickToNode Node1");
+			WinFight(game);
+			game.Do("FromMainMenu ChangeForm FormFight 0");
+			game.Do("FormFight OpenFormGalaxy2");
+			game.Do("FormLanding ClickToNode Boss");
+			game.Do("FormLanding ClickToNode Boss");
+			WinFight(game);
+			Assert.True(Save["galaxy"]["TERRA"]["finalBossKilled"].ToBool());
+			Assert.True(Save["galaxy"]["PYRO"]["isUnlocked"].ToBool());
+			Assert.True(Planet("PYRO", "PYRO III")["isUnlocked"].ToBool());
+
+			game.Do("FromMainMenu ChangeForm FormFight 0");
+			game.Do("FormFight OpenFormGalaxy2");
+			game.Wait(1);
+			Assert.False(game.Find<FormChapter>().listChapter.listComponents[1].GetComponent<Chapter>().lockObj.activeSelf);
+			Assert.False(game.Errors.Any(), string.Join("\n", game.Errors));
+		}
+	}
 }
