@@ -190,6 +190,7 @@ public class CampaignTests
 			Assert.False(game.Errors.Any(), string.Join("\n", game.Errors));
 		}
 	}
+
 	[Fact]
 	public void TheStarBossOpensTheNextSystem()
 	{
