@@ -32,6 +32,9 @@ public static class Scenes
 				Size<FormUpdate>("listStarCurrent", 5);
 				Size<FormUpdate>("listStarNext", 5);
 				Size<FormUpdate>("skillList", 5);
+				Size<FormFight>("locks", 3);
+				Size<PopUpScan>("rarityColors", 3);
+				Size<PopUpQuestionLand>("txtTeamSlots", 3);
 			},
 			// The forms and pop-ups wait inactive until they are opened.
 			setup = () =>
