@@ -18,10 +18,18 @@ public static class Scenes
 			{
 				Size<AudioManager>("acPrio", 5);
 				Size<AudioManager>("acUpgrade", 2);
-			}
+			},
+			// A release build: the test build's mark stays inactive.
+			setup = () => Find<SceneLoadingBar>().testBuild.SetActive(false)
 		});
 		SceneManager.buildSettings.Add(new BuildScene("Main Menu", MainMenuShown.Concat(MainMenuHidden).ToArray())
 		{
+			sizes = () =>
+			{
+				Size<PopUpDailyRewards>("listDailyRewards", 28);
+				Size<PopUpSetting>("checkbox", 3);
+				Size<PopUpSetting>("text", 3);
+			},
 			// The forms and pop-ups wait inactive until they are opened.
 			setup = () =>
 			{
