@@ -134,6 +134,19 @@ namespace UnityEngine
         }
 
         // One frame of the player loop, 1/60 s of game time scaled by Time.timeScale.
+        // The application losing or regaining focus (a full-screen ad covers it, then closes): OnApplicationFocus to every
+        // active behaviour.
+        public static void SetFocus(bool focus)
+        {
+            foreach (Behaviour b in AllOfType<Behaviour>(false).Where(b => b.isActiveAndEnabled && b.awoken).ToList())
+            {
+                MethodInfo m = FindMethod(b.GetType(), "OnApplicationFocus", 1);
+                if (m == null) continue;
+                try { m.Invoke(b, new object[] { focus }); }
+                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+            }
+        }
+
         public static void Frame() { RunOnMainThread(FrameBody); }
 
         // Runs game code as the main thread does: task continuations it starts come back to the main thread.
