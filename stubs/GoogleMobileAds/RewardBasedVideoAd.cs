@@ -1,6 +1,7 @@
 // Stand-in for GoogleMobileAds.Api.RewardBasedVideoAd (Google Mobile Ads / AdMob plug-in): there is no ad network, so a
 // load always succeeds and a shown video shows nothing: it plays through at once, grants its reward (OnAdRewarded) and
-// closes (OnAdClosed); the app loses focus while it plays and regains it after it closed, as under a full-screen ad. Showing uses up the loaded video; the next show needs a new load.
+// closes (OnAdClosed). The app loses its focus while the video plays and gets it back once it has closed, as under a
+// full-screen ad. Showing uses up the loaded video; the next show needs a new load.
 using System;
 
 namespace GoogleMobileAds.Api
