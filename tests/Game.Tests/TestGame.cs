@@ -18,6 +18,9 @@ public class TestGame : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", this.dataDir);
 		PlayerPrefs.Reload();
 		foreach (GameObject go in Engine.AllOfType<GameObject>(true).ToList()) Engine.DestroyNow(go);
+		// What a new process starts with
+		Time.timeScale = 1f;
+		InputManager.isKeysEnabled = true;
 		onLog = (text, stack, type) => log.Add(type == LogType.Log ? text : type + ": " + text);
 		Application.logMessageReceived += onLog;
 		Host.Start(scene);
