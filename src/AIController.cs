@@ -264,11 +264,13 @@ public class AIController : MonoBehaviour
 			return;
 		if (bc.objWeapon != null && !bc.objWeapon.activeSelf)
 			return;
-		Vector3 pos = new Vector3(enemy.transform.position.x, bc.transform.position.y, 0f);
-		if (bc.transform.position.x < enemy.transform.position.x)
-			pos.x = enemy.transform.position.x - enemy.hitBox.size.x / 2f;
+		// A body push may have put the enemy past the map's edge until its own frame brings it back.
+		float enemyX = Mathf.Clamp(enemy.transform.position.x, -GameManager.mapWidth / 2f, GameManager.mapWidth / 2f);
+		Vector3 pos = new Vector3(enemyX, bc.transform.position.y, 0f);
+		if (bc.transform.position.x < enemyX)
+			pos.x = enemyX - enemy.hitBox.size.x / 2f;
 		else
-			pos.x = enemy.transform.position.x + enemy.hitBox.size.x / 2f;
+			pos.x = enemyX + enemy.hitBox.size.x / 2f;
 		bc.DashTo(pos, false, true);
 	}
 

@@ -573,6 +573,7 @@ public partial class BaseCharacter
 		var dt = Time.deltaTime;
 		UpdateTimers(dt);
 		UpdateKnockdown(dt);
+		KeepInsideMap();
 		if (isDead)
 			return;
 		_health = Mathf.Min(maxHealth, _health + GetStat(HeroStatId.GenHPPerSec, 0f) * dt);
@@ -584,6 +585,17 @@ public partial class BaseCharacter
 		UpdateMovement(dt);
 		UpdateShieldBoxes();
 		UpdateSkillEnd();
+	}
+
+	/// <summary>
+	/// A push from the enemy's body may not carry the fighter past the map's edge.
+	/// </summary>
+	void KeepInsideMap()
+	{
+		var pos = transform.position;
+		var x = Mathf.Clamp(pos.x, -GameManager.mapWidth / 2f, GameManager.mapWidth / 2f);
+		if (x != pos.x)
+			transform.position = new Vector3(x, pos.y, pos.z);
 	}
 
 	void UpdateTimers(float dt)
@@ -1088,6 +1100,9 @@ public partial class BaseCharacter
 		var side = transform.position.x <= bcEnemy.transform.position.x ? -1f : 1f;
 		var gap = (bcEnemy.hitBox != null ? Mathf.Abs(bcEnemy.hitBox.size.x * bcEnemy.transform.lossyScale.x) / 2f : 0.5f)
 			+ (hitBox != null ? Mathf.Abs(hitBox.size.x * transform.lossyScale.x) / 2f : 0.5f) + 0.1f;
+		// An enemy at the map's edge is met from the side that has room.
+		if (Mathf.Abs(bcEnemy.transform.position.x + side * gap) > GameManager.mapWidth / 2f)
+			side = -side;
 		var x = Mathf.Clamp(bcEnemy.transform.position.x + side * gap, -GameManager.mapWidth / 2f, GameManager.mapWidth / 2f);
 		var y = transform.position.y;
 		if (!restorePrevChar && !bcEnemy.isKnockdown)
@@ -1433,18 +1448,20 @@ public partial class BaseCharacter
 			currentKnockdownFlySpeedAdd += dt * 15;
 			currentKnockdownFlySpeed -= dt * (40 + currentKnockdownFlySpeedAdd);
 			var pos = transform.position;
-			if (pos.x > GameManager.mapWidth / 2f)
+			if (pos.x >= GameManager.mapWidth / 2f && !knockdownFlyToLeft)
 			{
 				knockdownFlyToLeft = true;
 				currentKnockdownFlySpeed *= 0.1f;
 			}
-			else if (pos.x < -GameManager.mapWidth / 2f)
+			else if (pos.x <= -GameManager.mapWidth / 2f && knockdownFlyToLeft)
 			{
 				knockdownFlyToLeft = false;
 				currentKnockdownFlySpeed *= 0.1f;
 			}
 			if (currentKnockdownFlySpeed > 0)
 				pos += (knockdownFlyToLeft ? Vector3.left : Vector3.right) * currentKnockdownFlySpeed * dt;
+			// The bounce happens at the edge: the fighter never lies outside the map.
+			pos.x = Mathf.Clamp(pos.x, -GameManager.mapWidth / 2f, GameManager.mapWidth / 2f);
 			var groundY = ConfigManager.groundY;
 			if (pos.y > groundY)
 			{
