@@ -1,35 +1,124 @@
 using System.Linq;
+using LitJson;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 public class FightTests
 {
-	readonly ITestOutputHelper output;
-	public FightTests(ITestOutputHelper output) { this.output = output; }
+	static TestGame StartTraining()
+	{
+		TestGame game = new TestGame();
+		game.Wait(2);
+		game.Do("GUIManager2 StartGame Training map_0");
+		game.Wait(2);
+		Assert.True(GameManager.isGameStarted);
+		return game;
+	}
+
+	static bool Try(TestGame game, System.Action act, System.Func<bool> done)
+	{
+		for (int i = 0; i < 10; i++)
+		{
+			act();
+			if (done())
+				return true;
+			game.Wait(1);
+		}
+		return false;
+	}
+
+	static int Wins(string heroId) { return ConfigManager.DATA_GAMESAVE["bosses"][heroId]["winsAgainst"]["Training"].ToInt(); }
 
 	[Fact]
-	public void Probe()
+	public void PlayerFightsWithThePadsUntilOneFallsAndIsBackInTheMenu()
 	{
-		using (TestGame game = new TestGame())
+		using (TestGame game = StartTraining())
 		{
-			game.Wait(2);
-			game.Do("GUIManager2 StartGame Training map_0");
-			game.Wait(4);
 			GameManager gm = GameManager.instance;
-			output.WriteLine("stats " + gm.char0.heroStats.finalStats[HeroStatId.Health] + " " + gm.char0.maxHealth + " mana " + gm.char0.heroStats.finalStats[HeroStatId.Mana] + " " + gm.char0.maxMana + " gold " + ConfigManager.DATA_GAMESAVE["gold"]);
-			for (int i = 0; i < 200; i++)
+			BaseCharacter me = gm.char0, enemy = gm.char1;
+			string myId = me.heroStats.heroId, enemyId = enemy.heroStats.heroId;
+			Assert.Equal(me.heroStats.finalStats[HeroStatId.Health], me.maxHealth);
+			Assert.Equal(enemy.heroStats.finalStats[HeroStatId.Health], enemy.health);
+			Assert.Equal(enemy.heroStats.finalStats[HeroStatId.Mana], enemy.maxMana);
+
+			// The AI fights back, so a move it cut short is tried again.
+			Assert.True(Try(game, () => game.Do("AnalogControl TouchDown 0 0"), () => me.isUsingMiniShield));
+			game.Do("AnalogControl TouchUp");
+			Assert.False(me.isUsingMiniShield);
+			float x = 0;
+			Assert.True(Try(game, () => { x = me.transform.position.x; game.Do("AnalogControl TouchDown 1 0"); game.Wait(0.2f); game.Do("AnalogControl TouchUp"); }, () => me.transform.position.x > x + 1));
+			Assert.True(Try(game, () => { game.Do("AnalogControl TouchDown 0 1"); game.Wait(0.5f); game.Do("AnalogControl TouchUp"); }, () => me.heightLevel > 0));
+			Assert.True(Try(game, () => { game.Do("AnalogControlV2Right PressButton 3"); game.Wait(1); }, () => me.currentMediumChargeTime > 0 && me.mana < me.maxMana));
+			game.Do("AnalogControlV2Right ReleaseButton 3");
+			game.Wait(0.1f);
+			Assert.True(me.CheckSkillCoolingDown(me.GetSkillDataAt(0).id));
+			float enemyHealth = enemy.health;
+			Assert.True(Try(game, () => { game.Do("AnalogControlV2Right PressButton 2"); game.Do("AnalogControlV2Right ReleaseButton 2"); }, () => me.currentClipName == "HeavyAttack"));
+			game.Wait(0.5f);
+			Assert.True(enemy.health < enemyHealth);
+
+			for (int i = 0; i < 400 && GameManager.isGameStarted; i++)
 			{
 				game.Do("AnalogControlV2Right PressButton 0");
-				game.Wait(0.1f);
 				game.Do("AnalogControlV2Right ReleaseButton 0");
-				for (int f = 0; f < 24; f++) { game.Wait(1/60f); if (gm.char0 != null && Mathf.Abs(gm.char0.transform.position.x - gm.char1.transform.position.x) < 0.6f) output.WriteLine("  f " + gm.char0.transform.position.x + " " + gm.char0.currentClipName + " | " + gm.char1.transform.position.x + " " + gm.char1.currentClipName + " dash " + gm.char1.isDashing + " " + gm.char1.targetDashPos.x); }
-				if (GameManager.instance == null) break;
-				output.WriteLine(i + " " + gm.char0.transform.position + " " + gm.char0.health + "/" + gm.char0.maxHealth + " " + gm.char0.currentClipName + " | " + gm.char1.transform.position + " " + gm.char1.health + " " + gm.char1.currentClipName);
+				game.Wait(0.5f);
 			}
-			game.Wait(10);
-			output.WriteLine(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " gold " + ConfigManager.DATA_GAMESAVE["gold"]);
-			foreach (string l in game.log.Skip(0)) if (!l.StartsWith(">")) output.WriteLine(l);
+			Assert.True(me.health < me.maxHealth);
+			Assert.True(me.isDead || enemy.isDead);
+			bool won = enemy.isDead;
+			Assert.Contains(game.log, l => l.StartsWith("MATCH OVER") && l.EndsWith(won ? "YOU WIN" : "YOU LOSE"));
+			game.Wait(4);
+			Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
+			Assert.Equal(1, ConfigManager.DATA_GAMESAVE["bosses"][myId]["timesPlayed"].ToInt());
+			Assert.Equal(won ? 1 : 0, Wins(enemyId));
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	[Fact]
+	public void EscapePausesTheFightAndResumesIt()
+	{
+		using (TestGame game = StartTraining())
+		{
+			GameManager gm = GameManager.instance;
+			game.Do("key Escape");
+			Assert.True(gm.isPaused);
+			float enemyHealth = gm.char1.health, myHealth = gm.char0.health;
+			game.Do("AnalogControlV2Right PressButton 2");
+			game.Wait(5);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal(enemyHealth, gm.char1.health);
+			Assert.Equal(myHealth, gm.char0.health);
+			game.Do("AnalogControlV2Right ReleaseButton 2");
+			game.Do("key Escape");
+			Assert.False(gm.isPaused);
+			Assert.Equal(1f, Time.timeScale);
+			game.Do("AnalogControlV2Right PressButton 2");
+			game.Wait(1);
+			Assert.True(gm.char1.health < enemyHealth);
+		}
+	}
+
+	[Fact]
+	public void APlayerWhoFallsLosesAndTheLossIsRecorded()
+	{
+		using (TestGame game = StartTraining())
+		{
+			GameManager gm = GameManager.instance;
+			BaseCharacter me = gm.char0;
+			string enemyId = gm.char1.heroStats.heroId;
+			GameManager.showSalePopUp = false;
+			for (int i = 0; i < 60 && GameManager.isGameStarted; i++)
+				game.Wait(5);
+			Assert.True(me.isDead);
+			Assert.Contains(game.log, l => l.StartsWith("MATCH OVER: " + enemyId + " (team 1)") && l.EndsWith("YOU LOSE"));
+			Assert.Equal(0, GameManager.lastGameLoserTeam);
+			Assert.True(GameManager.showSalePopUp);
+			Assert.Equal(0, Wins(enemyId));
+			game.Wait(4);
+			Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
+			Assert.Equal(1, ConfigManager.DATA_GAMESAVE["bosses"][me.heroStats.heroId]["timesPlayed"].ToInt());
 		}
 	}
 }
