@@ -1,6 +1,7 @@
 // Stand-in for GoogleMobileAds.Api.RewardBasedVideoAd (Google Mobile Ads / AdMob plug-in): there is no ad network, so a
 // load always succeeds and a shown video shows nothing: it plays through at once, grants its reward (OnAdRewarded) and
-// closes (OnAdClosed). Showing uses up the loaded video; the next show needs a new load.
+// closes (OnAdClosed), the game losing the player's focus while it plays. Showing uses up the loaded video; the next show
+// needs a new load.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -34,10 +35,12 @@ namespace GoogleMobileAds.Api
             if (!loaded) return;
             loaded = false;
             UnityEngine.Debug.Log("Ads: rewarded video shown (nothing to show) and watched to the end");
+            UnityEngine.Engine.SetApplicationFocus(false);
             EventHandler<EventArgs> rewarded = OnAdRewarded;
             if (rewarded != null) rewarded(this, EventArgs.Empty);
             EventHandler<EventArgs> closed = OnAdClosed;
             if (closed != null) closed(this, EventArgs.Empty);
+            UnityEngine.Engine.SetApplicationFocus(true);
         }
     }
 }

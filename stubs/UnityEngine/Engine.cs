@@ -155,7 +155,7 @@ namespace UnityEngine
             Input.BeginFrame();
             List<Behaviour> live = AllOfType<Behaviour>(false).Where(b => b.enabled && b.awoken).ToList();
             foreach (Behaviour b in live)
-                if (!b.started && b.isActiveAndEnabled && !b.destroyed) { b.started = true; Call(b, "Start"); }
+                if (!b.started && b.isActiveAndEnabled && !b.destroyed) { b.started = true; Focus(b, applicationFocused); Call(b, "Start"); }
             // One fixed step a frame: FixedUpdate, then the physics and its trigger messages.
             foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "FixedUpdate");
             physicsStep?.Invoke();
@@ -168,6 +168,26 @@ namespace UnityEngine
             Action pending = endOfFrame;
             endOfFrame = null;
             pending?.Invoke();
+        }
+
+        static bool applicationFocused = true;
+
+        // The player gains or loses focus (an ad playing over it): every running behaviour gets OnApplicationFocus, as
+        // each one also gets the current focus when it starts.
+        public static void SetApplicationFocus(bool focus)
+        {
+            applicationFocused = focus;
+            foreach (Behaviour b in AllOfType<Behaviour>(false).ToList())
+                if (b.started && b.isActiveAndEnabled && !b.destroyed) Focus(b, focus);
+        }
+
+        static void Focus(Behaviour b, bool focus)
+        {
+            if (!(b is MonoBehaviour)) return;
+            MethodInfo m = FindMethod(b.GetType(), "OnApplicationFocus", 1);
+            if (m == null || m.GetParameters()[0].ParameterType != typeof(bool)) return;
+            try { m.Invoke(b, new object[] { focus }); }
+            catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
         }
 
         static void StepCoroutines(bool endOfFrame)

@@ -121,4 +121,73 @@ public class FightTests
 			Assert.Equal(1, ConfigManager.DATA_GAMESAVE["bosses"][me.heroStats.heroId]["timesPlayed"].ToInt());
 		}
 	}
+
+	// A galaxy fight the player only watches until the enemy floors its fighter and the revive offer opens.
+	static TestGame FallInGalaxy()
+	{
+		TestGame game = new TestGame();
+		game.Wait(2);
+		game.Do("GUIManager2 StartGame Galaxy map_0");
+		game.Wait(2);
+		PopUpReviveAP popUp = GameManager.instance.popUpReviveAP;
+		for (int i = 0; i < 300 && !popUp.gameObject.activeSelf; i++)
+			game.Wait(1);
+		Assert.True(popUp.gameObject.activeSelf);
+		Assert.True(GameManager.instance.char0.isDead);
+		return game;
+	}
+
+	[Fact]
+	public void AFallenGalaxyPlayerRevivesForGold()
+	{
+		using (TestGame game = FallInGalaxy())
+		{
+			GameManager gm = GameManager.instance;
+			int gold = ConfigManager.DATA_GAMESAVE["gold"].ToInt();
+			int price = gm.popUpReviveAP.goldPrice;
+			Assert.True(price > 0 && price <= gold);
+			game.Do("PopUpReviveAP OnClickGold");
+			Assert.Equal(gold - price, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
+			Assert.False(gm.popUpReviveAP.gameObject.activeSelf);
+			game.Wait(1);
+			Assert.False(gm.char0.isDead);
+			Assert.Equal(0.7f * gm.char0.maxHealth, gm.char0.health, 0);
+			Assert.True(GameManager.isGameStarted);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+
+	[Fact]
+	public void AFallenGalaxyPlayerRevivesByVideo()
+	{
+		using (TestGame game = FallInGalaxy())
+		{
+			GameManager gm = GameManager.instance;
+			game.Do("PopUpReviveAP OnClickVideo");
+			game.Wait(1);
+			Assert.False(gm.popUpReviveAP.gameObject.activeSelf);
+			Assert.False(gm.char0.isDead);
+			Assert.True(GameManager.isGameStarted);
+		}
+	}
+
+	[Fact]
+	public void TooLittleGoldIsRefusedAndCancellingTheReviveLoses()
+	{
+		using (TestGame game = FallInGalaxy())
+		{
+			GameManager gm = GameManager.instance;
+			ConfigManager.AddCurrency(CurrencyType.gold, gm.popUpReviveAP.goldPrice - 1 - ConfigManager.DATA_GAMESAVE["gold"].ToInt(), true);
+			int gold = ConfigManager.DATA_GAMESAVE["gold"].ToInt();
+			game.Do("PopUpReviveAP OnClickGold");
+			Assert.Equal(gold, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
+			Assert.True(gm.popUpReviveAP.gameObject.activeSelf);
+			Assert.True(gm.char0.isDead);
+			game.Do("PopUpReviveAP OnClickCancel");
+			Assert.Contains(game.log, l => l.StartsWith("MATCH OVER") && l.EndsWith("YOU LOSE"));
+			Assert.False(ConfigManager.DATA_GAMESAVE["currentNodeDefeated"].ToBool());
+			game.Wait(4);
+			Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
+		}
+	}
 }
