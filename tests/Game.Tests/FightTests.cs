@@ -190,4 +190,48 @@ public class FightTests
 			Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
 		}
 	}
+
+	[Fact]
+	public void ASkillWithTooLittleManaIsRefusedWithTheWarning()
+	{
+		using (TestGame game = StartTraining())
+		{
+			BaseCharacter me = GameManager.instance.char0;
+			for (int i = 0; i < 120 && !me.isLackOfMana; i++)
+			{
+				game.Do("AnalogControlV2Right PressButton 3");
+				game.Wait(0.05f);
+				game.Do("AnalogControlV2Right ReleaseButton 3");
+				game.Wait(0.55f);
+			}
+			Assert.True(me.isLackOfMana);
+			Assert.True(me.mana < me.GetSkillDataAt(0).mana);
+			Assert.True(me.currentMediumChargeTime < 0);
+		}
+	}
+
+	[Fact]
+	public void ATagTeamSendsInItsNextHeroWhenOneFalls()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Wait(2);
+			GUIManager2.instance.StartGame(GameType.Training, "map_0", true,
+				new HeroStats[] { HeroStats.GetPlayerHeroStats("Goku", GameType.Training, "Zeus"), HeroStats.GetPlayerHeroStats("Thor", GameType.Training, "Zeus") },
+				new HeroStats[] { HeroStats.GetEnemyHeroStats("Zeus", GameType.Training, "Goku") });
+			game.Wait(2);
+			GameManager gm = GameManager.instance;
+			BaseCharacter first = gm.char0;
+			for (int i = 0; i < 300 && gm.char0 == first; i++)
+				game.Wait(1);
+			Assert.True(first == null || first.isDead);
+			Assert.Contains(game.log, l => l == "TAG IN Thor (team 0)");
+			Assert.Equal("Thor", gm.char0.heroStats.heroId);
+			Assert.Equal(gm.char0.maxHealth, gm.char0.health);
+			Assert.Same(gm.char0, gm.charCtrl.targetBC);
+			Assert.Same(gm.char0, gm.char1.bcEnemy);
+			Assert.True(GameManager.isGameStarted);
+			Assert.True(Try(game, () => { game.Do("AnalogControlV2Right PressButton 2"); game.Do("AnalogControlV2Right ReleaseButton 2"); }, () => gm.char0.currentClipName == "HeavyAttack"));
+		}
+	}
 }
