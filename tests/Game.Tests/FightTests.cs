@@ -234,4 +234,37 @@ public class FightTests
 			Assert.True(Try(game, () => { game.Do("AnalogControlV2Right PressButton 2"); game.Do("AnalogControlV2Right ReleaseButton 2"); }, () => gm.char0.currentClipName == "HeavyAttack"));
 		}
 	}
+
+	[Fact]
+	public void EachSkillKindChargesWithManaHitsAndCoolsDown()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Wait(2);
+			// The hero's three skills unlocked, as upgrades leave them in the save.
+			for (int k = 0; k < 3; k++)
+				ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["unlockSkill"][k] = true;
+			game.Do("GUIManager2 StartGame Training map_0");
+			game.Wait(2);
+			GameManager gm = GameManager.instance;
+			gm.aiCtrl.enabled = false;
+			BaseCharacter me = gm.char0, enemy = gm.char1;
+			// Buttons 3, 1 and 4 aim slots 0 (throw), 2 (bomb) and 1 (kame).
+			foreach (string b in new[] { "3 throw", "1 bomb", "4 kame" })
+			{
+				string[] parts = b.Split(' ');
+				float health = enemy.health, mana = me.mana;
+				game.Do("AnalogControlV2Right PressButton " + parts[0]);
+				game.Wait(1);
+				Assert.Equal(parts[1], me.skillDataSmall.type);
+				Assert.True(me.mana < mana);
+				game.Do("AnalogControlV2Right ReleaseButton " + parts[0]);
+				game.Wait(0.1f);
+				Assert.True(me.CheckSkillCoolingDown(me.skillDataSmall.id));
+				game.Wait(3);
+				Assert.True(enemy.health < health, b);
+				game.Wait(4);
+			}
+		}
+	}
 }
