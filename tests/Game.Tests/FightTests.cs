@@ -197,10 +197,12 @@ public class FightTests
 		using (TestGame game = StartTraining())
 		{
 			BaseCharacter me = GameManager.instance.char0;
-			for (int i = 0; i < 120 && !me.isLackOfMana; i++)
+			for (int i = 0; i < 120; i++)
 			{
 				game.Do("AnalogControlV2Right PressButton 3");
 				game.Wait(0.05f);
+				if (me.isLackOfMana)
+					break;
 				game.Do("AnalogControlV2Right ReleaseButton 3");
 				game.Wait(0.55f);
 			}
