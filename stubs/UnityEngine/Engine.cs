@@ -134,18 +134,6 @@ namespace UnityEngine
         }
 
         // One frame of the player loop, 1/60 s of game time scaled by Time.timeScale.
-        // The application losing or regaining focus (a full-screen ad covers it, then closes): OnApplicationFocus to every
-        // active behaviour.
-        public static void SetFocus(bool focus)
-        {
-            foreach (Behaviour b in AllOfType<Behaviour>(false).Where(b => b.isActiveAndEnabled && b.awoken).ToList())
-            {
-                MethodInfo m = FindMethod(b.GetType(), "OnApplicationFocus", 1);
-                if (m == null) continue;
-                try { m.Invoke(b, new object[] { focus }); }
-                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
-            }
-        }
 
         public static void Frame() { RunOnMainThread(FrameBody); }
 
@@ -168,7 +156,7 @@ namespace UnityEngine
             Input.BeginFrame();
             List<Behaviour> live = AllOfType<Behaviour>(false).Where(b => b.enabled && b.awoken).ToList();
             foreach (Behaviour b in live)
-                if (!b.started && b.isActiveAndEnabled && !b.destroyed) { b.started = true; Call(b, "Start"); }
+                if (!b.started && b.isActiveAndEnabled && !b.destroyed) { b.started = true; Focus(b, applicationFocused); Call(b, "Start"); }
             // One fixed step a frame: FixedUpdate, then the physics and its trigger messages.
             foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "FixedUpdate");
             physicsStep?.Invoke();
@@ -181,6 +169,26 @@ namespace UnityEngine
             Action pending = endOfFrame;
             endOfFrame = null;
             pending?.Invoke();
+        }
+
+        static bool applicationFocused = true;
+
+        // The player gains or loses focus (an ad playing over it): every running behaviour gets OnApplicationFocus, as
+        // each one also gets the current focus when it starts.
+        public static void SetApplicationFocus(bool focus)
+        {
+            applicationFocused = focus;
+            foreach (Behaviour b in AllOfType<Behaviour>(false).ToList())
+                if (b.started && b.isActiveAndEnabled && !b.destroyed) Focus(b, focus);
+        }
+
+        static void Focus(Behaviour b, bool focus)
+        {
+            if (!(b is MonoBehaviour)) return;
+            MethodInfo m = FindMethod(b.GetType(), "OnApplicationFocus", 1);
+            if (m == null || m.GetParameters()[0].ParameterType != typeof(bool)) return;
+            try { m.Invoke(b, new object[] { focus }); }
+            catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
         }
 
         static void StepCoroutines(bool endOfFrame)
