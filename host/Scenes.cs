@@ -22,6 +22,13 @@ public static class Scenes
 		});
 		SceneManager.buildSettings.Add(new BuildScene("Main Menu", MainMenuShown.Concat(MainMenuHidden).ToArray())
 		{
+			sizes = () =>
+			{
+				Size<FormCube>("listTopPrizes", 3);
+				Size<FormCube>("typeSummaryOpenAll", 5);
+				Size<FormCube>("titleSummaryOpenAll", 5);
+				Size<FormCubeSpin>("cubeComponentSpin", 8);
+			},
 			// The forms and pop-ups wait inactive until they are opened.
 			setup = () =>
 			{

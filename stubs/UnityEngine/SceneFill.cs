@@ -1,7 +1,8 @@
 // Stand-in for a Unity scene's serialized references (Unity engine): scenes are not written, so a loaded scene is filled as
 // a blank scene would be. Every null serialized field of the game's components that holds one of the game's own component
 // types points at the scene's object of that type if there is one; any other component or GameObject field gets a new blank
-// child object carrying that component; asset fields (sprites, clips, materials) get a blank placeholder; [Serializable] plain class fields get a new instance; strings, arrays and lists are empty.
+// child object carrying that component; asset fields (sprites, clips, materials) get a blank placeholder; [Serializable] plain class fields of the game's own types get a new instance (as Unity, no Dictionary or other
+// system collection but List); strings, arrays and lists are empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,7 +86,8 @@ namespace UnityEngine
                 asset.name = name;
                 return asset;
             }
-            if (depth < 7 && type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
+            if (depth < 7 && type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly
+                && type.IsDefined(typeof(SerializableAttribute), false)
                 && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(type))
             {
                 object value = Activator.CreateInstance(type);
