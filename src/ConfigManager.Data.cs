@@ -451,6 +451,17 @@ public partial class ConfigManager
 			AddCurrency((CurrencyType)Enum.Parse(typeof(CurrencyType), itemId), amount, save, source);
 			return;
 		}
+		if (CONFIG_Equips["gacha_pack"].ContainsKey(itemId))
+		{
+			// Cubes are counted in the save's gacha table, where the cube screen reads them.
+			DATA_GAMESAVE["gacha"][itemId] = DATA_GAMESAVE["gacha"][itemId].ToInt() + amount;
+			Debug.Log("Cube " + itemId + " " + (amount >= 0 ? "+" : "") + amount + " from " + source + " = " + DATA_GAMESAVE["gacha"][itemId].ToInt());
+			if (save)
+			{
+				SaveGame();
+			}
+			return;
+		}
 		if (category == null)
 		{
 			category = "misc";
