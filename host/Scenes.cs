@@ -24,6 +24,14 @@ public static class Scenes
 		{
 			sizes = () =>
 			{
+				Size<FormHero>("pointInfoCore", 6);
+				Size<FormHero>("infoSkill", 5);
+				Size<FormUpdate>("indexUpdate", 6);
+				Size<FormUpdate>("classItemExp", 7);
+				Size<FormUpdate>("classItemExpTitle", 7);
+				Size<FormUpdate>("listStarCurrent", 5);
+				Size<FormUpdate>("listStarNext", 5);
+				Size<FormUpdate>("skillList", 5);
 				Size<FormCube>("listTopPrizes", 3);
 				Size<FormCube>("typeSummaryOpenAll", 5);
 				Size<FormCube>("titleSummaryOpenAll", 5);
