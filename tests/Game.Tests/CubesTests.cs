@@ -89,6 +89,8 @@ public class CubesTests
 			Select(game, "gacha_silver");
 			game.Do("FormCube OpenPopUpBuy");
 			game.Do("PopUpBuy OnClickPlus");
+			game.Do("PopUpBuy OnValueChangedQuantity 2");
+			Assert.Equal("100", buy.txtPrice.text);
 			game.Do("PopUpBuy OnClickBuy");
 			Assert.Equal(50, ConfigManager.DATA_GAMESAVE["diamond"].ToInt());
 			Assert.Equal(0, Gacha["gacha_silver"]);
@@ -135,7 +137,6 @@ public class CubesTests
 			game.Wait(1);
 			game.Do("FormCubeSpin StopSpin");
 			game.Wait(8);
-			System.IO.File.WriteAllLines("/tmp/cubes_dbg.txt", game.log);
 			Assert.Same(game.Find<FormCube>(), GUIManager2.formCurrent);
 			Assert.True(ConfigManager.DATA_GAMESAVE["bosses"]["Zeus"]["unlocked"].ToBool());
 			Assert.Equal(1, Gacha["gacha_tutorial"]);
@@ -150,7 +151,7 @@ public class CubesTests
 			game.Wait(8);
 			Assert.Equal(0, Gacha["gacha_tutorial"]);
 			Assert.Equal(30, ConfigManager.DATA_GAMESAVE["bosses"]["Zeus"]["exp"].ToInt());
-			Assert.Equal(1, game.log.Count(l => l.StartsWith("Đã nhận thưởng")) - 1);
+			Assert.Equal(2, game.log.Count(l => l.StartsWith("Đã nhận thưởng")));
 			Assert.Empty(game.Errors);
 		}
 	}
