@@ -76,8 +76,6 @@ public class CubesTests
 			game.Do("PopUpBuy OnClickMinus");
 			PopUpBuy buy = game.Find<PopUpBuy>();
 			Assert.Equal("2", buy.ifQuantity.text);
-			// The quantity field's change event, wired to this in the scene (the stand-in has no scene wiring).
-			game.Do("PopUpBuy OnValueChangedQuantity 2");
 			Assert.Equal("1000", buy.txtPrice.text);
 			game.Do("PopUpBuy OnClickBuy");
 			game.Wait(1);
@@ -89,7 +87,6 @@ public class CubesTests
 			Select(game, "gacha_silver");
 			game.Do("FormCube OpenPopUpBuy");
 			game.Do("PopUpBuy OnClickPlus");
-			game.Do("PopUpBuy OnValueChangedQuantity 2");
 			Assert.Equal("100", buy.txtPrice.text);
 			game.Do("PopUpBuy OnClickBuy");
 			Assert.Equal(50, ConfigManager.DATA_GAMESAVE["diamond"].ToInt());
