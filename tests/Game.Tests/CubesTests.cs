@@ -133,14 +133,16 @@ public class CubesTests
 			game.Do("FormCube OpenFormCubeSpin");
 			game.Wait(1);
 			game.Do("FormCubeSpin StopSpin");
-			game.Wait(8);
+			PopUpCongratulation congrat = game.Find<PopUpCongratulation>();
+			for (int i = 0; i < 100 && !congrat.isOpened; i++) game.Wait(0.1f);
 			Assert.Same(game.Find<FormCube>(), GUIManager2.formCurrent);
 			Assert.True(ConfigManager.DATA_GAMESAVE["bosses"]["Zeus"]["unlocked"].ToBool());
 			Assert.Equal(1, Gacha["gacha_tutorial"]);
-			PopUpCongratulation congrat = game.Find<PopUpCongratulation>();
-			Assert.True(congrat.isOpened);
 			Assert.Equal(new[] { "Zeus" }, Shown(congrat.listRewards));
-			congrat.Close();
+			// Closed by the player, it stays closed: the spin completes once.
+			game.Do("PopUpCongratulation Close");
+			game.Wait(1);
+			Assert.False(congrat.isOpened);
 
 			game.Do("FormCube OpenFormCubeSpin");
 			game.Wait(1);
