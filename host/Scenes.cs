@@ -40,6 +40,10 @@ public static class Scenes
 				Size<PopUpDailyRewards>("listDailyRewards", 28);
 				Size<PopUpSetting>("checkbox", 3);
 				Size<PopUpSetting>("text", 3);
+				Size<FormCube>("listTopPrizes", 3);
+				Size<FormCube>("typeSummaryOpenAll", 5);
+				Size<FormCube>("titleSummaryOpenAll", 5);
+				Size<FormCubeSpin>("cubeComponentSpin", 8);
 			},
 			// The forms and pop-ups wait inactive until they are opened.
 			setup = () =>
