@@ -22,6 +22,27 @@ public static class Scenes
 		});
 		SceneManager.buildSettings.Add(new BuildScene("Main Menu", MainMenuShown.Concat(MainMenuHidden).ToArray())
 		{
+			sizes = () =>
+			{
+				Size<FormFight>("locks", 3);
+				Size<FormArena>("tableListUsers", 3);
+				Size<FormArena>("tabObject", 2);
+				Size<FormArena>("myTeam", 3);
+				Size<FormArena>("listItemBuff", 3);
+				Size<FormArena>("countdownItemDebuff", 3);
+				Size<FormArena>("timeListItemBuff", 3);
+				Size<FormArena>("textPage", 7);
+				Size<FormVSArena>("tabObject", 2);
+				Size<FormVSArena>("listMyHero", 3);
+				Size<FormVSArena>("listemenyHero", 3);
+				Size<PopUpLoginFB>("tabObject", 2);
+				Size<PopUpUserInfo>("tabObject", 3);
+				Size<PopUpLeaderBoard>("tableLeaderBoard", 6);
+				Size<PopUpArenaRank>("listIconRank", RankCount());
+				Size<PopUpArenaRank>("listIconRankActive", RankCount());
+				Size<PopUpCongratulationArenaEnd>("spriteRankDownUp", 3);
+				Size<PopUpCongratulationArenaEnd>("spriteNameTitle", RankCount());
+			},
 			// The forms and pop-ups wait inactive until they are opened.
 			setup = () =>
 			{
@@ -57,6 +78,8 @@ public static class Scenes
 		foreach (T c in Engine.AllOfType<T>(true)) return c;
 		throw new InvalidOperationException("No " + typeof(T).Name + " in the scene");
 	}
+
+	static int RankCount() { return ConfigManager.CONFIG_Arena["rank"].Count; }
 
 	// Gives the array field of the scene's T its size.
 	static void Size<T>(string field, int size) where T : Component
