@@ -827,8 +827,15 @@ public class FirebaseMP : MonoBehaviour
     {
         try
         {
-            if (myUser == null || finishing || !await MPValidate() || myArena == null)
+            if (myUser == null || finishing || !await MPValidate())
                 return;
+            if (myArena == null)
+            {
+                // No arena loaded yet: the open arena screen loads (or joins) one.
+                if (OnUpdate != null)
+                    OnUpdate();
+                return;
+            }
 
             MPArena arena = await LoadArena(myArena.rankType, myArena.arenaId);
             if (arena == null || arena.GetState() == ArenaState.end)
