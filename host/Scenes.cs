@@ -18,7 +18,9 @@ public static class Scenes
 			{
 				Size<AudioManager>("acPrio", 5);
 				Size<AudioManager>("acUpgrade", 2);
-			}
+			},
+			// A release build: the test build's mark stays inactive.
+			setup = () => Find<SceneLoadingBar>().testBuild.SetActive(false)
 		});
 		SceneManager.buildSettings.Add(new BuildScene("Main Menu", MainMenuShown.Concat(MainMenuHidden).ToArray())
 		{

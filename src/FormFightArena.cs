@@ -4,12 +4,16 @@ using System.Threading.Tasks;
 // else the arena opens.
 public class FormFightArena : FormBase2
 {
-	public static FormFightArena instance;
-
-	protected override void Awake()
+	static FormFightArena _instance;
+	public static FormFightArena instance
 	{
-		base.Awake();
-		instance = this;
+		get
+		{
+			// The form waits inactive in the scene (no Awake yet) until it is first opened.
+			if (_instance == null)
+				_instance = EvneLin.Utils.FindSceneObjectsOfTypeAll<FormFightArena>()[0];
+			return _instance;
+		}
 	}
 
 	public void OpenArenaSolo()

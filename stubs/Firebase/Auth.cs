@@ -66,7 +66,14 @@ namespace Firebase.Auth
             get { return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(LocalDatabase.FilePath)), "firebase-auth.json"); }
         }
 
+        // Answers on the next frame, as the service answers later, never within the call.
         public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
+        {
+            return Task.Factory.StartNew(() => SignIn(credential), System.Threading.CancellationToken.None, TaskCreationOptions.None,
+                MainThreadScheduler.Instance).Unwrap();
+        }
+
+        Task<FirebaseUser> SignIn(Credential credential)
         {
             string providerUserId = null;
             if (credential != null && credential.provider == "facebook.com")

@@ -1,22 +1,143 @@
+using System;
+using System.IO;
 using System.Linq;
+using LitJson;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
+// The online jobs over the local Firebase stand-in: players of their own data folders share one database file.
 public class OnlineTests
 {
-	readonly ITestOutputHelper output;
-	public OnlineTests(ITestOutputHelper output) { this.output = output; }
+	static System.Collections.Generic.List<TestGame> games = new System.Collections.Generic.List<TestGame>();
+	public static void DumpLogs() { File.WriteAllLines("/tmp/online-testlog.txt", games.SelectMany(g => g.log.Concat(new[] { "=====" }))); }
+	readonly string db = Path.Combine(Path.GetTempPath(), "game-test-db-" + Guid.NewGuid().ToString("N"), "firebase-db.json");
+
+	// A new run of the game in a fresh data folder on the shared database; a run before it in this process is gone.
+	TestGame Start(string scene = null)
+	{
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", db);
+		FirebaseMP.myUser = null;
+		FirebaseMP.myArena = null;
+		TestGame game = new TestGame(scene);
+		games.Add(game);
+		game.Wait(2);
+		return game;
+	}
+
+	// The player lands on the arena's planet, taps the arena, signs in with Google and takes the name.
+	static void SignIn(TestGame game, string name)
+	{
+		ConfigManager.DATA_GAMESAVE["galaxy"]["PYRO"]["planets"]["PYRO I"]["isUnlocked"] = true;
+		game.Do("FromMainMenu ChangeForm FormFight 0");
+		game.Do("FormFight OpenFormArena2");
+		game.Do("PopUpLoginFB LoginGoogle");
+		game.Wait(1);
+		game.Do("InputFieldUserName OnValueChanged \"" + name + "\"");
+		game.Do("PopUpLoginFB ApplyNameAccount");
+		game.Wait(1);
+	}
+
+	JsonData Db(string path)
+	{
+		JsonData node = JsonMapper.ToObject(File.ReadAllText(db));
+		foreach (string key in path.Split('/')) node = node[key];
+		return node;
+	}
+
+	static bool Shown(TestGame game, string text)
+	{
+		return Engine.AllOfType<Text>(false).Any(t => t.enabled && t.text.Contains(text));
+	}
 
 	[Fact]
-	public void Debug1()
+	public void SignInAsksANameOfAllowedLengthThenOpensTheArenaChoice()
 	{
-		using (TestGame game = new TestGame())
+		using (TestGame game = Start())
 		{
+			ConfigManager.DATA_GAMESAVE["galaxy"]["PYRO"]["planets"]["PYRO I"]["isUnlocked"] = true;
+			game.Do("FromMainMenu ChangeForm FormFight 0");
+			game.Do("FormFight OpenFormArena2");
+			Assert.True(game.Find<PopUpLoginFB>().gameObject.activeSelf);
+			game.Do("PopUpLoginFB LoginFacebook");
 			game.Wait(1);
-			FactoryObject f = game.Find<FormArena>().listMyItem;
-			string path = f.name; for (Transform t = f.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-			output.WriteLine(path + " base=" + f.componentBase + " comps=" + string.Join(",", f.componentBase.GetComponents<Component>().Select(c => c.GetType().Name)));
+			Assert.True(game.Find<PopUpLoginFB>().tabObject[1].activeSelf);
+			game.Do("InputFieldUserName OnValueChanged Al");
+			game.Do("PopUpLoginFB ApplyNameAccount");
+			Assert.Equal("Name must be between 3 and 18 characters.", game.Find<PopUpWarning>().textMessage.text);
+			game.Do("PopUpWarning Close");
+			game.Do("InputFieldUserName OnValueChanged \"Ace #Pilot\"");
+			game.Do("PopUpLoginFB ApplyNameAccount");
+			game.Wait(1);
+			Assert.True(game.Find<FormFightArena>().gameObject.activeSelf);
+			Assert.False(game.Find<PopUpLoginFB>().gameObject.activeSelf);
+			Assert.Equal("Ace Pilot", game.Find<TopBar>().textUserName.text);
+			Assert.Equal("Ace Pilot", Db("users/" + FirebaseMP.myUser.userId + "/name").ToString());
+			Assert.Equal("fb", ConfigManager.DATA_GAMESAVE["loginMethod"].ToString());
+			Assert.Empty(game.Errors);
 		}
+	}
+
+	[Fact]
+	public void ArenaShowsZonesAndTakesItemsTrapsLogAndRevives()
+	{
+		string other;
+		using (TestGame b = Start())
+		{
+			SignIn(b, "Bob Rival");
+			b.Do("FormFightArena OpenArenaSolo");
+			b.Wait(3);
+			other = FirebaseMP.myUser.userId;
+		}
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(65);
+			FormArena arena = game.Find<FormArena>();
+			Assert.Equal(2, arena.listUser3.Length);
+			Assert.Equal("2/3", arena.tableListUsers[0].amountUser.text);
+			Assert.True(Shown(game, "Bob Rival"));
+			Assert.Equal(ArenaState.going, FirebaseMP.myArena.GetState());
+
+			// The prep is over: items bought for this arena are used on self, on Bob, and as a trap.
+			JsonData inv = ConfigManager.DATA_GAMESAVE["arena"]["solo"]["inventory"];
+			inv["hyper"] = 1; inv["weak"] = 1; inv["poison"] = 1;
+			game.Do("FormArena OnSelectItem hyper");
+			game.Wait(1);
+			game.Do("FormArena OnSelectItem weak");
+			CardUser bob = arena.listUser3.First(c => c.idAccount == other);
+			Engine.RunOnMainThread(() => bob.baseUser.GetComponent<Button>().onClick.Invoke());
+			game.Wait(1);
+			game.Do("FormArena OnSelectItem poison");
+			game.Wait(3);
+			string arenaPath = "arenas/solo/" + FirebaseMP.myArena.arenaId;
+			Assert.True(Db(arenaPath + "/members/" + FirebaseMP.myUser.userId + "/pbuffs").ContainsKey("hyper"));
+			Assert.True(Db(arenaPath + "/members/" + other + "/nbuffs").ContainsKey("weak"));
+			Assert.Equal(0, inv["hyper"].ToInt() + inv["weak"].ToInt() + inv["poison"].ToInt());
+			Assert.Equal(1, Db(arenaPath + "/traps").Count);
+
+			game.Do("FormArena OpenLogArena");
+			game.Wait(1);
+			Assert.Equal(3, arena.listLogs.Count);
+			Assert.True(arena.factoryLog.listComponents.Count(o => o.activeSelf) >= 3);
+
+			// A hero fallen in a fight is revived for the rank's gold.
+			ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["arena"]["healthSolo"] = 0;
+			Engine.RunOnMainThread(() => arena.listAllHero[0].button.onClick.Invoke());
+			game.Do("FormArena ReviveHero");
+			Assert.Equal(1f, ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["arena"]["healthSolo"].ToFloat());
+			Assert.Equal(900, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
+
+			// The team arena: a team of three, edited in its pop-up.
+			game.Do("TopBar BackForm");
+			game.Do("FormFightArena OpenArenaTeam");
+			game.Wait(3);
+			Assert.True(arena.gameObject.activeSelf);
+			File.Copy(db, "/tmp/online-db.json", true); DumpLogs();
+			Assert.Equal(3, Db("users/" + FirebaseMP.myUser.userId + "/team/heroes").Count);
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 }
