@@ -130,11 +130,11 @@ public class OnlineTests
 			Assert.Equal(900, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
 
 			// The team arena: a team of three, edited in its pop-up.
-			game.Do("TopBar BackForm");
+			game.Do("FromMainMenu ChangeForm FormFightArena 0");
+			game.Wait(1);
 			game.Do("FormFightArena OpenArenaTeam");
 			game.Wait(3);
 			Assert.True(arena.gameObject.activeSelf);
-			File.Copy(db, "/tmp/online-db.json", true); DumpLogs();
 			Assert.Equal(3, Db("users/" + FirebaseMP.myUser.userId + "/team/heroes").Count);
 			Assert.Empty(game.Errors);
 		}
