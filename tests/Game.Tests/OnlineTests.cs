@@ -140,4 +140,79 @@ public class OnlineTests
 		}
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
+
+	// Server data written as the game's server would hold it.
+	void Seed(string json)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(db));
+		File.WriteAllText(db, json);
+	}
+
+	[Fact]
+	public void LeaderboardTabsListPlayersInOrderWithOwnRow()
+	{
+		Seed("{\"users\":{\"zed\":{\"name\":\"Zed Top\",\"ava\":\"0\"}},\"leaderboard\":{"
+			+ string.Join(",", Enum.GetNames(typeof(LeaderboardType)).Select(t => "\"" + t + "\":{\"zed\":{\"val\":99999,\"upd\":1}}")) + "}}");
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("PopUpLeaderBoard Open");
+			PopUpLeaderBoard board = game.Find<PopUpLeaderBoard>();
+			for (int tab = 0; tab < 6; tab++)
+			{
+				game.Do("PopUpLeaderBoard OpenTab " + tab);
+				game.Wait(1);
+				CardUser[] rows = board.tableLeaderBoard[tab].listUser.listComponents.Where(o => o.activeSelf).Select(o => o.GetComponent<CardUser>()).ToArray();
+				Assert.Equal("Zed Top", rows[0].nameUser.text);
+				Assert.Equal("1", rows[0].sttUser.text);
+				Assert.Equal("Ace Pilot", board.tableLeaderBoard[tab].myAccount.nameUser.text);
+			}
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+
+	[Fact]
+	public void GiftCodeIsRedeemedOnceAndRefusedOtherwise()
+	{
+		Seed("{\"giftcodes\":{\"WELCOME\":{\"rewards\":{\"diamond\":25}}}}");
+		using (TestGame game = Start())
+		{
+			game.Do("PopUpGiftCode Open");
+			Assert.True(game.Find<PopUpLoginFB>().gameObject.activeSelf);
+			Assert.False(game.Find<PopUpGiftCode>().gameObject.activeSelf);
+			game.Do("PopUpLoginFB LoginGoogle");
+			game.Wait(1);
+			game.Do("InputFieldUserName OnValueChanged \"Ace Pilot\"");
+			game.Do("PopUpLoginFB ApplyNameAccount");
+			game.Wait(1);
+			PopUpGiftCode gift = game.Find<PopUpGiftCode>();
+			Assert.True(gift.gameObject.activeSelf);
+			foreach (string code in new[] { "WELCOME", "WELCOME", "NOPE" })
+			{
+				gift.ifCode.text = code;
+				game.Do("PopUpGiftCode OnClickOK");
+				game.Wait(1);
+				if (code == "NOPE") Assert.Equal("INVALID CODE", gift.txtError.text);
+				else if (!gift.gameObject.activeSelf) game.Do("PopUpGiftCode Open");
+				else Assert.Equal("ALREADY OWNED", gift.txtError.text);
+			}
+			Assert.Equal(75, ConfigManager.DATA_GAMESAVE["diamond"].ToInt());
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+
+	[Theory]
+	[InlineData("TestFirebaseMP")]
+	[InlineData("TestFB")]
+	public void DebugHarnessScenesStart(string scene)
+	{
+		using (TestGame game = Start(scene))
+		{
+			Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
 }
