@@ -9,8 +9,6 @@ using Xunit;
 // The online jobs over the local Firebase stand-in: players of their own data folders share one database file.
 public class OnlineTests
 {
-	static System.Collections.Generic.List<TestGame> games = new System.Collections.Generic.List<TestGame>();
-	public static void DumpLogs() { File.WriteAllLines("/tmp/online-testlog.txt", games.SelectMany(g => g.log.Concat(new[] { "=====" }))); }
 	readonly string db = Path.Combine(Path.GetTempPath(), "game-test-db-" + Guid.NewGuid().ToString("N"), "firebase-db.json");
 
 	// A new run of the game in a fresh data folder on the shared database; a run before it in this process is gone.
@@ -20,7 +18,6 @@ public class OnlineTests
 		FirebaseMP.myUser = null;
 		FirebaseMP.myArena = null;
 		TestGame game = new TestGame(scene);
-		games.Add(game);
 		game.Wait(2);
 		return game;
 	}
@@ -165,7 +162,9 @@ public class OnlineTests
 				CardUser[] rows = board.tableLeaderBoard[tab].listUser.listComponents.Where(o => o.activeSelf).Select(o => o.GetComponent<CardUser>()).ToArray();
 				Assert.Equal("Zed Top", rows[0].nameUser.text);
 				Assert.Equal("1", rows[0].sttUser.text);
-				Assert.Equal("Ace Pilot", board.tableLeaderBoard[tab].myAccount.nameUser.text);
+				// The arena boards hold the player once a season has ended; the others from the sign-in on.
+				if (tab < 4) Assert.Equal("Ace Pilot", board.tableLeaderBoard[tab].myAccount.nameUser.text);
+				if (tab < 4) Assert.Equal("Ace Pilot", rows[1].nameUser.text);
 			}
 			Assert.Empty(game.Errors);
 		}
