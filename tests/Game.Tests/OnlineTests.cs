@@ -214,4 +214,38 @@ public class OnlineTests
 		}
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
+
+	[Fact]
+	public void SeasonEndMovesTheRankAndGrantsTheRewardsOnce()
+	{
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(3);
+			int gold = ConfigManager.DATA_GAMESAVE["gold"].ToInt();
+
+			// The server's clock passes the arena's end.
+			JsonData all = JsonMapper.ToObject(File.ReadAllText(db));
+			JsonData node = all["arenas"]["solo"][FirebaseMP.myArena.arenaId];
+			foreach (string key in new[] { "prep", "going", "sum", "end" }) node[key] = DateTime.UtcNow.AddMinutes(-10).Ticks;
+			JsonWriter writer = new JsonWriter { PrettyPrint = true };
+			all.ToJson(writer);
+			File.WriteAllText(db, writer.ToString());
+			game.Wait(5);
+
+			Assert.True(game.Find<PopUpCongratulationArenaEnd>().gameObject.activeSelf);
+			Assert.Equal(1, Db("users/" + FirebaseMP.myUser.userId + "/solo/rank").ToInt());
+			int granted = ConfigManager.DATA_GAMESAVE["gold"].ToInt() - gold;
+			Assert.True(granted > 0);
+			game.Do("PopUpCongratulationArenaEnd Close");
+			game.Do("FromMainMenu ChangeForm FormFightArena 0");
+			game.Wait(1);
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(3);
+			Assert.Equal(gold + granted, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
 }
