@@ -1,0 +1,251 @@
+using System;
+using System.IO;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The online jobs over the local Firebase stand-in: players of their own data folders share one database file.
+public class OnlineTests
+{
+	readonly string db = Path.Combine(Path.GetTempPath(), "game-test-db-" + Guid.NewGuid().ToString("N"), "firebase-db.json");
+
+	// A new run of the game in a fresh data folder on the shared database; a run before it in this process is gone.
+	TestGame Start(string scene = null)
+	{
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", db);
+		FirebaseMP.myUser = null;
+		FirebaseMP.myArena = null;
+		TestGame game = new TestGame(scene);
+		game.Wait(2);
+		return game;
+	}
+
+	// The player lands on the arena's planet, taps the arena, signs in with Google and takes the name.
+	static void SignIn(TestGame game, string name)
+	{
+		ConfigManager.DATA_GAMESAVE["galaxy"]["PYRO"]["planets"]["PYRO I"]["isUnlocked"] = true;
+		game.Do("FromMainMenu ChangeForm FormFight 0");
+		game.Do("FormFight OpenFormArena2");
+		game.Do("PopUpLoginFB LoginGoogle");
+		game.Wait(1);
+		game.Do("InputFieldUserName OnValueChanged \"" + name + "\"");
+		game.Do("PopUpLoginFB ApplyNameAccount");
+		game.Wait(1);
+	}
+
+	JsonData Db(string path)
+	{
+		JsonData node = JsonMapper.ToObject(File.ReadAllText(db));
+		foreach (string key in path.Split('/')) node = node[key];
+		return node;
+	}
+
+	static bool Shown(TestGame game, string text)
+	{
+		return Engine.AllOfType<Text>(false).Any(t => t.enabled && t.text.Contains(text));
+	}
+
+	[Fact]
+	public void SignInAsksANameOfAllowedLengthThenOpensTheArenaChoice()
+	{
+		using (TestGame game = Start())
+		{
+			ConfigManager.DATA_GAMESAVE["galaxy"]["PYRO"]["planets"]["PYRO I"]["isUnlocked"] = true;
+			game.Do("FromMainMenu ChangeForm FormFight 0");
+			game.Do("FormFight OpenFormArena2");
+			Assert.True(game.Find<PopUpLoginFB>().gameObject.activeSelf);
+			game.Do("PopUpLoginFB LoginFacebook");
+			game.Wait(1);
+			Assert.True(game.Find<PopUpLoginFB>().tabObject[1].activeSelf);
+			game.Do("InputFieldUserName OnValueChanged Al");
+			game.Do("PopUpLoginFB ApplyNameAccount");
+			Assert.Equal("Name must be between 3 and 18 characters.", game.Find<PopUpWarning>().textMessage.text);
+			game.Do("PopUpWarning Close");
+			game.Do("InputFieldUserName OnValueChanged \"Ace #Pilot\"");
+			game.Do("PopUpLoginFB ApplyNameAccount");
+			game.Wait(1);
+			Assert.True(game.Find<FormFightArena>().gameObject.activeSelf);
+			Assert.False(game.Find<PopUpLoginFB>().gameObject.activeSelf);
+			Assert.Equal("Ace Pilot", game.Find<TopBar>().textUserName.text);
+			Assert.Equal("Ace Pilot", Db("users/" + FirebaseMP.myUser.userId + "/name").ToString());
+			Assert.Equal("fb", ConfigManager.DATA_GAMESAVE["loginMethod"].ToString());
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	[Fact]
+	public void ArenaShowsZonesAndTakesItemsTrapsLogAndRevives()
+	{
+		string other;
+		using (TestGame b = Start())
+		{
+			SignIn(b, "Bob Rival");
+			b.Do("FormFightArena OpenArenaSolo");
+			b.Wait(3);
+			other = FirebaseMP.myUser.userId;
+		}
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(65);
+			FormArena arena = game.Find<FormArena>();
+			Assert.Equal(2, arena.listUser3.Length);
+			Assert.Equal("2/3", arena.tableListUsers[0].amountUser.text);
+			Assert.True(Shown(game, "Bob Rival"));
+			Assert.Equal(ArenaState.going, FirebaseMP.myArena.GetState());
+
+			// The prep is over: items bought for this arena are used on self, on Bob, and as a trap.
+			JsonData inv = ConfigManager.DATA_GAMESAVE["arena"]["solo"]["inventory"];
+			inv["hyper"] = 1; inv["weak"] = 1; inv["poison"] = 1;
+			game.Do("FormArena OnSelectItem hyper");
+			game.Wait(1);
+			game.Do("FormArena OnSelectItem weak");
+			CardUser bob = arena.listUser3.First(c => c.idAccount == other);
+			Engine.RunOnMainThread(() => bob.baseUser.GetComponent<Button>().onClick.Invoke());
+			game.Wait(1);
+			game.Do("FormArena OnSelectItem poison");
+			game.Wait(3);
+			string arenaPath = "arenas/solo/" + FirebaseMP.myArena.arenaId;
+			Assert.True(Db(arenaPath + "/members/" + FirebaseMP.myUser.userId + "/pbuffs").ContainsKey("hyper"));
+			Assert.True(Db(arenaPath + "/members/" + other + "/nbuffs").ContainsKey("weak"));
+			Assert.Equal(0, inv["hyper"].ToInt() + inv["weak"].ToInt() + inv["poison"].ToInt());
+			Assert.Equal(1, Db(arenaPath + "/traps").Count);
+
+			game.Do("FormArena OpenLogArena");
+			game.Wait(1);
+			Assert.Equal(3, arena.listLogs.Count);
+			Assert.True(arena.factoryLog.listComponents.Count(o => o.activeSelf) >= 3);
+
+			// A hero fallen in a fight is revived for the rank's gold.
+			ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["arena"]["healthSolo"] = 0;
+			Engine.RunOnMainThread(() => arena.listAllHero[0].button.onClick.Invoke());
+			game.Do("FormArena ReviveHero");
+			Assert.Equal(1f, ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["arena"]["healthSolo"].ToFloat());
+			Assert.Equal(900, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
+
+			// The team arena: a team of three, edited in its pop-up.
+			game.Do("FromMainMenu ChangeForm FormFightArena 0");
+			game.Wait(1);
+			game.Do("FormFightArena OpenArenaTeam");
+			game.Wait(3);
+			Assert.True(arena.gameObject.activeSelf);
+			Assert.Equal(3, Db("users/" + FirebaseMP.myUser.userId + "/team/heroes").Count);
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+
+	// Server data written as the game's server would hold it.
+	void Seed(string json)
+	{
+		Directory.CreateDirectory(Path.GetDirectoryName(db));
+		File.WriteAllText(db, json);
+	}
+
+	[Fact]
+	public void LeaderboardTabsListPlayersInOrderWithOwnRow()
+	{
+		Seed("{\"users\":{\"zed\":{\"name\":\"Zed Top\",\"ava\":\"0\"}},\"leaderboard\":{"
+			+ string.Join(",", Enum.GetNames(typeof(LeaderboardType)).Select(t => "\"" + t + "\":{\"zed\":{\"val\":99999,\"upd\":1}}")) + "}}");
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("PopUpLeaderBoard Open");
+			PopUpLeaderBoard board = game.Find<PopUpLeaderBoard>();
+			for (int tab = 0; tab < 6; tab++)
+			{
+				game.Do("PopUpLeaderBoard OpenTab " + tab);
+				game.Wait(1);
+				CardUser[] rows = board.tableLeaderBoard[tab].listUser.listComponents.Where(o => o.activeSelf).Select(o => o.GetComponent<CardUser>()).ToArray();
+				Assert.Equal("Zed Top", rows[0].nameUser.text);
+				Assert.Equal("1", rows[0].sttUser.text);
+				// The arena boards hold the player once a season has ended; the others from the sign-in on.
+				if (tab < 4) Assert.Equal("Ace Pilot", board.tableLeaderBoard[tab].myAccount.nameUser.text);
+				if (tab < 4) Assert.Equal("Ace Pilot", rows[1].nameUser.text);
+			}
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+
+	[Fact]
+	public void GiftCodeIsRedeemedOnceAndRefusedOtherwise()
+	{
+		Seed("{\"giftcodes\":{\"WELCOME\":{\"rewards\":{\"diamond\":25}}}}");
+		using (TestGame game = Start())
+		{
+			game.Do("PopUpGiftCode Open");
+			Assert.True(game.Find<PopUpLoginFB>().gameObject.activeSelf);
+			Assert.False(game.Find<PopUpGiftCode>().gameObject.activeSelf);
+			game.Do("PopUpLoginFB LoginGoogle");
+			game.Wait(1);
+			game.Do("InputFieldUserName OnValueChanged \"Ace Pilot\"");
+			game.Do("PopUpLoginFB ApplyNameAccount");
+			game.Wait(1);
+			PopUpGiftCode gift = game.Find<PopUpGiftCode>();
+			Assert.True(gift.gameObject.activeSelf);
+			foreach (string code in new[] { "WELCOME", "WELCOME", "NOPE" })
+			{
+				gift.ifCode.text = code;
+				game.Do("PopUpGiftCode OnClickOK");
+				game.Wait(1);
+				if (code == "NOPE") Assert.Equal("INVALID CODE", gift.txtError.text);
+				else if (!gift.gameObject.activeSelf) game.Do("PopUpGiftCode Open");
+				else Assert.Equal("ALREADY OWNED", gift.txtError.text);
+			}
+			Assert.Equal(75, ConfigManager.DATA_GAMESAVE["diamond"].ToInt());
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+
+	[Theory]
+	[InlineData("TestFirebaseMP")]
+	[InlineData("TestFB")]
+	public void DebugHarnessScenesStart(string scene)
+	{
+		using (TestGame game = Start(scene))
+		{
+			Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+
+	[Fact]
+	public void SeasonEndMovesTheRankAndGrantsTheRewardsOnce()
+	{
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(3);
+			int gold = ConfigManager.DATA_GAMESAVE["gold"].ToInt();
+
+			// The server's clock passes the arena's end.
+			JsonData all = JsonMapper.ToObject(File.ReadAllText(db));
+			JsonData node = all["arenas"]["solo"][FirebaseMP.myArena.arenaId];
+			foreach (string key in new[] { "prep", "going", "sum", "end" }) node[key] = DateTime.UtcNow.AddMinutes(-10).Ticks;
+			JsonWriter writer = new JsonWriter { PrettyPrint = true };
+			all.ToJson(writer);
+			File.WriteAllText(db, writer.ToString());
+			game.Wait(5);
+
+			Assert.True(game.Find<PopUpCongratulationArenaEnd>().gameObject.activeSelf);
+			Assert.Equal(1, Db("users/" + FirebaseMP.myUser.userId + "/solo/rank").ToInt());
+			int granted = ConfigManager.DATA_GAMESAVE["gold"].ToInt() - gold;
+			Assert.True(granted > 0);
+			game.Do("PopUpCongratulationArenaEnd Close");
+			game.Do("FromMainMenu ChangeForm FormFightArena 0");
+			game.Wait(1);
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(3);
+			Assert.Equal(gold + granted, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+}
