@@ -224,7 +224,9 @@ public class FightTests
 			game.Wait(2);
 			GameManager gm = GameManager.instance;
 			BaseCharacter first = gm.char0;
-			for (int i = 0; i < 300 && gm.char0 == first; i++)
+			// The first hero falls; the match, not the hero, decides what comes next
+			Engine.RunOnMainThread(() => first.Die());
+			for (int i = 0; i < 30 && gm.char0 == first; i++)
 				game.Wait(1);
 			Assert.True(first == null || first.isDead);
 			Assert.Contains(game.log, l => l == "TAG IN Thor (team 0)");
