@@ -166,7 +166,9 @@ public class CubesTests
 			game.Wait(1);
 			Select(game, "gacha_bronze");
 			game.Do("FormCube OpenAll");
-			game.Wait(10);
+			for (int i = 0; i < 40 && Gacha["gacha_bronze"] > 0; i++)
+				game.Wait(1);
+			game.Wait(2);
 			FormCube form = game.Find<FormCube>();
 			Assert.Equal(0, Gacha["gacha_bronze"]);
 			Assert.True(form.popupSummaryOpenAll.activeSelf);

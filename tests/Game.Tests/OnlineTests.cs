@@ -153,6 +153,7 @@ public class OnlineTests
 		using (TestGame game = Start())
 		{
 			SignIn(game, "Ace Pilot");
+			game.Wait(3);
 			game.Do("PopUpLeaderBoard Open");
 			PopUpLeaderBoard board = game.Find<PopUpLeaderBoard>();
 			for (int tab = 0; tab < 6; tab++)
