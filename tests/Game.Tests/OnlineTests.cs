@@ -159,7 +159,8 @@ public class OnlineTests
 			for (int tab = 0; tab < 6; tab++)
 			{
 				game.Do("PopUpLeaderBoard OpenTab " + tab);
-				game.Wait(1);
+				for (int i = 0; i < 10 && tab < 4 && board.tableLeaderBoard[tab].myAccount.nameUser.text != "Ace Pilot"; i++)
+					game.Wait(1);
 				CardUser[] rows = board.tableLeaderBoard[tab].listUser.listComponents.Where(o => o.activeSelf).Select(o => o.GetComponent<CardUser>()).ToArray();
 				Assert.Equal("Zed Top", rows[0].nameUser.text);
 				Assert.Equal("1", rows[0].sttUser.text);
