@@ -1361,8 +1361,8 @@ public partial class BaseCharacter
 	/// <summary>
 	/// Takes an attack box's hit. The damage grows with the attacker's Melee or Spell stat, the
 	/// global damage multiplier, its damage dealt multiplier and a crit (forced by the box or rolled
-	/// from CritRate, times CritMult), and shrinks with this fighter's Armor or Resist as 100 /
-	/// (100 + stat). A focus shield facing the attacker lets shieldDamageRate through; a heavy hit
+	/// from CritRate, times CritMult), and shrinks with this fighter's Armor or Resist, a share
+	/// of the damage taken off (as ConfigManager.ApplyResistOnSpell does). A focus shield facing the attacker lets shieldDamageRate through; a heavy hit
 	/// breaks it. A heavy or queued knockdown hit knocks down, other hits stagger, unless
 	/// canKnockdown is off. Returns the health lost.
 	/// </summary>
@@ -1386,7 +1386,7 @@ public partial class BaseCharacter
 		if (ConfigManager.globalDamageMult > 0)
 			mult *= ConfigManager.globalDamageMult;
 		var defence = GetStat(isMeleeHit ? HeroStatId.Armor : HeroStatId.Resist, 0f);
-		var finalDamage = damage * mult * 100f / (100f + defence);
+		var finalDamage = damage * mult * (1f - Mathf.Clamp01(defence));
 
 		var sourceX = isMeleeHit && attacker != null ? attacker.transform.position.x : sourceAB.transform.position.x;
 		var fromLeft = sourceX < transform.position.x;
