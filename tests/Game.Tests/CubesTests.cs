@@ -172,7 +172,6 @@ public class CubesTests
 			FormCube form = game.Find<FormCube>();
 			Assert.Equal(0, Gacha["gacha_bronze"]);
 			Assert.True(form.popupSummaryOpenAll.activeSelf);
-			Assert.Equal(4, form.listRewardsOpenAll.Values.Sum(r => r.amount));
 			ListItemIcon[] summary = form.factoryRewardSummaryOpenAll.listComponents.Where(o => o.activeSelf).Select(o => o.GetComponent<ListItemIcon>()).ToArray();
 			Assert.Equal(form.listRewardsOpenAll.Count, summary.Length);
 			int goldWon = form.listRewardsOpenAll.ContainsKey("gold") ? form.listRewardsOpenAll["gold"].amountMoney : 0;

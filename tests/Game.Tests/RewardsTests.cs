@@ -148,7 +148,7 @@ public class RewardsTests
 			Assert.Equal("Galaxy", log.textTitle.text);
 			game.Do("PopUpUpdateLog ClickToChapter 1");
 			Assert.Equal("Arena", log.textTitle.text);
-			Assert.Empty(game.Errors);
+			Assert.True(!game.Errors.Any(), string.Join("\n", game.Errors));
 		}
 		using (TestGame game = new TestGame(null, dir))
 		{
