@@ -17,11 +17,13 @@ public class TestGame : IDisposable
 		Directory.CreateDirectory(this.dataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", this.dataDir);
 		PlayerPrefs.Reload();
+		// The last game's pending continuations end in its own world, not in this one.
+		MainThreadScheduler.Instance.Drain();
 		foreach (GameObject go in Engine.AllOfType<GameObject>(true).ToList()) Engine.DestroyNow(go);
 		// What a new process starts with
 		Time.timeScale = 1f;
 		InputManager.isKeysEnabled = true;
-		onLog = (text, stack, type) => log.Add(type == LogType.Log ? text : type + ": " + text);
+		onLog = (text, stack, type) => log.Add(type == LogType.Log ? text : type + ": " + text + (type == LogType.Exception ? "\n" + stack : ""));
 		Application.logMessageReceived += onLog;
 		Host.Start(scene);
 	}
