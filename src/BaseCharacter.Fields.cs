@@ -454,6 +454,19 @@ public partial class BaseCharacter
 		targetFirePos = transform.position;
 		if (animChargeContainer != null)
 			animChargeContainer.localRotation = oriAnimChargeRot;
+		// The pet comes in the fighter's prefab but flies on its own beside it (PetAI), facing by
+		// its own scale, so it leaves the fighter, whose facing flips everything under it.
+		if (myPet != null)
+			myPet.transform.SetParent(null, true);
+	}
+
+	/// <summary>
+	/// A pet that left its fighter goes with it (a tag team's fallen hero).
+	/// </summary>
+	protected virtual void OnDestroy()
+	{
+		if (myPet != null)
+			Destroy(myPet.gameObject);
 	}
 
 	/// <summary>
