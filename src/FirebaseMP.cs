@@ -382,10 +382,12 @@ public class FirebaseMP : MonoBehaviour
     }
 
     // Opening an arena kind: first any season result not yet shown, a season that has ended, or rank lost while idle
-    // (each raises OnFinishArena and gives true); false when the arena can be shown.
+    // (each raises OnFinishArena and gives true); false when the arena can be shown. The screen then loads its arena
+    // anew on the next poll.
     public static async Task<bool> RefreshRank(ArenaRankType rankType)
     {
         selectedRankType = rankType;
+        myArena = null;
         if (myUser == null)
             return false;
 
@@ -686,8 +688,8 @@ public class FirebaseMP : MonoBehaviour
     }
 
     // After an arena fight (result 1 won, 0 lost): fallen heroes start resting, and while the arena is going on the
-    // player's points change by CONFIG_Arena["points"] "win" (scaled by the lasting items' "mult") or "lose" (which a
-    // spirit with uses left takes instead).
+    // player's points change by CONFIG_Arena["points"] "win" (scaled by the lasting items' "mult") or "lose" (a negative
+    // amount, which a spirit with uses left takes instead).
     public static async Task<bool> EndGame(int result, int myHealth, int enemyHealth)
     {
         Debug.Log("ARENA FIGHT ENDED result:" + result + " health:" + myHealth + "/" + enemyHealth);
@@ -726,7 +728,7 @@ public class FirebaseMP : MonoBehaviour
             }
             else
             {
-                points = -ConfigManager.CONFIG_Arena["points"]["lose"].ToInt();
+                points = ConfigManager.CONFIG_Arena["points"]["lose"].ToInt();
             }
         }
         me.ammr = Mathf.Max(0, me.ammr + points);

@@ -47,7 +47,9 @@ public class PopUpArenaRank : PopUpBase2
         if(cardCurrent.transform.GetSiblingIndex() != 0)
         {
             listRankObj.listComponents[cardCurrent.transform.GetSiblingIndex()] = listRankObj.listComponents[0];
-            listRankObj.listComponents[cardCurrent.transform.GetSiblingIndex()].transform.SetAsFirstSibling();
+            listRankObj.listComponents[cardCurrent.transform.GetSiblingIndex()].transform.SetSiblingIndex(cardCurrent.transform.GetSiblingIndex());
+            listRankObj.listComponents[0] = cardCurrent.gameObject;
+            cardCurrent.transform.SetAsFirstSibling();
         }
         if (cardCurrent.transform.GetSiblingIndex() != rankID)
         {

@@ -1,7 +1,8 @@
 // Stand-in for Unity's prefab assets (Unity engine): a prefab is built from Resources/<path>.json where one is there, else
 // it is a blank object named like the path's last part. The JSON holds an object: "name", "active", "components" (a
 // component type's name to its field values; a value "/a/b" in a component or GameObject field names an object of the
-// prefab by its path under the root, "/" the root itself) and "children" (objects of the same form).
+// prefab by its path under the root, "/" the root itself; such a field set to null is None, which the blank fill keeps,
+// while an array's null elements are filled) and "children" (objects of the same form).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,9 +71,17 @@ namespace UnityEngine
                     | BindingFlags.FlattenHierarchy).FirstOrDefault(x => x is FieldInfo || x is PropertyInfo)
                     ?? throw new ArgumentException(target.GetType().Name + " has no field " + p.Name);
                 Type type = m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
-                object value = Value(type, p.Value, root);
+                object value = p.Value.ValueKind == JsonValueKind.Null && typeof(Object).IsAssignableFrom(type) ? None(type) : Value(type, p.Value, root);
                 if (m is FieldInfo fi) fi.SetValue(target, value); else ((PropertyInfo)m).SetValue(target, value);
             }
+        }
+
+        // An unset reference: an object that equals null, as a field set to None does in Unity.
+        static Object None(Type type)
+        {
+            Object none = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            none.destroyed = true;
+            return none;
         }
 
         static object Value(Type type, JsonElement json, GameObject root)
@@ -90,6 +99,12 @@ namespace UnityEngine
                 Array arr = Array.CreateInstance(type.GetElementType(), items.Length);
                 for (int i = 0; i < items.Length; i++) arr.SetValue(Value(type.GetElementType(), items[i], root), i);
                 return arr;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && json.ValueKind == JsonValueKind.Array)
+            {
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+                foreach (JsonElement item in json.EnumerateArray()) list.Add(Value(type.GetGenericArguments()[0], item, root));
+                return list;
             }
             return JsonSerializer.Deserialize(json.GetRawText(), type, options);
         }

@@ -37,12 +37,15 @@ namespace UnityEngine
             }
         }
 
+        // A field given as a reference to another scene object is filled after the others, so it may point into an
+        // object another field of the same component brings (a list's own item).
         static void FillObject(object target, GameObject owner, Queue<GameObject> todo, int depth)
         {
+            foreach (bool references in new[] { false, true })
             for (Type t = target.GetType(); t != null && !IsStub(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!Serialized(f)) continue;
+                    if (!Serialized(f) || IsReference(f, owner) != references) continue;
                     object current = f.GetValue(target);
                     if (current is Array arr && !(current is byte[]))
                     {
@@ -97,11 +100,24 @@ namespace UnityEngine
             return null;
         }
 
+        static string SceneDataFile(string field, GameObject owner)
+        {
+            if (sceneName == null || owner.IsAsset) return null;
+            return System.IO.Path.Combine(Resources.root, "Scenes/" + sceneName + "/" + PathOf(owner) + "." + field + ".json");
+        }
+
+        static bool IsReference(FieldInfo f, GameObject owner)
+        {
+            if (f.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.FieldType)) return false;
+            string file = SceneDataFile(f.Name, owner);
+            return file != null && System.IO.File.Exists(file) && System.IO.File.ReadAllText(file).TrimStart().StartsWith("\"");
+        }
+
         static GameObject FromSceneData(string field, GameObject owner, Queue<GameObject> todo)
         {
             if (sceneName == null || owner.IsAsset) return null;
             string asset = "Scenes/" + sceneName + "/" + PathOf(owner) + "." + field;
-            string file = System.IO.Path.Combine(Resources.root, asset + ".json");
+            string file = SceneDataFile(field, owner);
             if (!System.IO.File.Exists(file)) return null;
             string json = System.IO.File.ReadAllText(file).Trim();
             if (json.StartsWith("\""))

@@ -12,12 +12,12 @@ public class OnlineTests
 	readonly string db = Path.Combine(Path.GetTempPath(), "game-test-db-" + Guid.NewGuid().ToString("N"), "firebase-db.json");
 
 	// A new run of the game in a fresh data folder on the shared database; a run before it in this process is gone.
-	TestGame Start(string scene = null)
+	TestGame Start(string scene = null, string dataDir = null)
 	{
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", db);
 		FirebaseMP.myUser = null;
 		FirebaseMP.myArena = null;
-		TestGame game = new TestGame(scene);
+		TestGame game = new TestGame(scene, dataDir);
 		game.Wait(2);
 		return game;
 	}
@@ -40,6 +40,16 @@ public class OnlineTests
 		JsonData node = JsonMapper.ToObject(File.ReadAllText(db));
 		foreach (string key in path.Split('/')) node = node[key];
 		return node;
+	}
+
+	// The server's data changed as its owner would change it.
+	void EditDb(Action<JsonData> edit)
+	{
+		JsonData all = JsonMapper.ToObject(File.ReadAllText(db));
+		edit(all);
+		JsonWriter writer = new JsonWriter { PrettyPrint = true };
+		all.ToJson(writer);
+		File.WriteAllText(db, writer.ToString());
 	}
 
 	static bool Shown(TestGame game, string text)
@@ -138,6 +148,110 @@ public class OnlineTests
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 
+	// Tapping fight in the going arena finds the player's opponent, shows both sides and starts the fight; its end is
+	// fought out by the game's own Die.
+	static void FightArena(TestGame game, bool win)
+	{
+		game.Do("FormArena OnClickStartGame");
+		FormVSArena vs = game.Find<FormVSArena>();
+		Assert.True(WaitFor(game, () => vs.gameObject.activeSelf));
+		Assert.Equal("Bob Rival", vs.emenyHero.nameHero.text);
+		Assert.Equal("Ace Pilot", vs.myHero.nameHero.text);
+		Assert.True(WaitFor(game, () => GameManager.isGameStarted));
+		Assert.Equal(GameType.Arena, GameManager.gameType);
+		GameManager.instance.aiCtrl.enabled = false;
+		BaseCharacter loser = win ? GameManager.instance.char1 : GameManager.instance.char0;
+		Engine.RunOnMainThread(() => loser.Die());
+		Assert.True(WaitFor(game, () => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main Menu"));
+		game.Wait(1);
+	}
+
+	static bool WaitFor(TestGame game, Func<bool> done)
+	{
+		for (int i = 0; i < 40 && !done(); i++)
+			game.Wait(0.5f);
+		return done();
+	}
+
+	static string PointsShown(TestGame game, string name)
+	{
+		FormArena arena = game.Find<FormArena>();
+		return arena.listUser3.First(c => c.nameUser.text == name).rankPointUser.text;
+	}
+
+	[Fact]
+	public void FindMatchFightsTheOpponentAndBothArenasShowThePoints()
+	{
+		string bobDir;
+		using (TestGame bob = Start())
+		{
+			bobDir = bob.dataDir;
+			SignIn(bob, "Bob Rival");
+			bob.Do("FormFightArena OpenArenaSolo");
+			bob.Wait(3);
+		}
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(65);
+			string points = "arenas/solo/" + FirebaseMP.myArena.arenaId + "/members/" + FirebaseMP.myUser.userId + "/ammr";
+			FightArena(game, true);
+			Assert.Equal(30, Db(points).ToInt());
+			// A lost fight takes the points a loss costs.
+			game.Do("FromMainMenu ChangeForm FormFightArena 0");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(3);
+			FightArena(game, false);
+			Assert.Equal(20, Db(points).ToInt());
+			game.Do("FromMainMenu ChangeForm FormFightArena 0");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(3);
+			Assert.Equal("20", PointsShown(game, "Ace Pilot"));
+			Assert.Empty(game.Errors);
+		}
+		using (TestGame bob = Start(null, bobDir))
+		{
+			SignIn(bob, "Bob Rival");
+			bob.Do("FormFightArena OpenArenaSolo");
+			bob.Wait(3);
+			Assert.Equal("20", PointsShown(bob, "Ace Pilot"));
+			Assert.Empty(bob.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+
+	// The ladder: every rank once, the player's own card (with its levels' bar) in its place, on every opening.
+	[Fact]
+	public void ArenaRankShowsTheLadderWithThePlayersCardInPlace()
+	{
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			string me = FirebaseMP.myUser.userId;
+			EditDb(all => all["users"][me]["solo"]["rank"] = 4);
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(3);
+			PopUpArenaRank ladder = game.Find<PopUpArenaRank>();
+			for (int open = 0; open < 2; open++)
+			{
+				game.Do("FormArena ChangeFormArenaRank");
+				game.Wait(1);
+				Assert.Equal(new[] { "Bronze", "Silver II", "Gold", "Platinum", "Diamond" },
+					ladder.listRankObj.listComponents.Select(o => o.GetComponent<CardRank>().nameRank.text));
+				Transform list = ladder.listRankObj.transform;
+				Assert.Equal(ladder.listRankObj.listComponents, Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).gameObject));
+				Assert.Same(ladder.cardCurrent.gameObject, ladder.listRankObj.listComponents[1]);
+				Assert.True(ladder.listIconRankActive[1].activeSelf);
+				game.Do("PopUpArenaRank Close");
+				game.Wait(1);
+				Assert.False(ladder.gameObject.activeSelf);
+			}
+			Assert.Empty(game.Errors);
+		}
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+	}
+
 	// Server data written as the game's server would hold it.
 	void Seed(string json)
 	{
@@ -217,35 +331,45 @@ public class OnlineTests
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 
-	[Fact]
-	public void SeasonEndMovesTheRankAndGrantsTheRewardsOnce()
+	// The zone held at the season's end moves the rank up, keeps it or moves it down; the old rank's rewards for that zone
+	// are paid once.
+	[Theory]
+	[InlineData(0, 0, 1, 400)]
+	[InlineData(4, 3, 4, 800)]
+	[InlineData(4, 9, 3, 400)]
+	public void SeasonEndMovesTheRankByZoneAndGrantsTheRewardsOnce(int rank, int ahead, int newRank, int gold)
 	{
 		using (TestGame game = Start())
 		{
 			SignIn(game, "Ace Pilot");
+			string me = FirebaseMP.myUser.userId;
+			EditDb(all => all["users"][me]["solo"]["rank"] = rank);
 			game.Do("FormFightArena OpenArenaSolo");
 			game.Wait(3);
-			int gold = ConfigManager.DATA_GAMESAVE["gold"].ToInt();
+			int goldBefore = ConfigManager.DATA_GAMESAVE["gold"].ToInt();
 
-			// The server's clock passes the arena's end.
-			JsonData all = JsonMapper.ToObject(File.ReadAllText(db));
-			JsonData node = all["arenas"]["solo"][FirebaseMP.myArena.arenaId];
-			foreach (string key in new[] { "prep", "going", "sum", "end" }) node[key] = DateTime.UtcNow.AddMinutes(-10).Ticks;
-			JsonWriter writer = new JsonWriter { PrettyPrint = true };
-			all.ToJson(writer);
-			File.WriteAllText(db, writer.ToString());
+			// Better players in the arena, and the server's clock passes the arena's end.
+			EditDb(all =>
+			{
+				JsonData node = all["arenas"]["solo"][FirebaseMP.myArena.arenaId];
+				for (int i = 0; i < ahead; i++)
+					node["members"]["p" + i] = JsonMapper.ToObject("{\"name\":\"P" + i + "\",\"ava\":\"0\",\"ammr\":50,\"joined\":1}");
+				foreach (string key in new[] { "prep", "going", "sum", "end" }) node[key] = DateTime.UtcNow.AddMinutes(-10).Ticks;
+			});
 			game.Wait(5);
 
-			Assert.True(game.Find<PopUpCongratulationArenaEnd>().gameObject.activeSelf);
-			Assert.Equal(1, Db("users/" + FirebaseMP.myUser.userId + "/solo/rank").ToInt());
-			int granted = ConfigManager.DATA_GAMESAVE["gold"].ToInt() - gold;
-			Assert.True(granted > 0);
+			PopUpCongratulationArenaEnd end = game.Find<PopUpCongratulationArenaEnd>();
+			Assert.True(end.gameObject.activeSelf);
+			Assert.Equal(FirebaseMP.flatRankConfig[rank].name, end.nameRankOld.text);
+			Assert.Equal(FirebaseMP.flatRankConfig[newRank].name, end.nameRankNew.text);
+			Assert.Equal(newRank, Db("users/" + me + "/solo/rank").ToInt());
+			Assert.Equal(goldBefore + gold, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
 			game.Do("PopUpCongratulationArenaEnd Close");
 			game.Do("FromMainMenu ChangeForm FormFightArena 0");
 			game.Wait(1);
 			game.Do("FormFightArena OpenArenaSolo");
 			game.Wait(3);
-			Assert.Equal(gold + granted, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
+			Assert.Equal(goldBefore + gold, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
 			Assert.Empty(game.Errors);
 		}
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
