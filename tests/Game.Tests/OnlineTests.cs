@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // The online jobs over the local Firebase stand-in: players of their own data folders share one database file.
-public class OnlineTests
+public class OnlineTests : IDisposable
 {
 	readonly string db = Path.Combine(Path.GetTempPath(), "game-test-db-" + Guid.NewGuid().ToString("N"), "firebase-db.json");
 
@@ -20,6 +20,14 @@ public class OnlineTests
 		TestGame game = new TestGame(scene, dataDir);
 		game.Wait(2);
 		return game;
+	}
+
+	// The next test starts as a new process would: signed out, on its own database.
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
+		FirebaseMP.myUser = null;
+		FirebaseMP.myArena = null;
 	}
 
 	// The player lands on the arena's planet, taps the arena, signs in with Google and takes the name.
@@ -145,7 +153,6 @@ public class OnlineTests
 			Assert.Equal(3, Db("users/" + FirebaseMP.myUser.userId + "/team/heroes").Count);
 			Assert.Empty(game.Errors);
 		}
-		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 
 	// Tapping fight in the going arena finds the player's opponent, shows both sides and starts the fight; its end is
@@ -218,7 +225,6 @@ public class OnlineTests
 			Assert.Equal("20", PointsShown(bob, "Ace Pilot"));
 			Assert.Empty(bob.Errors);
 		}
-		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 
 	// The ladder: every rank once, the player's own card (with its levels' bar) in its place, on every opening.
@@ -249,7 +255,6 @@ public class OnlineTests
 			}
 			Assert.Empty(game.Errors);
 		}
-		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 
 	// Server data written as the game's server would hold it.
@@ -284,7 +289,6 @@ public class OnlineTests
 			}
 			Assert.Empty(game.Errors);
 		}
-		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 
 	[Fact]
@@ -315,7 +319,6 @@ public class OnlineTests
 			Assert.Equal(75, ConfigManager.DATA_GAMESAVE["diamond"].ToInt());
 			Assert.Empty(game.Errors);
 		}
-		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 
 	[Theory]
@@ -328,7 +331,6 @@ public class OnlineTests
 			Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			Assert.Empty(game.Errors);
 		}
-		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 
 	// The zone held at the season's end moves the rank up, keeps it or moves it down; the old rank's rewards for that zone
@@ -372,6 +374,5 @@ public class OnlineTests
 			Assert.Equal(goldBefore + gold, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
 			Assert.Empty(game.Errors);
 		}
-		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 	}
 }
