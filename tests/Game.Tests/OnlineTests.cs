@@ -336,10 +336,10 @@ public class OnlineTests : IDisposable
 	// The zone held at the season's end moves the rank up, keeps it or moves it down; the old rank's rewards for that zone
 	// are paid once.
 	[Theory]
-	[InlineData(0, 0, 1, 400)]
-	[InlineData(4, 3, 4, 800)]
-	[InlineData(4, 9, 3, 400)]
-	public void SeasonEndMovesTheRankByZoneAndGrantsTheRewardsOnce(int rank, int ahead, int newRank, int gold)
+	[InlineData(0, 0, 1, 400, 3)]
+	[InlineData(4, 3, 4, 800, 3)]
+	[InlineData(4, 9, 3, 400, 1)]
+	public void SeasonEndMovesTheRankByZoneAndGrantsTheRewardsOnce(int rank, int ahead, int newRank, int gold, int rewards)
 	{
 		using (TestGame game = Start())
 		{
@@ -364,6 +364,7 @@ public class OnlineTests : IDisposable
 			Assert.True(end.gameObject.activeSelf);
 			Assert.Equal(FirebaseMP.flatRankConfig[rank].name, end.nameRankOld.text);
 			Assert.Equal(FirebaseMP.flatRankConfig[newRank].name, end.nameRankNew.text);
+			Assert.Equal(rewards, end.listRewards.items.Count);
 			Assert.Equal(newRank, Db("users/" + me + "/solo/rank").ToInt());
 			Assert.Equal(goldBefore + gold, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
 			game.Do("PopUpCongratulationArenaEnd Close");
