@@ -37,7 +37,7 @@ public class SkillTests
 	[Fact]
 	public void EachRemainingSkillKindChargesWithManaHitsAndCoolsDown()
 	{
-		using (TestGame game = StartAs("Ironman"))
+		using (TestGame game = StartAs("Vivi"))
 		{
 			BaseCharacter me = GameManager.instance.char0, enemy = GameManager.instance.char1;
 			// Missiles fired at the enemy's lane turn after it when it climbs to the next one.
@@ -96,7 +96,7 @@ public class SkillTests
 	[Fact]
 	public void AWallPushesTheEnemyBackAndStopsItsShotsUntilItFalls()
 	{
-		using (TestGame game = StartAs("Ironman"))
+		using (TestGame game = StartAs("Vivi"))
 		{
 			BaseCharacter me = GameManager.instance.char0, enemy = GameManager.instance.char1;
 			Fire(game, me, "1", "Wall 1");
