@@ -19,6 +19,7 @@ namespace UnityEngine
         static List<Behaviour> toAwake; // set while a scene or a copy is being built: Awake waits until it is whole
         internal static Action endOfFrame;
         public static event Action physicsStep;
+        internal static event Action animationStep;
 
         internal static void Register(GameObject go) { objects.Add(go); }
 
@@ -162,6 +163,7 @@ namespace UnityEngine
             physicsStep?.Invoke();
             foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "Update");
             StepCoroutines(false);
+            animationStep?.Invoke();
             foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled && !b.destroyed) Call(b, "LateUpdate");
             StepCoroutines(true);
             foreach (var pair in destroyQueue.ToArray())
