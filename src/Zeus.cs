@@ -31,9 +31,9 @@ public class Zeus : BaseCharacter
         base.UseSkillMedium(mult, skd, hardPoint);
 
 
-        // A medium skill hides the beam unless skillDataSmall's type is "Ulti"; the null and
+        // A medium skill hides the beam unless skillDataSmall's type is "ulti"; the null and
         // active checks skip a missing or already hidden beam.
-        if (lbaUltiHands != null && lbaUltiHands.gameObject.activeSelf && skillDataSmall.type != "Ulti")
+        if (lbaUltiHands != null && lbaUltiHands.gameObject.activeSelf && skillDataSmall.type != "ulti")
         {
             lbaUltiHands.gameObject.SetActive(false);
         }
