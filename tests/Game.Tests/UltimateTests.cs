@@ -73,7 +73,7 @@ public class UltimateTests
 	{
 		using (TestGame game = StartFight("Goku", "Frieza", false))
 		{
-			BaseCharacter me = GameManager.instance.char0, enemy = GameManager.instance.char1;
+			BaseCharacter me = GameManager.instance.char0;
 			me.ultiCharge = 1f;
 			Tap(game, 5);
 			Assert.False(me.isOnTrans);
@@ -85,17 +85,26 @@ public class UltimateTests
 		using (TestGame game = StartFight("Goku", "Frieza", true))
 		{
 			BaseCharacter me = GameManager.instance.char0, enemy = GameManager.instance.char1;
-			// Half a charge is not enough
-			me.ultiCharge = 0.5f;
+			// Not quite a full charge: refused, until a beam that strikes the enemy fills it.
+			me.ultiCharge = 0.98f;
 			Tap(game, 5);
 			Assert.False(me.isOnTrans);
-			me.ultiCharge = 1f;
+			float health = enemy.health;
+			game.Do("AnalogControlV2Right PressButton 4");
+			game.Wait(1);
+			game.Do("AnalogControlV2Right ReleaseButton 4");
+			game.Wait(2);
+			Assert.True(enemy.health < health);
+			Assert.Equal(1f, me.ultiCharge);
 			Tap(game, 5);
 			Assert.True(me.isOnTrans);
 			Assert.Equal(0f, me.ultiCharge);
 			Assert.Equal("Ulti Fire0", me.GetSkillIdAt(1));
 
 			// Up to the enemy, then the blast knocks it down for half the mana bar, once per cooldown.
+			for (int i = 0; i < 10 && enemy.isKnockdown; i++)
+				game.Wait(0.5f);
+			Assert.False(enemy.isKnockdown);
 			for (int i = 0; i < 10 && Mathf.Abs(enemy.transform.position.x - me.transform.position.x) > 3; i++)
 			{
 				game.Do("AnalogControl TouchDown 1 0");
