@@ -4,11 +4,10 @@
 // A state's animation events come from controller data: the field `controller` names Resources/<controller>.json, an
 // object of state names, each { "trigger": "T", "events": [ { "time": 0.3, "function": "OnFire", "param": 1 } ] }
 // (trigger, events and param optional). Setting trigger T enters that state from any state and uses the trigger up;
-// Play enters it too. Once the state has played `time` seconds (game time times speed), the event is sent to the
-// animator's GameObject as SendMessage(function, param) would (a string or number param). Leaving the state drops
-// the events not yet sent.
+// Play enters it too, unless it is playing already. Once the state has played `time` seconds (game time times speed),
+// the event is sent to the animator's GameObject as SendMessage(function, param) would (a string or number param).
+// Leaving the state drops the events not yet sent.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 
@@ -117,8 +116,8 @@ namespace UnityEngine
         }
         public void ResetTrigger(string name) { SetParameter(name, false); }
 
-        // Plays the state on the base layer (the layer Play picks when none is named).
-        public void Play(string stateName) { Enter(stateName); }
+        // Plays the state on the base layer (the layer Play picks when none is named); the state already playing goes on.
+        public void Play(string stateName) { if (stateName != baseState) Enter(stateName); }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {

@@ -4,7 +4,7 @@ using Xunit;
 public class UltimateTests
 {
 	// A training fight of hero against enemy, with the hero's skills, True Form and Sonic Blast unlocked or locked in
-	// the save as upgrades leave them, and the enemy's AI off.
+	// the save, and the enemy's AI off.
 	static TestGame StartFight(string hero, string enemy, bool unlocked)
 	{
 		TestGame game = new TestGame();
@@ -14,12 +14,17 @@ public class UltimateTests
 			boss["unlockSkill"][k] = true;
 		boss["isTransUnlocked"] = unlocked;
 		boss["isSonicBlastUnlocked"] = unlocked;
+		Fight(game, hero, enemy);
+		return game;
+	}
+
+	static void Fight(TestGame game, string hero, string enemy)
+	{
 		GUIManager2.instance.StartGame(GameType.Training, "map_0", false,
 			new[] { HeroStats.GetPlayerHeroStats(hero, GameType.Training, enemy) }, new[] { HeroStats.GetEnemyHeroStats(enemy, GameType.Training, hero) });
 		game.Wait(2);
 		Assert.True(GameManager.isGameStarted);
 		GameManager.instance.aiCtrl.enabled = false;
-		return game;
 	}
 
 	static void Tap(TestGame game, int button)
@@ -82,8 +87,19 @@ public class UltimateTests
 			Assert.True(me.mana >= mana);
 			Assert.NotEqual("SonicBlast", me.currentClipName);
 		}
-		using (TestGame game = StartFight("Goku", "Frieza", true))
+		using (TestGame game = new TestGame())
 		{
+			// Upgrades bought up to the True Form's and the Sonic Blast's needs unlock them when the hero's skills are shown.
+			game.Wait(2);
+			foreach (string stat in new[] { "Health", "Melee", "Spell", "Mana" })
+				ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["upgrades"][stat] = 20;
+			game.Do("FromMainMenu ChangeForm FormHero 0");
+			game.Wait(0.5f);
+			game.Do("FormHero OpenFormPowerUp");
+			game.Wait(0.5f);
+			Assert.True(ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["isTransUnlocked"].ToBool());
+			Assert.True(ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["isSonicBlastUnlocked"].ToBool());
+			Fight(game, "Goku", "Frieza");
 			BaseCharacter me = GameManager.instance.char0, enemy = GameManager.instance.char1;
 			// Not quite a full charge: refused, until a beam that strikes the enemy fills it.
 			me.ultiCharge = 0.98f;
