@@ -54,9 +54,9 @@ public class FightTests
 			game.Wait(0.1f);
 			Assert.True(me.CheckSkillCoolingDown(me.GetSkillDataAt(0).id));
 			float enemyHealth = enemy.health;
-			Assert.True(Try(game, () => { game.Do("AnalogControlV2Right PressButton 2"); game.Do("AnalogControlV2Right ReleaseButton 2"); }, () => me.currentClipName == "HeavyAttack"));
-			game.Wait(0.5f);
-			Assert.True(enemy.health < enemyHealth);
+			bool heavy = false;
+			Assert.True(Try(game, () => { game.Do("AnalogControlV2Right PressButton 2"); game.Do("AnalogControlV2Right ReleaseButton 2"); heavy = me.currentClipName == "HeavyAttack"; game.Wait(0.5f); },
+				() => heavy && enemy.health < enemyHealth));
 
 			for (int i = 0; i < 400 && GameManager.isGameStarted; i++)
 			{
