@@ -20,7 +20,8 @@ public class TestGame : IDisposable
 		// The last game's pending continuations end in its own world, not in this one.
 		MainThreadScheduler.Instance.Drain();
 		foreach (GameObject go in Engine.AllOfType<GameObject>(true).ToList()) Engine.DestroyNow(go);
-		// What a new process starts with
+		// What a new process starts with: no test runner's context to send the game's awaits to other threads
+		System.Threading.SynchronizationContext.SetSynchronizationContext(null);
 		Time.timeScale = 1f;
 		InputManager.isKeysEnabled = true;
 		onLog = (text, stack, type) => log.Add(type == LogType.Log ? text : type + ": " + text + (type == LogType.Exception ? "\n" + stack : ""));
