@@ -78,8 +78,16 @@ public static class Host
     }
 
     // The components a name stands for: those of that type, then those on objects of that name; active ones first.
+    // Name#n stands for the n-th active object of that name (the second of a list's items is CardHero#2).
     static IEnumerable<Component> Named(string name)
     {
+        int hash = name.LastIndexOf('#'), n;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+        {
+            List<Component> active = Named(name.Substring(0, hash)).Where(c => c.gameObject.activeInHierarchy).ToList();
+            GameObject nth = active.Select(c => c.gameObject).Distinct().ElementAtOrDefault(n - 1);
+            return active.Where(c => c.gameObject == nth);
+        }
         List<Component> all = Engine.AllOfType<Component>(true).ToList();
         return all.Where(c => c.GetType().Name == name).Concat(all.Where(c => c.gameObject.name == name))
             .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1);

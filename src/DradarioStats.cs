@@ -93,6 +93,7 @@ public class UserStats
         {
             ConfigManager.DATA_GAMESAVE["userStats"]["mostPlayed"][item.heroId] = item.timesPlayed;
         }
+        ConfigManager.SaveGame();
     }
 
     public static Task<bool> SyncMyStats()

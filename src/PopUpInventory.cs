@@ -156,6 +156,10 @@ public class PopUpInventory : PopUpBase2 {
 				hasFirstItem = true;
 			}
 		}
+		if (!hasFirstItem){
+			listContent.RenderList(null);
+			OnSelectItem(-1);
+		}
 	}
 
 	public void RefreshContent(){

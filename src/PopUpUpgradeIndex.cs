@@ -57,7 +57,6 @@ public class PopUpUpgradeIndex : MonoBehaviour
 		ConfigManager.UpdateAchievement(Achievement.achievementUpgradeHeroEntry);
 		ConfigManager.UpdateAchievement(Achievement.achievementUpgradeHeroAdvanced);
 		ConfigManager.UpdateAchievement(Achievement.achievementUpgradeHeroExpert);
-		ConfigManager.SaveGame();
 		Debug.Log("Upgraded " + heroId + " " + stat + " to " + (level + 1) + " for " + cost + " gold");
 
 		FormUpdate form = FormUpdate.instance;
@@ -68,6 +67,7 @@ public class PopUpUpgradeIndex : MonoBehaviour
 		}
 		form.LoadHeroDetail();
 		form.LoadTableSkill();
+		ConfigManager.SaveGame();
 		form.textPower.text = "Hero Power: " + HeroStats.GetPlayerHeroStats(heroId, GameType.Versus, null).powerRating;
 		GUIManager2.instance.RefreshListHero();
 		Refresh();

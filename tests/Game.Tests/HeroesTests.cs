@@ -57,8 +57,7 @@ public class HeroesTests
 			Assert.Equal(power1.Reverse(), power2);
 			Assert.True(power1.Distinct().Count() > 1);
 
-			CardHero thor = form.cardHero.First(c => c.idHero == "Thor");
-			thor.button.onClick.Invoke();
+			game.Do("FormHero ShowHeroActive CardHero#" + (Array.FindIndex(form.cardHero, c => c.idHero == "Thor") + 1));
 			Assert.Equal("Thor", form.idHeroActive);
 			Assert.Equal("Thor", form.nameHero.text);
 			Assert.Equal(ConfigManager.CONFIG_CHARACTERS["Thor"]["skill_2"]["nameSkill"].ToString(), form.infoSkill[1].nameCube.text);
@@ -143,8 +142,10 @@ public class HeroesTests
 			Assert.Equal("EQUIPPED", form.emblemList[0].textEquipItem.text);
 			Assert.True(Power(form) > power);
 			Assert.Contains("(+100)", form.healthHero.text);
+			Assert.True(form.nameEmblemUsing.gameObject.activeInHierarchy);
 			game.Do("FormUpdate UnequipEmblem");
 			Assert.Equal("", ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["emblem"].ToString());
+			Assert.False(form.nameEmblemUsing.gameObject.activeInHierarchy);
 			Assert.Equal(power, Power(form));
 			Assert.Empty(game.Errors);
 		}
@@ -186,10 +187,47 @@ public class HeroesTests
 	}
 
 	[Fact]
+	public void AnUpgradeThatUnlocksTheSonicBlastKeepsItAfterARestart()
+	{
+		string dataDir;
+		using (TestGame game = new TestGame())
+		{
+			dataDir = game.dataDir;
+			game.Wait(2);
+			ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["upgrades"]["Spell"] = 19;
+			ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["upgrades"]["Mana"] = 20;
+			ConfigManager.DATA_GAMESAVE["gold"] = 100000;
+			game.Do("FromMainMenu ChangeForm FormHero 0");
+			game.Wait(0.5f);
+			game.Do("FormHero OpenFormPowerUp");
+			game.Wait(0.5f);
+			FormUpdate form = game.Find<FormUpdate>();
+			Assert.True(form.skillList[4].unlockSkill[0].nameUnlockSkill.gameObject.activeInHierarchy);
+			game.Do("FormUpdate OpenPopUpUpgradeIndex Spell");
+			game.Do("PopUpUpgradeIndex Upgrade");
+			Assert.Equal("SONIC BLAST UNLOCKED", game.Find<PopUpWarning>().textTitle.text);
+			// The skill's lock row goes with its lock
+			Assert.False(form.skillList[4].unlockSkill[0].nameUnlockSkill.gameObject.activeInHierarchy);
+		}
+		using (TestGame game = new TestGame(null, dataDir))
+		{
+			game.Wait(2);
+			Assert.True(ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["isSonicBlastUnlocked"].ToBool());
+		}
+	}
+
+	[Fact]
 	public void AwakeningNeedsSoulFragmentsAndReplacesTheBaseHero()
 	{
+		string dataDir;
 		using (TestGame game = OpenHeroes())
 		{
+			dataDir = game.dataDir;
+			game.Do("FormHero OpenHeroAwake");
+			FormHero hero = game.Find<FormHero>();
+			Assert.True(hero.textUnlockAwake.gameObject.activeInHierarchy);
+			game.Do("FormHero OpenHeroNormal");
+			Assert.False(hero.textUnlockAwake.gameObject.activeInHierarchy || hero.textAmountFragAwake.gameObject.activeInHierarchy);
 			game.Do("FormHero OpenHeroAwake");
 			game.Do("FormHero AwakeHero");
 			Assert.False(ConfigManager.DATA_GAMESAVE["bosses"]["GokuMaster"]["unlocked"].ToBool());
@@ -210,6 +248,14 @@ public class HeroesTests
 			Assert.DoesNotContain(form.cardHero, c => c.idHero == "Goku");
 			Assert.Empty(game.Errors);
 		}
+		// A new start keeps the awakened hero
+		using (TestGame game = new TestGame(null, dataDir))
+		{
+			game.Wait(2);
+			Assert.True(ConfigManager.DATA_GAMESAVE["bosses"]["GokuMaster"]["unlocked"].ToBool());
+			Assert.Equal(5, ConfigManager.DATA_GAMESAVE["inventory"]["misc"]["heroFrag_GokuMaster"].ToInt());
+			Assert.Equal("GokuMaster", ConfigManager.DATA_GAMESAVE["teamHeroes"][0].ToString());
+		}
 	}
 
 	[Fact]
@@ -225,10 +271,19 @@ public class HeroesTests
 			ListItem_Inventory[] items = popUp.listContent.items.Cast<ListItem_Inventory>().ToArray();
 			Assert.Equal(new[] { "fragExp_1", "fragExp_2" }, items.Select(i => i.idItem));
 			Assert.Equal("x3", items[1].txtQuantity.text);
+			Func<ListItem_Inventory, bool> descShown = i => i.txtDesc.transform.parent.gameObject.activeInHierarchy;
+			Assert.Equal(new[] { true, false }, items.Select(descShown));
 			game.Do("PopUpInventory OnSelectItem 1");
-			Assert.True(items[1].isDescShown);
-			Assert.False(items[0].isDescShown);
+			Assert.Equal(new[] { false, true }, items.Select(descShown));
 			Assert.Equal(ConfigManager.CONFIG_Equips["fragExp"]["fragExp_2"]["desc"].ToString(), items[1].txtDesc.text);
+
+			// Every item used: the list is emptied, not left with the last items
+			game.Do("PopUpInventory Close");
+			ConfigManager.DATA_GAMESAVE["inventory"]["misc"]["fragExp_1"] = 0;
+			ConfigManager.DATA_GAMESAVE["inventory"]["misc"]["fragExp_2"] = 0;
+			game.Do("PopUpInventory Open");
+			Assert.DoesNotContain(popUp.listMenu.items, i => i.gameObject.activeSelf);
+			Assert.Empty(popUp.listContent.items);
 			Assert.Empty(game.Errors);
 		}
 	}

@@ -287,6 +287,7 @@ public class OnlineTests : IDisposable
 				if (tab < 4) Assert.Equal("Ace Pilot", board.tableLeaderBoard[tab].myAccount.nameUser.text);
 				if (tab < 4) Assert.Equal("Ace Pilot", rows[1].nameUser.text);
 			}
+			Assert.Equal("You are not yet scored. Play Team Arena to get in this leaderboard.", board.tableLeaderBoard[5].myAccount.nullUser.text);
 			Assert.Empty(game.Errors);
 		}
 	}
