@@ -489,7 +489,7 @@ public partial class BaseCharacter : MonoBehaviour
             // queued.
             if (skd.type == "throw" && spreads!=null)
             {
-                skillMediumProjectile.spreadDir = spreads[remainingKiblastShots];
+                skillMediumProjectile.spreadDir = spreads[remainingKiblastShots + 1];
             }
             // Bombs get the current target, and the marker is snapped to that x even when not
             // tracking. Other skills get a zero target.
@@ -911,13 +911,14 @@ public partial class BaseCharacter : MonoBehaviour
         }
 
         /// <summary>
-        /// Builds one entry per whole multiplier level. The spread angle widens with charge: spread
+        /// Builds one entry per whole multiplier level, and one for a shot fired with none queued (-1),
+        /// as a shot reads the entry after the count of shots still queued. The spread angle widens with charge: spread
         /// 10 and spreadPerMult 5 at multiplier 3 give 10 + 2 * 5 = 20 degrees. Every entry is
         /// computed from the same hard point, direction and angle.
         /// </summary>
         public short[] GetSpreads()
         {
-            var r = new short[(int) totalMedChargeMult];
+            var r = new short[(int) totalMedChargeMult + 1];
             var dir = (oriFirePos - currentHardPoint.position).normalized;
             var deg = skillDataSmall.spread + (totalMedChargeMult - 1) * skillDataSmall.spreadPerMult;
             for (var i = 0; i < r.Length; i++)

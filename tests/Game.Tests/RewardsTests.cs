@@ -120,6 +120,12 @@ public class RewardsTests
 			Assert.Equal("GOLD MINER I", corner.textContent.text);
 			Assert.True(AccountExp > exp);
 			Assert.True(ConfigManager.CheckUnclaimedAchievement());
+			// The last hero of the galaxy defeated: the highest achievement level pays its account exp too.
+			int last = ConfigManager.baseHeroIds.Length - 1;
+			ConfigManager.DATA_GAMESAVE["bosses"][ConfigManager.baseHeroIds[last]]["winsAgainst"]["Galaxy"] = 1;
+			exp = AccountExp;
+			ConfigManager.UpdateAchievement(Achievement.achievementDefeatHero, last);
+			Assert.Equal(exp + ConfigManager.GetAccExpAdd(AccountExpType.doneAchievement, last), AccountExp);
 			Assert.Empty(game.Errors);
 		}
 	}

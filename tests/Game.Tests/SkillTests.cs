@@ -130,3 +130,51 @@ public class SkillTests
 		}
 	}
 }
+
+public class VolleyTests
+{
+	[Fact]
+	public void KiBlastVolleysFireAShotPerChargeLevelAndAShotAfterAStopFiresToo()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Wait(2);
+			game.Do("GUIManager2 StartGame Training map_0");
+			game.Wait(2);
+			GameManager.instance.aiCtrl.enabled = false;
+			BaseCharacter me = GameManager.instance.char0, enemy = GameManager.instance.char1;
+			int max = (int)me.GetSkillDataAt(0).maxMult;
+			for (int level = 1; level <= max; level++)
+			{
+				// The enemy far enough that no shot strikes it on the frame it leaves
+				Engine.RunOnMainThread(() => enemy.transform.position = me.transform.position + Vector3.right * 12);
+				me.mana = me.maxMana;
+				game.Do("AnalogControlV2Right PressButton 3");
+				for (int i = 0; i < 300 && me.totalMedChargeMult < level; i++)
+					game.Wait(1f / 60);
+				Assert.Equal(level, (int)me.totalMedChargeMult);
+				System.Collections.Generic.List<SkillProjectile> seen = new System.Collections.Generic.List<SkillProjectile>(me.myProjectiles);
+				int shots = 0;
+				game.Do("AnalogControlV2Right ReleaseButton 3");
+				for (int i = 0; i < 180; i++)
+				{
+					shots += me.myProjectiles.Count(p => !seen.Contains(p));
+					seen = new System.Collections.Generic.List<SkillProjectile>(me.myProjectiles);
+					game.Wait(1f / 60);
+				}
+				Assert.Equal(level, shots);
+				game.Wait(1);
+			}
+			// A fighter stopped in the frames before its volley's first shot drops the queued shots; the first still flies.
+			me.mana = me.maxMana;
+			game.Do("AnalogControlV2Right PressButton 3");
+			for (int i = 0; i < 300 && me.totalMedChargeMult < max; i++)
+				game.Wait(1f / 60);
+			game.Do("AnalogControlV2Right ReleaseButton 3");
+			Engine.RunOnMainThread(() => me.StopAllActions());
+			Assert.Equal(-1, me.remainingKiblastShots);
+			game.Wait(2);
+			Assert.Empty(game.Errors);
+		}
+	}
+}
