@@ -86,7 +86,7 @@ public class FormBase2 : BaseGameObject
 	//Set OFF when this form opens in empty room
 	public bool requiresTopOnOpen = true;
 	
-	public virtual void ChangeForm(FormBase2 formNext, int tabOpening)
+	public virtual void ChangeForm(FormBase2 formNext, int tabOpening = 0)
 	{
 		TopBar.instance.lockObj.SetActive(false);
 		

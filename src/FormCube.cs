@@ -272,7 +272,7 @@ public class FormCube : FormBase2 {
     public void OpenFormCubeSpin() {
         FormCubeSpin.idCube = listTypeCube[indexCardSelected].idCube;
         FormCubeSpin.indexReward = GetIndexReward();
-        ChangeForm(FormCubeSpin.instance, 0);
+        ChangeForm(FormCubeSpin.instance);
     }
 
     public void OpenAll() {

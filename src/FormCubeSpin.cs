@@ -106,7 +106,7 @@ public class FormCubeSpin : FormBase2
                 PopUpRateUs.instance.Open();
             }
         }
-        ChangeForm(FormCube.instance, 0);
+        ChangeForm(FormCube.instance);
         PopUpCongratulation.instance.Show(jdData);
     }
 

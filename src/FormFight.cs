@@ -24,20 +24,20 @@ public class FormFight : FormBase2
         AnalyticManager.Instance.ReportEvent(AREventName.PLAY_GALAXY);
 
 		if (ConfigManager.DATA_GAMESAVE["currentPlanet"].ToString () != string.Empty)
-			ChangeForm (FormLanding.instance, 0);
+			ChangeForm (FormLanding.instance);
 		else if (ConfigManager.DATA_GAMESAVE["galaxy"]["TERRA"]["planets"]["TERRA II"]["bossKills"].ToInt () == 0) {
 			ConfigManager.DATA_GAMESAVE ["currentPlanet"] = "TERRA II";
 			ConfigManager.DATA_GAMESAVE ["currentStarSystem"] = "TERRA";
-			ChangeForm (FormLanding.instance, 0);
+			ChangeForm (FormLanding.instance);
 		}
 		else if (!ConfigManager.DATA_GAMESAVE ["galaxy"] ["TERRA"] ["finalBossKilled"].ToBool ())
         {
             FormChapter.idChapterSelect = 0;
-			ChangeForm (FormPlanet.instance, 0);
+			ChangeForm (FormPlanet.instance);
 		}
         else
         {
-            ChangeForm(FormChapter.instance, 0);
+            ChangeForm(FormChapter.instance);
         }
     }
 
@@ -96,7 +96,7 @@ public class FormFight : FormBase2
         AnalyticManager.Instance.ReportEvent(AREventName.PLAY_ARENA);
         if (FirebaseMP.myUser != null)
         {
-            ChangeForm(FormFightArena.instance, 0);
+            ChangeForm(FormFightArena.instance);
         }
         else
         {

@@ -302,7 +302,7 @@ public class FormHero : FormBase2 {
 
     public void OpenFormPowerUp() {
         FormUpdate.idHeroActive = idHeroActive;
-        ChangeForm(FormUpdate.instance, 0);
+        ChangeForm(FormUpdate.instance);
     }
 
     public void AwakeHero() {

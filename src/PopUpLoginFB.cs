@@ -68,7 +68,7 @@ public class PopUpLoginFB : PopUpBase2
                 PopUpUserInfo.instance.textUserName.text = FirebaseMP.myUser.name;
                 if (FormFight.instance.gameObject.activeSelf)
                 {
-                    ChangeForm(FormFightArena.instance, 0);
+                    ChangeForm(FormFightArena.instance);
                 }
                 else if (PopUpUserInfo.instance.gameObject.activeSelf)
                 {
@@ -125,7 +125,7 @@ public class PopUpLoginFB : PopUpBase2
                 PopUpUserInfo.instance.textUserName.text = FirebaseMP.myUser.name;
                 if (FormFight.instance.gameObject.activeSelf)
                 {
-                    ChangeForm(FormFightArena.instance, 0);
+                    ChangeForm(FormFightArena.instance);
                 }
                 else if (PopUpUserInfo.instance.gameObject.activeSelf)
                 {
