@@ -83,7 +83,7 @@ public static class Scenes
 	static readonly Type[] MainMenuHidden =
 	{
 		typeof(FormHero), typeof(FormUpdate), typeof(FormCube), typeof(FormCubeSpin), typeof(FormFight), typeof(FormChapter),
-		typeof(FormPlanet), typeof(FormLanding), typeof(FormFightArena), typeof(FormArena), typeof(FormVSArena),
+		typeof(FormPlanet), typeof(FormLanding), typeof(FormFightArena), typeof(FormArena), typeof(FormVSArena), typeof(FormVersus2),
 		typeof(PopUpWarning), typeof(PopUpYesNo), typeof(PopUpInventory), typeof(PopUpUpgradeIndex), typeof(PopUpRankUp),
 		typeof(PopUpBuy), typeof(PopUpCongratulation), typeof(PopUpRateUs), typeof(PopUpDailyRewards), typeof(PopUpStarterPack),
 		typeof(PopUpSetting), typeof(PopUpCredits), typeof(PopUpUpdateLog), typeof(PopUpTraining), typeof(PopUpLoading),

@@ -49,6 +49,8 @@ public class FormFight : FormBase2
             return;
         }
         AnalyticManager.Instance.ReportEvent(AREventName.PLAY_VERSUS);
+
+		ChangeForm (FormVersus2.instance);
     }
 
     void OnEnable()

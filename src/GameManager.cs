@@ -545,6 +545,12 @@ public class GameManager : BaseGameObject
 				if (isPlayerWin)
 				{
 					save.AddOrSetInt("versusWins", 1);
+					// The versus score is the most rounds won in one run, as the versus leaderboard ranks it.
+					if (versusGameIndex > save["versusScore"].ToInt())
+					{
+						save["versusScore"] = versusGameIndex;
+						MPLeaderboard.SetScore(LeaderboardType.versus, versusGameIndex);
+					}
 					ConfigManager.UpdateAchievement(Achievement.achievementWinVersus);
 					ConfigManager.UpdateAchievement(Achievement.achievementSurvival);
 					PayGold(ItemSource.Versus);
