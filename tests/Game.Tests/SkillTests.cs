@@ -129,10 +129,7 @@ public class SkillTests
 			Assert.Empty(game.Errors);
 		}
 	}
-}
 
-public class VolleyTests
-{
 	[Fact]
 	public void KiBlastVolleysFireAShotPerChargeLevelAndAShotAfterAStopFiresToo()
 	{
