@@ -227,6 +227,33 @@ public class OnlineTests : IDisposable
 		}
 	}
 
+	// A lasting item works for its duration: Hyper, used in the going arena, shows as the player's buff and doubles the
+	// points of a won fight.
+	[Fact]
+	public void HyperDoublesThePointsOfAWinWhileItLasts()
+	{
+		using (TestGame bob = Start())
+		{
+			SignIn(bob, "Bob Rival");
+			bob.Do("FormFightArena OpenArenaSolo");
+			bob.Wait(3);
+		}
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(65);
+			string points = "arenas/solo/" + FirebaseMP.myArena.arenaId + "/members/" + FirebaseMP.myUser.userId + "/ammr";
+			ConfigManager.DATA_GAMESAVE["arena"]["solo"]["inventory"]["hyper"] = 1;
+			game.Do("FormArena OnSelectItem hyper");
+			game.Wait(1);
+			Assert.Equal("hyper", game.Find<FormArena>().listItemBuff[0].sprite.name);
+			FightArena(game, true);
+			Assert.Equal(60, Db(points).ToInt());
+			Assert.Empty(game.Errors);
+		}
+	}
+
 	// The ladder: every rank once, the player's own card (with its levels' bar) in its place, on every opening.
 	[Fact]
 	public void ArenaRankShowsTheLadderWithThePlayersCardInPlace()
