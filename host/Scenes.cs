@@ -75,7 +75,15 @@ public static class Scenes
 			// The scene's fighters come from the match; the placeholder the controller points at stays inactive.
 			setup = () => Find<CharController>().targetBC.gameObject.SetActive(false)
 		});
-		SceneManager.buildSettings.Add(new BuildScene("TestFirebaseMP", typeof(TestFirebaseMP), typeof(ConfigManager), typeof(AudioManager)));
+		SceneManager.buildSettings.Add(new BuildScene("TestFirebaseMP", typeof(TestFirebaseMP), typeof(ConfigManager), typeof(AudioManager))
+		{
+			sizes = () =>
+			{
+				Size<TestFirebaseMP>("pf_names", 2);
+				Size<TestFirebaseMP>("pf_mmrs", 2);
+				Size<TestFirebaseMP>("pf_heroes", 2);
+			}
+		});
 		SceneManager.buildSettings.Add(new BuildScene("TestFB", typeof(TestFB)));
 	}
 

@@ -1,15 +1,13 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// The loading scene's manager: loads the config tables and the save through ConfigManager, then opens the main menu.
+// The loading scene's manager: once the scene's ConfigManager has loaded the config tables and the save, opens the main menu.
 public class BufferManager : MonoBehaviour
 {
 	public static bool loaded;
 
 	void Awake()
 	{
-		ConfigManager.LoadConfigs();
-		ConfigManager.LoadGame();
 		loaded = true;
 		Debug.Log("Game data loaded");
 	}

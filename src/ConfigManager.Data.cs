@@ -174,6 +174,8 @@ public partial class ConfigManager
 		}
 		instance = this;
 		DontDestroyOnLoad(gameObject);
+		LoadConfigs();
+		LoadGame();
 	}
 
 	public static JsonData LoadConfig(string name)

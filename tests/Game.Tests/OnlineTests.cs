@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using LitJson;
@@ -28,6 +29,7 @@ public class OnlineTests : IDisposable
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 		FirebaseMP.myUser = null;
 		FirebaseMP.myArena = null;
+		FirebaseMP.testEnabled = false;
 	}
 
 	// The player lands on the arena's planet, taps the arena, signs in with Google and takes the name.
@@ -348,14 +350,74 @@ public class OnlineTests : IDisposable
 		}
 	}
 
+	// A new player's run of the host, in a process of its own (nothing loaded before it), on the test's database: its output.
+	string RunHost(string scene, string commands)
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		start.ArgumentList.Add(scene);
+		start.Environment["GAME_DATA_DIR"] = Path.GetDirectoryName(db);
+		start.Environment["FIREBASE_DB_FILE"] = db;
+		using (Process host = Process.Start(start))
+		{
+			host.StandardInput.Write(commands);
+			host.StandardInput.Close();
+			string output = host.StandardOutput.ReadToEnd();
+			host.WaitForExit();
+			return output;
+		}
+	}
+
 	[Theory]
 	[InlineData("TestFirebaseMP")]
 	[InlineData("TestFB")]
 	public void DebugHarnessScenesStart(string scene)
 	{
-		using (TestGame game = Start(scene))
+		string output = RunHost(scene, "wait 2\nshow\nquit\n");
+		Assert.Contains("> show", output);
+		Assert.DoesNotContain("Exception:", output);
+		Assert.DoesNotContain("Error:", output);
+	}
+
+	// The online harness's buttons: sign-in and name, the arena (joined in Bob's), a generated team, find game, a won
+	// fight, the arena's finish and the database's reset.
+	[Fact]
+	public void TestFirebaseMPSignsInFindsAFightsAndFinishesTheArena()
+	{
+		using (TestGame bob = Start())
 		{
-			Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			SignIn(bob, "Bob Rival");
+			bob.Do("FormFightArena OpenArenaSolo");
+			bob.Wait(3);
+		}
+		using (TestGame game = Start("TestFirebaseMP"))
+		{
+			TestFirebaseMP mp = game.Find<TestFirebaseMP>();
+			game.Do("TestFirebaseMP OnClickLogin");
+			game.Wait(2);
+			game.Do("inputName set_text \"Ace Pilot\"");
+			game.Do("TestFirebaseMP OnClickChangeName");
+			game.Wait(2);
+			game.Do("TestFirebaseMP OpenFormArena 0");
+			game.Wait(65);
+			Assert.Equal("Welcome Ace Pilot", mp.txtDesc.text);
+			game.Do("TestFirebaseMP OnClickGenTeam");
+			game.Wait(2);
+			game.Do("TestFirebaseMP OnClickFindGame");
+			game.Wait(2);
+			Assert.Equal("Bob Rival", mp.pf_names[1].text);
+			string me = FirebaseMP.myUser.userId;
+			string points = "arenas/solo/" + FirebaseMP.myArena.arenaId + "/members/" + me + "/ammr";
+			game.Do("TestFirebaseMP OnClickFight 1");
+			game.Wait(2);
+			Assert.Equal(30, Db(points).ToInt());
+			game.Do("TestFirebaseMP OnClickFinishArena");
+			game.Wait(3);
+			Assert.Equal(1, Db("users/" + me + "/solo/rank").ToInt());
+			Assert.True(mp.popUpFinishArena.activeSelf);
+			game.Do("TestFirebaseMP OnClickReset");
+			game.Wait(1);
+			Assert.Equal(0, JsonMapper.ToObject(File.ReadAllText(db)).Count);
 			Assert.Empty(game.Errors);
 		}
 	}
