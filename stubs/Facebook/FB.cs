@@ -1,7 +1,7 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity): no network. Signing in signs in the local user of this data
 // folder, whose profile (an id made on first use, the first name of the machine's user account, the access token and the
 // granted permissions) is kept in facebook-user.json in Application.persistentDataPath, so a later run stays signed in.
-// The Graph API answers "/me" with that profile's fields; app events are written to the log.
+// The Graph API answers "/me" with that profile's fields; app events and app requests (invites) are written to the log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -134,6 +134,13 @@ namespace Facebook.Unity
                 };
                 callback(new Result { RawResult = JsonSerializer.Serialize(answer) });
             }
+        }
+
+        // An invite to the user's friends: there are none here.
+        public static void AppRequest(string message, string title = "")
+        {
+            CheckInitialized();
+            Debug.Log("[Facebook] app request \"" + title + "\": " + message);
         }
 
         // "/me" (or "me") with an optional "?fields=a,b": the signed-in user's stored fields.

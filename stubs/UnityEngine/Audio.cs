@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AudioSource, AudioClip, AudioRolloffMode and UnityEngine.Audio.AudioMixerGroup (Unity engine):
 // sources hold their settings and play nothing. A source plays from Play for its clip's length (audio runs in unscaled
-// time, faster with pitch); placeholder clips hold no sound, so they last 0 s and a source is done the frame after Play.
+// time, faster with pitch), or on while it loops; placeholder clips hold no sound, so they last 0 s and a source that does not
+// loop is done the frame after Play.
 using System;
 
 namespace UnityEngine.Audio
@@ -27,6 +28,7 @@ namespace UnityEngine
         public int priority = 128;
         public bool playOnAwake = true;
         public bool mute;
+        public bool loop;
         public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         float m_Volume = 1f;
@@ -46,7 +48,7 @@ namespace UnityEngine
             get
             {
                 return playing != null && playing == clip && isActiveAndEnabled
-                    && (Time.unscaledTime - playStart) * Math.Abs(pitch) <= playing.length;
+                    && (loop || (Time.unscaledTime - playStart) * Math.Abs(pitch) <= playing.length);
             }
         }
     }

@@ -3,7 +3,8 @@
 // it. Each frame, before the scripts' Update, bodies move by their velocity; then every two enabled colliders on active
 // objects, at least one a trigger and not both on one object or body, are tested for overlap, and OnTriggerEnter2D,
 // OnTriggerStay2D and OnTriggerExit2D(Collider2D other) go to each side's object and its body's object. Casts test the same
-// boxes. There is no gravity, no collision response and no layer collision matrix.
+// boxes. A body of unit mass takes forces and torques into its velocities; it holds its gravityScale, but there is no gravity,
+// no collision response and no layer collision matrix.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +49,21 @@ namespace UnityEngine
 
         public Vector2 velocity;
         public float angularVelocity; // degrees per second
+        public float gravityScale = 1f;
+
+        // A force acts over the frame, an impulse at once.
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            velocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
+        }
+
+        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
+        {
+            angularVelocity += mode == ForceMode2D.Impulse ? torque : torque * Time.deltaTime;
+        }
     }
+
+    public enum ForceMode2D { Force, Impulse }
 
     public struct RaycastHit2D
     {

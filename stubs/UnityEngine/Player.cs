@@ -87,6 +87,8 @@ namespace UnityEngine
         }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
+        // A click presses and releases the button within its frame.
+        public static bool GetMouseButtonDown(int button) { return button == 0 && mouseUp; }
     }
 
     public static class PlayerPrefs
