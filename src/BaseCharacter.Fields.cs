@@ -33,6 +33,12 @@ public partial class BaseCharacter
 	/// How far outside the camera a pet may be before the skills that need it are refused.
 	/// </summary>
 	public static Vector2 petOutsideCamOffset = new Vector2(1f, 1f);
+	/// <summary>
+	/// Counts for the debug FPS display: fighters' updates, their animator changes and their movement steps.
+	/// </summary>
+	public static int totalUpdateInvoke;
+	public static int totalAnimUpdateInvoke;
+	public static int totalMovementUpdated;
 
 	const string heavyAttackId = "Heavy Attack";
 	const string sonicBlastId = "Sonic Blast";
@@ -581,6 +587,7 @@ public partial class BaseCharacter
 
 	protected virtual void Update()
 	{
+		totalUpdateInvoke++;
 		if (!isSpawned)
 			return;
 		var dt = Time.deltaTime;
@@ -761,6 +768,7 @@ public partial class BaseCharacter
 	public void PlayAnimatorState(string name)
 	{
 		lastPlayedState = name;
+		totalAnimUpdateInvoke++;
 		if (animator != null)
 			animator.Play(name);
 		if (myPet != null)
@@ -769,6 +777,7 @@ public partial class BaseCharacter
 
 	public void SetAnimatorTrigger(string name)
 	{
+		totalAnimUpdateInvoke++;
 		if (animator != null)
 			animator.SetTrigger(name);
 		if (myPet != null)
@@ -777,6 +786,7 @@ public partial class BaseCharacter
 
 	public void ResetAnimatorTrigger(string name)
 	{
+		totalAnimUpdateInvoke++;
 		if (animator != null)
 			animator.ResetTrigger(name);
 		if (myPet != null)
@@ -785,6 +795,7 @@ public partial class BaseCharacter
 
 	public void SetAnimatorBool(string name, bool val)
 	{
+		totalAnimUpdateInvoke++;
 		if (animator != null)
 			animator.SetBool(name, val);
 		if (myPet != null)
@@ -793,6 +804,7 @@ public partial class BaseCharacter
 
 	public void SetAnimatorInteger(string name, int val)
 	{
+		totalAnimUpdateInvoke++;
 		if (animator != null)
 			animator.SetInteger(name, val);
 		if (myPet != null)
@@ -1253,6 +1265,7 @@ public partial class BaseCharacter
 	{
 		if (isKnockdown || isCarried || hookedByEnemy)
 			return;
+		totalMovementUpdated++;
 		var pos = transform.position;
 		var speedMult = GetStat(HeroStatId.MoveSpeed, 1f);
 		if (isChangingHeight)

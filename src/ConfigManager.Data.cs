@@ -335,9 +335,14 @@ public partial class ConfigManager
 		return PlayerPrefs.GetString(PrefsKey(key, isOldVersion));
 	}
 
-	public static void SetPlayerPrefsString(string key, string value)
+	// save writes the prefs to disk at once.
+	public static void SetPlayerPrefsString(string key, string value, bool save = false)
 	{
 		PlayerPrefs.SetString(PrefsKey(key, false), value);
+		if (save)
+		{
+			PlayerPrefs.Save();
+		}
 	}
 
 	public static JsonData LoadData(string key, bool isOldVersion = false)

@@ -1,5 +1,12 @@
 // Kinds of events reported to the analytics service.
 public enum EventCategory
 {
-	AchievementUnlocked
+	AchievementUnlocked,
+	DebugSecretUsed,
+	GiftReceived,
+	HeroAwakened,
+	HeroUnlocked,
+	InAppFail,
+	InAppSuccess,
+	NewStory
 }

@@ -144,6 +144,11 @@ public static class ExtensionMethods
 		return c != null ? c : go.AddComponent<T>();
 	}
 
+	public static RectTransform rectTransform(this Component component)
+	{
+		return component.GetComponent<RectTransform>();
+	}
+
 	public static void SetAlpha(this Graphic graphic, float alpha)
 	{
 		Color c = graphic.color;

@@ -70,6 +70,21 @@ public class GameManager : BaseGameObject
 	public static int canUseSkill2 = -1;
 	public static int canUseSkill3 = -1;
 	/// <summary>
+	/// The match as the first UI generation's menus (GUIManager, FormGalaxy) set it: the heroes by id, the story's stage
+	/// level, the galaxy node's system and planet, and the system boss's buff status (1 strengthened, 0 debuffed, -1
+	/// weakened). This version's fight reads the stats and flags above instead.
+	/// </summary>
+	public static string char0Id;
+	public static string char1Id;
+	public static bool isMultiplayer;
+	public static bool forceNoEmblem;
+	public static float stageLevel;
+	public static string tutId;
+	public static string selectedStarSystem;
+	public static int selectedStarSystemIndex;
+	public static string selectedPlanet;
+	public static int systemBossStatus = 1;
+	/// <summary>
 	/// Items (id to amount) given on top of the gold when the player wins.
 	/// </summary>
 	public static JsonData fixedRewards;

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Reads the device's keys and hands each press to the key processors while keys are enabled.
+// Reads the device's keys and hands each press to the key processors while keys are enabled; GetMouseButtonDown reads a press
+// of the pointer.
 public class InputManager : MonoBehaviour
 {
 	public static InputManager instance;
@@ -19,6 +20,11 @@ public class InputManager : MonoBehaviour
 		{
 			ProcessKey(KeyCode.Escape);
 		}
+	}
+
+	public static bool GetMouseButtonDown(int button)
+	{
+		return Input.GetMouseButtonDown(button);
 	}
 
 	public bool ProcessKey(KeyCode key)

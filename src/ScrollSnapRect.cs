@@ -1,15 +1,18 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Pages a horizontal ScrollRect: each active child of its content is a page. SetPage jumps to a page, LerpToPage
 /// glides there at the given speed while _lerp is on; selectedIndex is the page shown or being glided to, and after
-/// a drag by the player the page nearest the scroll position.
+/// a drag by the player the page nearest the scroll position. onSelectionChange is raised when a page is set or glided
+/// to, and when a drag moves the selection to another page.
 /// </summary>
 [RequireComponent(typeof(ScrollRect))]
 public class ScrollSnapRect : MonoBehaviour
 {
 	public bool _lerp;
+	public Action onSelectionChange;
 
 	private int _selectedIndex;
 	public int selectedIndex
@@ -73,13 +76,13 @@ public class ScrollSnapRect : MonoBehaviour
 	public void SetPage(int page)
 	{
 		_lerp = false;
-		_selectedIndex = ClampPage(page);
+		Select(ClampPage(page));
 		MoveTo(GetPagePosition(_selectedIndex));
 	}
 
 	public void LerpToPage(int page, float speed)
 	{
-		_selectedIndex = ClampPage(page);
+		Select(ClampPage(page));
 		_lerpTo = GetPagePosition(_selectedIndex);
 		_lerpSpeed = speed;
 		_lerp = true;
@@ -116,7 +119,20 @@ public class ScrollSnapRect : MonoBehaviour
 		int count = pageCount;
 		if (count > 1)
 		{
-			_selectedIndex = Mathf.RoundToInt(Mathf.Clamp01(position.x) * (count - 1));
+			int page = Mathf.RoundToInt(Mathf.Clamp01(position.x) * (count - 1));
+			if (page != _selectedIndex)
+			{
+				Select(page);
+			}
+		}
+	}
+
+	private void Select(int page)
+	{
+		_selectedIndex = page;
+		if (onSelectionChange != null)
+		{
+			onSelectionChange();
 		}
 	}
 }

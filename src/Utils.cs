@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LitJson;
 using UnityEngine;
@@ -7,7 +8,7 @@ using UnityEngine.EventSystems;
 
 namespace EvneLin
 {
-	// The game's utility functions: scene look-ups, random rolls, tweens, geometry and stats.
+	// The game's utility functions: scene look-ups, random rolls, tweens, geometry, stats, numbers and colors.
 	public static class Utils
 	{
 		// Every object of type T in the scene, inactive ones included.
@@ -50,7 +51,7 @@ namespace EvneLin
 		}
 
 		// Plays the tweens forward or back, from their start when fromStart, waking their objects when activate.
-		public static void PlayTweens(UITweener[] tweens, bool forward, bool fromStart, bool activate)
+		public static void PlayTweens(UITweener[] tweens, bool forward, bool fromStart = true, bool activate = false)
 		{
 			foreach(UITweener tween in tweens)
 			{
@@ -107,11 +108,42 @@ namespace EvneLin
 		// Adds an EventTrigger entry on go that calls action with param.
 		public static void AddTriggerListener(GameObject go, EventTriggerType type, UnityAction<string> action, string param)
 		{
+			AddTriggerListener(go, type, () => action(param));
+		}
+
+		public static void AddTriggerListener(GameObject go, EventTriggerType type, UnityAction action)
+		{
 			EventTrigger trigger = go.GetOrAddComponent<EventTrigger>();
 			EventTrigger.Entry entry = new EventTrigger.Entry();
 			entry.eventID = type;
-			entry.callback.AddListener(data => action(param));
+			entry.callback.AddListener(data => action());
 			trigger.triggers.Add(entry);
+		}
+
+		// A number in a few characters: 950, 1.2K, 34.5M, 6B.
+		public static string GetCompactNumber(float value)
+		{
+			string[] suffixes = { "", "K", "M", "B" };
+			int i = 0;
+			while(Mathf.Abs(value) >= 1000f && i < suffixes.Length - 1)
+			{
+				value /= 1000f;
+				i++;
+			}
+			return (i == 0 ? Mathf.FloorToInt(value).ToString() : value.ToString("0.#", CultureInfo.InvariantCulture)) + suffixes[i];
+		}
+
+		// An opaque color from its hex code, "RRGGBB" or "#RRGGBB".
+		public static Color HexToRGB(string hex)
+		{
+			int rgb = System.Convert.ToInt32(hex.TrimStart('#'), 16);
+			return new Color((rgb >> 16 & 255) / 255f, (rgb >> 8 & 255) / 255f, (rgb & 255) / 255f);
+		}
+
+		// The tint's hue with the color's alpha.
+		public static Color TintColor(Color color, Color tint)
+		{
+			return new Color(tint.r, tint.g, tint.b, color.a);
 		}
 	}
 }

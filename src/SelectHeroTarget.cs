@@ -1,0 +1,6 @@
+// What the hero chosen on FormSelectHeroLite is for: the story or a versus fight.
+public enum SelectHeroTarget
+{
+	Story,
+	Versus
+}
