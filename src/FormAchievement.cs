@@ -35,7 +35,7 @@ public class FormAchievement : FormBase
         cg_scrView.alpha = 0f;
         cg_scrView.interactable = false;
 
-        ConfigManager.instance.BuildAchievements(OnAchievementSyncFinish);
+        GPSManager.Instance.SyncAchievements(OnAchievementSyncFinish);
     }
 
     public void OnAchievementSyncFinish(bool success)

@@ -4,11 +4,11 @@ using LitJson;
 
 public class FormDebugLogin : PopUpBase
 {
-    public UnityEngine.UI.Image imgMolang;
+    public UnityEngine.UI.Image imgCyribex;
 
     public ParticleSystem psMolangWelcome;
 
-    public AudioClip acMolangBGM;
+    public AudioClip acCyribexBGM;
     public AudioClip acMolangWelcome;
 
     public InputField inputId;

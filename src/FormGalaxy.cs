@@ -4,7 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using SimpleJSON;
+using EvneLin;
 using LitJson;
 using TMPro;
 
@@ -163,7 +163,7 @@ public class FormGalaxy : FormBase {
 
                 string id = ConfigManager.DATA_GAMESAVE["teamHeroes"][_selectedHeroSlot].ToString();
                 if (id != "Empty") {
-                    ssrChars.LerpToPage(ConfigManager.baseHeroIdsList.IndexOf(id), 10);
+                    ssrChars.LerpToPage(System.Array.IndexOf(ConfigManager.baseHeroIds, id), 10);
                     if (!popUpTeam.teamSwapAvailable) {
                         twnAlpha_BGDisabled.PlayForward();
                         txtSelectLock.text = "LANDED";
@@ -532,7 +532,7 @@ public class FormGalaxy : FormBase {
                 planetData["enemies"][i]["enemyId"] = string.Empty;
             }
             ConfigManager.ResetPlanetData(planetData);
-            ConfigManager.ResetPlanetCurrentProg();
+            ConfigManager.LeaveCurrentPlanet();
             ConfigManager.SaveGame();
             currentPlanetMark.gameObject.SetActive(false);
             selectedTabIndex = 1;
@@ -569,7 +569,7 @@ public class FormGalaxy : FormBase {
                     enemies[pastIndex].nextNodes[i].imgCore.sprite = spriteEnemyNode;
                 }
                 RefreshNodeColor();
-                if (enemies[index].itemId != ItemId.NoItem) {
+                if (enemies[index].itemId != NodeItem.NONE) {
                     RewardItem(enemies[index].itemId.ToString(), enemies[index].itemQuantity);
                     enemies[index].PlayAnimRewardItem();
                 }
@@ -580,9 +580,9 @@ public class FormGalaxy : FormBase {
     }
     public void RewardItem(string itemId, int quantity) {
         if (itemId == "gold")
-            ConfigManager.AddGold(quantity, false);
+            ConfigManager.AddCurrency(CurrencyType.gold, quantity, false);
         else if (itemId == "rp")
-            ConfigManager.AddRep(quantity, false);
+            ConfigManager.AddCurrency(CurrencyType.rep, quantity, false);
         else if (itemId.Contains("energy"))
             ConfigManager.AddEnergy(ExtensionMethods.ToFloat(ConfigManager.CONFIG_Equips["consumable"][itemId]["energy"]));
         else {
@@ -608,7 +608,7 @@ public class FormGalaxy : FormBase {
             } else {
                 GUIManager.instance.imgBtnStartText.sprite = GUIManager.instance.spriteBtnMove;
             }
-            if (!ExtensionMethods.ToBool(ConfigManager.DATA_GAMESAVE["currentNodeDefeated"]) && enemies[playerLocationIndex].itemId == ItemId.NoItem)
+            if (!ExtensionMethods.ToBool(ConfigManager.DATA_GAMESAVE["currentNodeDefeated"]) && enemies[playerLocationIndex].itemId == NodeItem.NONE)
                 GUIManager.instance.EnableStartButton();
             else
                 GUIManager.instance.DisableStartButton();
@@ -676,7 +676,7 @@ public class FormGalaxy : FormBase {
                 + "\nPower: " + Mathf.RoundToInt(enemies[index].powerRating * finalDoppelRate)
                 + "\nHighscore: " + Mathf.CeilToInt(ExtensionMethods.ToFloat(planetData["enemies"][enemies[index].name]["highscore"]))
                 , attachObject: enemies[index].transform);
-        } else if (enemies[index].itemId != ItemId.NoItem) {
+        } else if (enemies[index].itemId != NodeItem.NONE) {
             string itemId = enemies[index].itemId.ToString();
             if (ExtensionMethods.In(itemId, "gold", "rp"))
                 GUIManager.instance.ShowSimpleTooltip("<color=#00ffff>" + (enemies[index].itemQuantity > 1 ? "<color=yellow>" + enemies[index].itemQuantity + "</color> " : string.Empty) + itemId.ToUpper() + "</color>", attachObject: enemies[index].transform);
@@ -780,7 +780,7 @@ public class FormGalaxy : FormBase {
                 pData["enemies"][j]["enemyId"] = string.Empty;
             }
             ConfigManager.ResetPlanetData(pData);
-            ConfigManager.ResetPlanetCurrentProg();
+            ConfigManager.LeaveCurrentPlanet();
             ConfigManager.SaveGame();
             currentPlanetMark.gameObject.SetActive(false);
             OnClickPlanet(selectedPlanetIndex);
@@ -1111,7 +1111,7 @@ public class FormGalaxy : FormBase {
                 planetData["enemies"][enemies[i].name]["enemyId"] = string.Empty;
             }
             string enemyHeroId = planetData["enemies"][enemies[i].name]["enemyId"].ToString();
-            if (enemies[i].itemId == ItemId.NoItem) {
+            if (enemies[i].itemId == NodeItem.NONE) {
                 if (!string.IsNullOrEmpty(enemyHeroId)) {
                     enemies[i].heroId = enemyHeroId;
                 } else {
@@ -1189,7 +1189,7 @@ public class FormGalaxy : FormBase {
             });
             if (i != 0) {
                 enemies[i].imgAvatarBorder.gameObject.SetActive(true);
-                if (enemies[i].itemId != ItemId.NoItem) {
+                if (enemies[i].itemId != NodeItem.NONE) {
                     enemies[i].imgAvatar.sprite = Resources.Load<Sprite>("Prefabs/GUI/Equip/Consumable/" + enemies[i].itemId.ToString());
                     enemies[i].imgAvatarBorder.color = Color.white;
                     enemies[i].imgAvatarBorder.SetAlpha(0);
@@ -1350,7 +1350,7 @@ public class FormGalaxy : FormBase {
         if (!ExtensionMethods.ToBool(ConfigManager.DATA_GAMESAVE["bosses"][heroId]["unlocked"])) {
             return;
         }
-        int index = ConfigManager.baseHeroIdsList.IndexOf(heroId);
+        int index = System.Array.IndexOf(ConfigManager.baseHeroIds, heroId);
         imgEquippedEmblems[index].gameObject.SetActive(true);
         imgEquippedEmblems[index].sprite = Resources.Load<Sprite>("Prefabs/GUI/Equip/Emblem/" + emblemId);
         for (int i = 0; i < ConfigManager.DATA_GAMESAVE["teamHeroes"].Count; i++) {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 using GoogleMobileAds.Api;
+using EvneLin;
 
 public class FormLottery : FormBase
 {
@@ -172,7 +173,7 @@ public class FormLottery : FormBase
 	public void OnFinishVideoReward(AdsCallback ac)
 	{
 		// Give the reward to the player.
-		if (ac != null && ac.result == ShowResult.Finished)
+		if (ac != null && ac.result == AdsResult.Finished)
 		{
 			if (ConfigManager.ClaimVideoReward(VideoReward.Cube))
 			{
@@ -319,15 +320,15 @@ public class FormLottery : FormBase
 		{
 		case "rp":
 			rewardLabel = "50 RP";
-			ConfigManager.AddRep(50, true);
+			ConfigManager.AddCurrency(CurrencyType.rep, 50, true);
 			break;
 		case "gold500":
 			rewardLabel = "500 GOLD";
-			ConfigManager.AddGold(500, true);
+			ConfigManager.AddCurrency(CurrencyType.gold, 500, true);
 			break;
 		case "gold1500":
 			rewardLabel = "1500 GOLD";
-			ConfigManager.AddGold(1500, true);
+			ConfigManager.AddCurrency(CurrencyType.gold, 1500, true);
 			break;
 		default:
 			if (ConfigManager.CONFIG_Equips["consumable"].ContainsKey(items[snapIndex].itemId))
@@ -479,7 +480,7 @@ public class FormLottery : FormBase
 		leveledUp = -1;
 
 		float exp = ConfigManager.DATA_GAMESAVE["accountExp"].ToFloat();
-		highestHeroLevel = (int)ConfigManager.GetLevelByExp(exp);
+		highestHeroLevel = (int)ConfigManager.GetHeroLevelByExp(exp);
 
 		for (int i = 0; i < cubeTypeButtons.Length; i++) {
 			cubeTypeButtons[i].Show(false, i != currentCubeType);

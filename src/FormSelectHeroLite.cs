@@ -1,6 +1,7 @@
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
+using EvneLin;
 
 public class FormSelectHeroLite : FormBase
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using EvneLin;
 
 public class FormStats : FormBase {
 
@@ -49,7 +50,7 @@ public class FormStats : FormBase {
 		if(level < ConfigManager.CONFIG_Upgrades[i]["incr"].Count * 5){
 			d["desc"] = "Upgrade: " + ConfigManager.CONFIG_Upgrades[i]["desc"].ToString() + "?";
 			d["incr"] = "+" + (currentAmt + ((ConfigManager.CONFIG_Upgrades[i]["incr"][level%10]).ToFloat()) / 5f) + "%";
-			d["gold"] = Utils.Calc_geo_an(level + 1, ConfigManager.baseUpgradePrice, ConfigManager.upgradePriceRate);
+			d["gold"] = Utils.GetUpgradeGold(level + 1, ConfigManager.upgradePriceBase, ConfigManager.upgradePriceRate);
 			d["chance"] = ConfigManager.upgradeSuccessChance[level/10];
 		}else{
 				d["desc"] = ConfigManager.CONFIG_Upgrades[i]["desc"].ToString() + ".";

@@ -3,11 +3,10 @@ using System.Collections;
 using UnityEngine.UI;
 using System;
 using Facebook.Unity;
-using mov.cili;
+using EvneLin;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using LitJson;
-using RenbeDor;
 using System.Collections.Generic;
 using TMPro;
 using GooglePlayGames;
@@ -1120,9 +1119,9 @@ public class GUIManager : BaseGameObject {
         popUpHelp.Open();
     }
 
-    public void ShowSimpleTooltip(string str, Vector3 pos, Transform attachObj = null, bool isAutoHide = false, 
+    public void ShowSimpleTooltip(string str, Vector3 pos = default(Vector3), Transform attachObject = null, bool isAutoHide = false, 
 		float lifeTime = -1, int alignType = 0, System.Action onHide = null, Vector3 posOffset = default(Vector3)) {
-        sTooltip.Show(str, pos, attachObj, isAutoHide, lifeTime, alignType, onHide, posOffset);
+        sTooltip.Show(str, pos, attachObject, isAutoHide, lifeTime, alignType, onHide, posOffset);
     }
 
 

@@ -38,7 +38,7 @@ public class PopUpDiamond : PopUpBase {
 
 	public void OnIapDone()
 	{
-		ConfigManager.AddDiamond (item.itemData["gold"].ToFloat (), true);
+		ConfigManager.AddCurrency (CurrencyType.diamond, item.itemData["gold"].ToInt (), true);
 		AudioManager.instance.OnGoldBought ();
 		ConfigManager.isAdsEnabled = false;
 		SingletonGame<GPSManager>.Instance.UnLockAchievement (Achievement.achievementNobodyLikesAds);

@@ -125,7 +125,7 @@ public class PopUpEnergy : PopUpBase {
 		{
 			int _actualCost = cost > diamond ? diamond : cost;
 			float _diamondCount = (float)_actualCost * ConfigManager.energyPerDiamond;
-			ConfigManager.AddDiamond (- _actualCost, false);
+			ConfigManager.AddCurrency (CurrencyType.diamond, - _actualCost, false);
 			ConfigManager.AddEnergy (_diamondCount);
 			ConfigManager.SaveGame ();
 			ConfigManager.SaveEnergy ();

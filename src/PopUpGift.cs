@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using EvneLin;
 
 public class PopUpGift : PopUpBase {
 
@@ -26,22 +27,22 @@ public class PopUpGift : PopUpBase {
 		case 0:
 			imgGold.gameObject.SetActive (true);
 			txtDesc.text += "yellow>500 GOLD";
-			ConfigManager.AddGold (500, true);
+			ConfigManager.AddCurrency (CurrencyType.gold, 500, true);
 			break;
 		case 1:
 			imgRep.gameObject.SetActive (true);
 			txtDesc.text += "#00ccff>50 RP";
-			ConfigManager.AddRep (50, true);
+			ConfigManager.AddCurrency (CurrencyType.rep, 50, true);
 			break;
 		case 2:
 			imgGold.gameObject.SetActive (true);
 			txtDesc.text += "yellow>1000 GOLD";
-			ConfigManager.AddGold (1000, true);
+			ConfigManager.AddCurrency (CurrencyType.gold, 1000, true);
 			break;
 		case 3:
 			imgGold.gameObject.SetActive (true);
 			txtDesc.text += "yellow>2500 GOLD";
-			ConfigManager.AddGold (2500, true);
+			ConfigManager.AddCurrency (CurrencyType.gold, 2500, true);
 			break;
 		case 4:
 			imgEmblem.gameObject.SetActive (true);

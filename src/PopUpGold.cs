@@ -40,7 +40,7 @@ public class PopUpGold : PopUpBase {
 
 	public void OnIapDone()
 	{
-		ConfigManager.AddGold (item.itemData["gold"].ToFloat (), true);
+		ConfigManager.AddCurrency (CurrencyType.gold, item.itemData["gold"].ToInt (), true);
 		AudioManager.instance.OnGoldBought ();
 		ConfigManager.isAdsEnabled = false;
 		SingletonGame<GPSManager>.Instance.UnLockAchievement (Achievement.achievementNobodyLikesAds);

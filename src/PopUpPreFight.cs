@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
+using EvneLin;
 
 public class PopUpPreFight : PopUpBase
 {
@@ -35,7 +36,7 @@ public class PopUpPreFight : PopUpBase
 	
 	public void OnFinishVideoRewardRevive(AdsCallback ac)
 	{
-		if(ac==null || ac.result!=AdsCallbackResult.Finished)
+		if(ac==null || ac.result!=AdsResult.Finished)
 			return;
 
 		if(ConfigManager.ClaimVideoReward(videoRewardType))
@@ -171,7 +172,7 @@ public class PopUpPreFight : PopUpBase
 		
 		
 		float effect = 0.1f;
-		effect*=-ConfigManager.compareClasses(heroButtons[index].heroType,enemyType);
+		effect*=-ConfigManager.compareClasses((HeroClass)(1 << heroButtons[index].heroType),(HeroClass)(1 << enemyType));
 		if(effect !=0)
 		{
 			txtBonus1.gameObject.SetActive(true);
@@ -360,7 +361,7 @@ public class PopUpPreFight : PopUpBase
 				heroButtons[i].heroType = ConfigManager.CONFIG_CHARACTERS[heroButtons[i].heroId]["type"].ToInt();
 				heroButtons[i].powerRating = ConfigManager.GetPowerRating(heroButtons[i].heroId);
 				
-				int mult = ConfigManager.compareClasses(heroButtons[i].heroType,enemyType);
+				int mult = ConfigManager.compareClasses((HeroClass)(1 << heroButtons[i].heroType),(HeroClass)(1 << enemyType));
 				switch(mult)
 				{
 					case -1: //weak against

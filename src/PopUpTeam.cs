@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using LitJson;
+using EvneLin;
 
 public class PopUpTeam : PopUpBase {
 	public Image imgPlanetShadow;
@@ -501,8 +502,8 @@ public class PopUpTeam : PopUpBase {
 				data["value"] = Mathf.RoundToInt (ConfigManager.GetTotalUpgradeAmount (heroId, key, level)).ToString();
 			}
 
-			data["gold"] = (float)Utils.GetUpgradeGold (level + 1, ConfigManager.baseUpgradePrice, ConfigManager.upgradePriceRate);
-			data["rep"] = Mathf.RoundToInt(data["gold"].ToFloat() * ConfigManager.repPerGoldUpgrade);
+			data["gold"] = (float)Utils.GetUpgradeGold (level + 1, ConfigManager.upgradePriceBase, ConfigManager.upgradePriceRate);
+			data["rep"] = Mathf.RoundToInt(data["gold"].ToFloat() * ConfigManager.upgradeRepPerGold);
 
 			data["chance"] = (float)ConfigManager.upgradeSuccessChance[level/10];
 		} else {
@@ -558,7 +559,7 @@ public class PopUpTeam : PopUpBase {
 		if (obj) {
 			int totalCost = 2;
 			if (ConfigManager.DATA_GAMESAVE ["diamond"].ToInt () >= totalCost) {
-				ConfigManager.AddDiamond (-totalCost, false);
+				ConfigManager.AddCurrency (CurrencyType.diamond, -totalCost, false);
 				btnUnlockTrueForm.SetActive (false);
 				string charId = ConfigManager.baseHeroIds [GUIManager.instance.formGalaxy.selectedHeroIndex];
 				ConfigManager.DATA_GAMESAVE ["bosses"] [charId] ["isTransUnlocked"] = true;

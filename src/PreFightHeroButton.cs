@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using EvneLin;
 
 public class PreFightHeroButton : MonoBehaviour {
 	public ProgressBar progSta;
