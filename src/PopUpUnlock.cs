@@ -2,18 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-public class PopUpUnlock : PopUpBase 
+public class PopUpUnlock : PopUpMisc 
 {
 	public Image[] imgStars;
 	public string heroId;
 	public GameObject heroUnlockContainer;
 	public ParticleSystem effectShiny;
 	public GameObject[] heroContainers;
-	public Transform container;
-	public Action<bool> Answer;
-	public Text txtTitle;
-	public Text txtDesc;
-	public GameObject singleButtonObj;
 
 	private float descMaxY = 205;
 	private float descMinY = 95;
@@ -33,11 +28,6 @@ public class PopUpUnlock : PopUpBase
 	{
 		base.Close();
 
-		if(Answer != null && singleButtonObj.activeSelf)
-		{
-			Answer(false);
-		}
-		
 		effectShiny.Stop(true);
 		
 		if(txtDesc.text.Contains("AWAKEN"))
@@ -53,58 +43,6 @@ public class PopUpUnlock : PopUpBase
 		base.Open();
 		
 		effectShiny.Play(true);
-	}
-
-	void OnDisable()
-	{
-		Answer = null;
-	}
-	
-	public void ShowPopUp(string title, string desc, Action<bool> callback, bool centerized = false, float zoom = 1, Vector2 pos = default(Vector2), bool forceOneButton = false)
-	{
-		if(!string.IsNullOrEmpty(title))
-		{
-			txtTitle.text = title;
-		}
-		else
-		{
-			txtTitle.text = string.Empty;
-		}
-
-		txtDesc.text = desc;
-
-		Answer = callback;
-
-		if(callback == null || forceOneButton)
-		{
-			singleButtonObj.SetActive(true);
-		}
-		else
-		{
-			singleButtonObj.SetActive(false);
-		}
-
-		if(centerized)
-		{
-			txtDesc.alignment = TextAnchor.UpperCenter;
-		}
-		else
-		{
-			txtDesc.alignment = TextAnchor.UpperLeft;
-		}
-
-		transform.localScale = Vector3.one * zoom;
-		
-		if(pos != default(Vector2))
-		{
-			container.position = new Vector3(pos.x, pos.y, transform.position.z);
-		}
-		else
-		{
-			container.localPosition = Vector3.zero;
-		}
-
-		Open();
 	}
 
 	public override void OnFinishClose ()
