@@ -115,7 +115,7 @@ public class ConsumableStats
 
     public float GetAddedValue(HeroStatId statId, float oriValue)
     {
-        return _rates[statId] * oriValue;
+        return _rates[statId] + oriValue;
     }
 
     public static ConsumableStats GetPlayerStats()

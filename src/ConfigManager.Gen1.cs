@@ -115,10 +115,11 @@ public partial class ConfigManager
 		isLoggedInDebug = debugLoginId >= 0;
 	}
 
-	// Deletes the save and plays the loading scene again, which starts a new game from the GameSave config.
+	// Deletes the save, starts a new game from the GameSave config and plays the loading scene again.
 	public static void ResetAll()
 	{
 		PlayerPrefs.DeleteKey(PrefsKey(SAVE_KEY, false));
+		LoadGame();
 		SceneManager.LoadScene(0);
 	}
 

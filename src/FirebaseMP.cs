@@ -53,6 +53,7 @@ public class FirebaseMP : MonoBehaviour
     static string mySession;
     static User opponent;
     static bool finishing;
+    static bool arenaOpened; // an arena kind was opened (RefreshRank gave false) and not left
     static bool clockStarted;
     static DateTime clockStart;
     static float clockStartRealtime;
@@ -388,6 +389,7 @@ public class FirebaseMP : MonoBehaviour
     {
         selectedRankType = rankType;
         myArena = null;
+        arenaOpened = false;
         if (myUser == null)
             return false;
 
@@ -408,6 +410,7 @@ public class FirebaseMP : MonoBehaviour
                 await FinishArena(stats.arenaId, rankType, stats.rank);
                 return true;
             }
+            arenaOpened = true;
             return false;
         }
 
@@ -429,12 +432,14 @@ public class FirebaseMP : MonoBehaviour
                 return true;
             }
         }
+        arenaOpened = true;
         return false;
     }
 
     public static void ClearRankType()
     {
         myArena = null;
+        arenaOpened = false;
         selectedRankType = default(ArenaRankType);
     }
 
@@ -833,8 +838,8 @@ public class FirebaseMP : MonoBehaviour
                 return;
             if (myArena == null)
             {
-                // No arena loaded yet: the open arena screen loads (or joins) one.
-                if (OnUpdate != null)
+                // No arena loaded yet: the open arena screen loads (or joins) one, once the player opened it.
+                if (OnUpdate != null && arenaOpened)
                     OnUpdate();
                 return;
             }

@@ -66,7 +66,8 @@ namespace UnityEngine
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
             GameObject given = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) ? FromSceneData(name, owner, todo) : null;
-            if (given != null) return type == typeof(GameObject) ? (object)given : given.GetComponent(type);
+            // The data may be a container that holds the field's component in a child (a text on its badge).
+            if (given != null) return type == typeof(GameObject) ? (object)given : given.GetComponentsInChildren<Component>(true).First(type.IsInstanceOfType);
             if (type == typeof(GameObject)) return Child(name, owner, todo);
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -108,8 +109,10 @@ namespace UnityEngine
 
         static bool IsReference(FieldInfo f, GameObject owner)
         {
-            if (f.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.FieldType)) return false;
-            string file = SceneDataFile(f.Name, owner);
+            // An array is given by its elements' data (typeSummaryOpenAll0, ...).
+            Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return false;
+            string file = SceneDataFile(f.FieldType.IsArray ? f.Name + "0" : f.Name, owner);
             return file != null && System.IO.File.Exists(file) && System.IO.File.ReadAllText(file).TrimStart().StartsWith("\"");
         }
 

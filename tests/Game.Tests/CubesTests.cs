@@ -71,10 +71,11 @@ public class CubesTests
 			game.Wait(1);
 			Select(game, "gacha_bronze");
 			game.Do("FormCube OpenPopUpBuy");
+			PopUpBuy buy = game.Find<PopUpBuy>();
+			Assert.True(buy.gameObject.activeSelf);
 			game.Do("PopUpBuy OnClickPlus");
 			game.Do("PopUpBuy OnClickPlus");
 			game.Do("PopUpBuy OnClickMinus");
-			PopUpBuy buy = game.Find<PopUpBuy>();
 			Assert.Equal("2", buy.ifQuantity.text);
 			Assert.Equal("1000", buy.txtPrice.text);
 			game.Do("PopUpBuy OnClickBuy");
@@ -178,6 +179,7 @@ public class CubesTests
 			Assert.Equal(gold + goldWon, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
 			game.Do("FormCube ClosePopupSummaryOpenAll");
 			Assert.False(form.popupSummaryOpenAll.activeSelf);
+			Assert.DoesNotContain(summary, s => s.gameObject.activeInHierarchy);
 			Assert.Empty(game.Errors);
 		}
 	}

@@ -17,7 +17,7 @@ public class OnlineTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", db);
 		FirebaseMP.myUser = null;
-		FirebaseMP.myArena = null;
+		FirebaseMP.ClearRankType();
 		TestGame game = new TestGame(scene, dataDir);
 		game.Wait(2);
 		return game;
@@ -28,7 +28,7 @@ public class OnlineTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", null);
 		FirebaseMP.myUser = null;
-		FirebaseMP.myArena = null;
+		FirebaseMP.ClearRankType();
 		FirebaseMP.testEnabled = false;
 	}
 
@@ -380,7 +380,7 @@ public class OnlineTests : IDisposable
 		Assert.DoesNotContain("Error:", output);
 	}
 
-	// The online harness's buttons: sign-in and name, the arena (joined in Bob's), a generated team, find game, a won
+	// The online harness's buttons: sign-in and name, the arena (joined in Bob's once opened), a generated team, find game, a won
 	// fight, the arena's finish and the database's reset.
 	[Fact]
 	public void TestFirebaseMPSignsInFindsAFightsAndFinishesTheArena()
@@ -395,12 +395,15 @@ public class OnlineTests : IDisposable
 		{
 			TestFirebaseMP mp = game.Find<TestFirebaseMP>();
 			game.Do("TestFirebaseMP OnClickLogin");
-			game.Wait(2);
+			game.Wait(1);
 			game.Do("inputName set_text \"Ace Pilot\"");
 			game.Do("TestFirebaseMP OnClickChangeName");
 			game.Wait(2);
+			Assert.Null(FirebaseMP.myArena); // nothing joins before the player opens the arena
 			game.Do("TestFirebaseMP OpenFormArena 0");
-			game.Wait(65);
+			game.Wait(3);
+			Assert.Empty(game.Errors);
+			game.Wait(62);
 			Assert.Equal("Welcome Ace Pilot", mp.txtDesc.text);
 			game.Do("TestFirebaseMP OnClickGenTeam");
 			game.Wait(2);
