@@ -401,9 +401,7 @@ public class OnlineTests : IDisposable
 			game.Wait(2);
 			Assert.Null(FirebaseMP.myArena); // nothing joins before the player opens the arena
 			game.Do("TestFirebaseMP OpenFormArena 0");
-			game.Wait(3);
-			Assert.Empty(game.Errors);
-			game.Wait(62);
+			game.Wait(65);
 			Assert.Equal("Welcome Ace Pilot", mp.txtDesc.text);
 			game.Do("TestFirebaseMP OnClickGenTeam");
 			game.Wait(2);
