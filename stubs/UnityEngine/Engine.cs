@@ -143,7 +143,10 @@ namespace UnityEngine
         {
             Task task = new Task(body);
             MainThreadScheduler.Instance.mainThread = System.Threading.Thread.CurrentThread;
-            task.RunSynchronously(MainThreadScheduler.Instance);
+            System.Threading.SynchronizationContext old = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(UnitySynchronizationContext.Instance);
+            try { task.RunSynchronously(MainThreadScheduler.Instance); }
+            finally { System.Threading.SynchronizationContext.SetSynchronizationContext(old); }
             if (task.IsFaulted) ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
         }
 
@@ -326,6 +329,18 @@ namespace UnityEngine
                 }
                 TryExecuteTask(task);
             }
+        }
+    }
+
+    // Unity's main-thread synchronization context: what is posted to it (TaskScheduler.FromCurrentSynchronizationContext,
+    // awaits) runs on the main thread at the next frame.
+    internal sealed class UnitySynchronizationContext : System.Threading.SynchronizationContext
+    {
+        internal static readonly UnitySynchronizationContext Instance = new UnitySynchronizationContext();
+
+        public override void Post(System.Threading.SendOrPostCallback d, object state)
+        {
+            Task.Factory.StartNew(() => d(state), System.Threading.CancellationToken.None, TaskCreationOptions.None, MainThreadScheduler.Instance);
         }
     }
 }
