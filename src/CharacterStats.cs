@@ -115,7 +115,12 @@ public class ConsumableStats
 
     public float GetAddedValue(HeroStatId statId, float oriValue)
     {
-        return _rates[statId] + oriValue;
+        if (_rates.ContainsKey(statId))
+        {
+            return _rates[statId] + oriValue;
+        }
+
+        return 0;
     }
 
     public static ConsumableStats GetPlayerStats()

@@ -270,7 +270,7 @@ public class FormHero : FormBase2 {
             textAmountFragAwake.text = amountHas + "/" + amountAwake;
             textUnlockAwake.text = "AWAKE";
             imgFragAwake.sprite = Resources.Load<Sprite>("Prefabs/GUI2/ItemIcons/heroFrag_GokuMaster");
-            btnAwake.interactable = true;
+            btnAwake.interactable = !ConfigManager.DATA_GAMESAVE["bosses"][idHero]["unlocked"].ToBool();
             nameHero.text = ConfigManager.CONFIG_CHARACTERS[idHero]["name"].ToString();
             introduceHero.text = ConfigManager.CONFIG_CHARACTERS[idHero]["introDesc"].ToString();
             pointInfoCore[0].rectTransform.sizeDelta = new Vector2(ConfigManager.CONFIG_CHARACTERS[idHero]["Attack"].ToFloat() * 45f, pointInfoCore[0].rectTransform.sizeDelta.y);

@@ -291,7 +291,7 @@ public class FormUpdate : FormBase2
 		{
 			emblemUsingObj.SetActive(value: true);
 			factoryEmblem.transform.localScale = Vector3.one;
-			factoryEmblem.transform.localPosition = new Vector3(370f, factoryEmblem.transform.position.y, factoryEmblem.transform.position.z);
+			factoryEmblem.transform.localPosition = new Vector3(370f, factoryEmblem.transform.localPosition.y, factoryEmblem.transform.localPosition.z);
 			for (int k = 0; k < skillList.Length; k++)
 			{
 				skillList[k].transform.localPosition = new Vector3(skillList[k].transform.localPosition.x, 450 - 164 * k, 0f);
@@ -300,7 +300,7 @@ public class FormUpdate : FormBase2
 		else
 		{
 			emblemUsingObj.SetActive(value: false);
-			factoryEmblem.transform.localPosition = new Vector3(300f, factoryEmblem.transform.position.y, factoryEmblem.transform.position.z);
+			factoryEmblem.transform.localPosition = new Vector3(300f, factoryEmblem.transform.localPosition.y, factoryEmblem.transform.localPosition.z);
 			for (int l = 0; l < skillList.Length; l++)
 			{
 				skillList[l].transform.localPosition = new Vector3(skillList[l].transform.localPosition.x, 450 - 145 * l, 0f);
@@ -617,14 +617,17 @@ public class FormUpdate : FormBase2
 				emblemList[i].valueBuff[j] = jsonData[j].ToFloat();
 			}
 			EmblemBase emblemZZ = emblemList[i];
+			emblemList[i].buttonEquipItem.GetComponent<Button>().onClick.RemoveAllListeners();
 			emblemList[i].buttonEquipItem.GetComponent<Button>().onClick.AddListener(delegate
 			{
 				UsingEmblem(emblemZZ);
 			});
+			emblemList[i].buttonEquipItem2.GetComponent<Button>().onClick.RemoveAllListeners();
 			emblemList[i].buttonEquipItem2.GetComponent<Button>().onClick.AddListener(delegate
 			{
 				UsingEmblem(emblemZZ);
 			});
+			emblemList[i].buttonEquipItem3.GetComponent<Button>().onClick.RemoveAllListeners();
 			emblemList[i].buttonEquipItem3.GetComponent<Button>().onClick.AddListener(delegate
 			{
 				UsingEmblem(emblemZZ);
@@ -1104,7 +1107,7 @@ public class FormUpdate : FormBase2
 	{
 		float num = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
 		float num2 = ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
-		maxAmountItem = Mathf.CeilToInt((num2 - num) / (float)ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt());
+		maxAmountItem = Mathf.CeilToInt((num2 - num) / ((ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem].ContainsKey("class") && ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["class"].ToString().ToUpper() == textHeroClass.text) ? ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat() : (float)ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt()));
 		if (maxAmountItem < 1)
 		{
 			maxAmountItem = 1;

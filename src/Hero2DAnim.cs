@@ -37,7 +37,7 @@ public class Hero2DAnim : MonoBehaviour
             if (classIntroPool == null) {
                 classIntroPool = new SimplePool();
             }
-            EvneLin.Utils.ReplaceTransformRef(ref classIntroT, heroPool.GetObject(CLASS_INTRO_PATH + ConfigManager.GetHeroClassName(heroId)).transform);
+            EvneLin.Utils.ReplaceTransformRef(ref classIntroT, classIntroPool.GetObject(CLASS_INTRO_PATH + ConfigManager.GetHeroClassName(heroId)).transform);
         }
 
 

@@ -289,7 +289,7 @@ public class HeroStats
 		}
 		else if (this.upgradeStats == null)
 		{
-			if (!string.IsNullOrEmpty(enemyHeroId))
+			if (!this.isPlayer && !string.IsNullOrEmpty(enemyHeroId))
 			{
 				this.upgradeStats = HeroStatUpgrades.GetAIStats(HeroStatUpgrades.GetPlayerStats(this.enemyHeroId).GetHighestLevel());
 			}else
@@ -581,9 +581,9 @@ public class HeroStats
 				emblemLevel = Mathf.RoundToInt((float)this.heroLevel / 5 * ConfigManager.maxEmblemLevel);
 			}
 
-			if (emblemLevel > 1)
+			if (emblemLevel > ConfigManager.maxEmblemLevel)
 			{
-				emblemLevel = 1;
+				emblemLevel = ConfigManager.maxEmblemLevel;
 			}
 
 			emblemStats = new EmblemStats(emblemType, emblemLevel);

@@ -551,7 +551,7 @@ public class PopUpPreFight : PopUpBase
 	
 	public bool RestoreStamina(float percent)
 	{
-		ConfigManager.DATA_GAMESAVE["teamStamina"][selectedHeroIndex] = Mathf.Clamp(ConfigManager.DATA_GAMESAVE["teamStamina"][selectedHeroIndex].ToFloat()+percent,0,1)*ConfigManager.teamStaminaMax;
+		ConfigManager.DATA_GAMESAVE["teamStamina"][selectedHeroIndex] = Mathf.Clamp(ConfigManager.DATA_GAMESAVE["teamStamina"][selectedHeroIndex].ToFloat()/ConfigManager.teamStaminaMax+percent,0,1)*ConfigManager.teamStaminaMax;
 		Utils.PlayTweens(twnProgSTA1,true,true,true);
 		return true;
 	}

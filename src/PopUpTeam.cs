@@ -370,7 +370,7 @@ public class PopUpTeam : PopUpBase {
 					if (ConfigManager.DATA_GAMESAVE["equipped"]["equipSlots"][j].ToString() == emblemId) {
 						found = true;
 						break;
-					} else if (string.IsNullOrEmpty (ConfigManager.DATA_GAMESAVE["equipped"]["equipSlots"][j].ToString())) {
+					} else if (string.IsNullOrEmpty (ConfigManager.DATA_GAMESAVE["equipped"]["equipSlots"][j].ToString()) && !ConfigManager.DATA_GAMESAVE["equipped"]["equipSlots"].ContainsString (emblemId)) {
 						ConfigManager.DATA_GAMESAVE["equipped"]["equipSlots"][j] = emblemId;
 						found = true;
 						break;

@@ -111,6 +111,26 @@ public class HeroesTests
 		}
 	}
 
+	[Fact]
+	public void AClassShardIsCappedByTheExpItGivesThatClass()
+	{
+		using (TestGame game = OpenHeroes())
+		{
+			ConfigManager.DATA_GAMESAVE["inventory"]["misc"]["fragExp_fire"] = 3;
+			game.Do("FormHero OpenFormPowerUp");
+			game.Wait(0.5f);
+			FormUpdate form = game.Find<FormUpdate>();
+			game.Do("FormUpdate TurnOnRank");
+			game.Do("FormUpdate SelectItemExp 2");
+			Assert.Equal("fragExp_fire", form.itemSelect.idItem);
+			// One fire shard gives the fire hero the 100 exp the next level needs
+			game.Do("FormUpdate ButtonAddAmountItem");
+			Assert.Equal(1, form.amountItem);
+			Assert.Equal("20", form.textCostUpgrade.text);
+			Assert.Empty(game.Errors);
+		}
+	}
+
 	static void JsonGoku(out float exp, out int frags)
 	{
 		exp = ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["exp"].ToFloat();
@@ -130,10 +150,14 @@ public class HeroesTests
 			ConfigManager.DATA_GAMESAVE["equipped"]["emblems"]["0"] = 1;
 			game.Do("FormUpdate HomeForm");
 			game.Wait(0.5f);
+			// A screen laid out off the canvas's origin: the emblem list keeps its own height in it
+			form.transform.localPosition = new Vector3(0f, 200f, 0f);
+			float emblemsY = form.factoryEmblem.transform.localPosition.y;
 			game.Do("FromMainMenu ChangeForm FormHero 0");
 			game.Wait(0.5f);
 			game.Do("FormHero OpenFormPowerUp");
 			game.Wait(0.5f);
+			Assert.Equal(emblemsY, form.factoryEmblem.transform.localPosition.y);
 			game.Do("FormUpdate TurnOnEmblem");
 			Assert.True(form.emblemActive.activeSelf);
 			int power = Power(form);

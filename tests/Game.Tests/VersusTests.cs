@@ -22,15 +22,19 @@ public class VersusTests
 		{
 			game.Wait(2);
 			Save["galaxy"]["PYRO"]["planets"]["PYRO III"]["isUnlocked"] = true;
+			Save["bosses"]["Goku"]["upgrades"]["Health"] = 20;
 			game.Do("FromMainMenu ChangeForm FormFight 0");
 			game.Do("FormFight OpenFormVersus");
 			Assert.Equal("Goku", Shown("myHero", "nameHero"));
+			int myPower = int.Parse(Shown("myHero", "powerUp"));
 			// The opponent is still rolling: no fight yet.
 			Assert.Equal("Searching...", Shown("enemyHero", "nameHero"));
 			game.Do("FormVersus2 OnClickFight");
 			game.Wait(3);
 			Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
 			string enemyName = Shown("enemyHero", "nameHero");
+			// Against the opponent the player's hero keeps its own upgrades
+			Assert.True(int.Parse(Shown("myHero", "powerUp")) >= myPower);
 
 			game.Do("FormVersus2 OnClickFight");
 			game.Wait(3);
