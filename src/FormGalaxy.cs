@@ -856,7 +856,7 @@ public class FormGalaxy : FormBase {
                 + (ExtensionMethods.ToBool(planetData["isConquered"]) ? " - <color=#33CC33>COMPLETED</color>" + "\n<sprite name=Gold> <color=yellow>+" + ExtensionMethods.ToInt(planetConfig["dailyGold"]) + "</color>/day" 
                 : "\nDefeated: " + planetData["defeatedEnemies"].Count + "/" + totalSelectedEnemies + "\nBoss: <color=yellow>" + (string.IsNullOrEmpty(bossId) ? "?" : ConfigManager.CONFIG_CHARACTERS[bossId]["name"].ToString().ToUpper()) + "</color>"
                 + "\nComplete: <sprite name=Gold> " + ExtensionMethods.ToInt(planetConfig["dailyGold"]) + "/day, <sprite name=Cube> " + ExtensionMethods.ToInt(planetConfig["cubes"])), attachObject: planets[index]);
-        } else {
+        } else if (index == 0) {
             //boss
             string bossId = ConfigManager.CONFIG_GALAXY[selectedSystemIndex]["planets"][0]["boss"].ToString();
             int reward = ExtensionMethods.ToInt(planetConfig["dailyDiamond"]);
@@ -1181,7 +1181,6 @@ public class FormGalaxy : FormBase {
                 enemies[i].ShowXMark(true, recentDefeatedName != enemies[i].name && !GUIManager.isJustDefeatedGalaxyNode);
 
             }
-            GUIManager.isJustDefeatedGalaxyNode = false;
             int tempI = i;
             Utils.AddTriggerListener(enemies[i].gameObject, EventTriggerType.PointerDown, () => {
                 OnClickEnemy(tempI);
@@ -1209,6 +1208,7 @@ public class FormGalaxy : FormBase {
             }
 
         }
+        GUIManager.isJustDefeatedGalaxyNode = false;
         if (!string.IsNullOrEmpty(ConfigManager.DATA_GAMESAVE["playerLocation"].ToString())) {
             enemies[0].CheckUnavailable();
             GalaxyEnemyNode.CheckLinkedUnavailable(enemies[0]);

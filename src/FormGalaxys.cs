@@ -107,7 +107,7 @@ public class FormGalaxys : FormBase2
                 }
             }
 
-            for (int i = 0; i < planetObj.Length; i++)
+            for (int i = 0; i < planetObj.Length && i < ConfigManager.CONFIG_GALAXY[idStarLanding]["planets"].Count; i++)
             {
                 planetObj[i].namePlanet = ConfigManager.CONFIG_GALAXY[idStarLanding]["planets"].GetKeyByIndex(i);
 

@@ -130,6 +130,7 @@ public class FormPlanet : FormBase2
         {
             FormCube.instance.isBackFormPlanet = false;
             FormCube.instance.isBackFormArena = false;
+            RefreshScannedLoc();
             buttonNext();
             PopUpQuestionLand.instance.OpenEditTeam();
         }
@@ -374,7 +375,7 @@ public class FormPlanet : FormBase2
         else
         {
             percentGlow.SetActive(true);
-            textPlanetSelect.text = "Complete <color=FFFAAE>100%</color> <color=#ffd570>" + planet.txtNamePlanet.text + "</color> to get reward:";
+            textPlanetSelect.text = "Complete <color=#FFFAAE>100%</color> <color=#ffd570>" + planet.txtNamePlanet.text + "</color> to get reward:";
         }
 
         textGoldReward.text = "+" + planet.goldReward;

@@ -167,6 +167,33 @@ public class CampaignTests
 	}
 
 	[Fact]
+	public void BackFromTheCubesTheScannedPlanetStillOffersItsAnomaly()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Wait(2);
+			game.Do("FromMainMenu ChangeForm FormChapter 0");
+			game.Wait(1);
+			game.Do("FormChapter OnClickScan");
+			game.Do("FormChapter OnFinishScan");
+			game.Do("PopUpScan OnClickAnswer False");
+			Assert.Equal("0_2", Save["TX_location"].ToString());
+			game.Do("FormChapter ClickToChapter 0");
+			game.Wait(1);
+			game.Do("FormPlanet SelectPlanet 2");
+			Assert.True(game.Find<PopUpQuestionLand>().btnExplore.gameObject.activeSelf);
+			game.Do("PopUpQuestionLand ChangeFormCube");
+			game.Wait(1);
+			game.Do("TopBar BackForm");
+			game.Wait(1);
+			PopUpQuestionLand land = game.Find<PopUpQuestionLand>();
+			Assert.True(land.teamEditObj.activeSelf);
+			Assert.True(land.btnExplore.gameObject.activeSelf);
+			Assert.False(game.Errors.Any(), string.Join("\n", game.Errors));
+		}
+	}
+
+	[Fact]
 	public void LeavingAPlanetClearsItsPathAndGoesBackToThePlanets()
 	{
 		using (TestGame game = new TestGame())
