@@ -82,7 +82,7 @@ public class AutoRailgun : BaseCharacter
             aimLaser.sprite = sprLaserFire;
         }
 
-        if (CameraFollow.IsOutsideCam(aimLaser.transform.position, new Vector2(2, 2)))
+        if (aimLaser != null && CameraFollow.IsOutsideCam(aimLaser.transform.position, new Vector2(2, 2)))
         {
             camRailgun.gameObject.SetActive(true);
             GameManager.instance.camPIP.gameObject.SetActive(true);

@@ -166,7 +166,7 @@ public class BaseCharEvent : MonoBehaviour {
     public void SetPos(string pos)
     {
         string[] nums = pos.Split(',');
-        transform.parent.localPosition = parentOriPos + new Vector3(-(float.Parse(nums[2])), float.Parse(nums[1]));
+        transform.parent.localPosition = parentOriPos + new Vector3(-(float.Parse(nums[2], System.Globalization.CultureInfo.InvariantCulture)), float.Parse(nums[1], System.Globalization.CultureInfo.InvariantCulture));
     }
 
     void Start () {

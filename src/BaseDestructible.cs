@@ -56,7 +56,10 @@ public class BaseDestructible : MonoBehaviour
     {
         isDead = false;
         health = maxHealth;
-        hitBox.enabled = true;
+        if (hitBox != null)
+        {
+            hitBox.enabled = true;
+        }
     }
 
     public virtual float TakeHit(float damage, AttackBox sourceAB)

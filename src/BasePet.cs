@@ -168,7 +168,8 @@ public class BasePet : MonoBehaviour
 				currentKnockdownFlySpeed *= 0.1f;
 			}
 
-			transform.position 				+= (knockdownFlyToLeft? Vector3.left : Vector3.right) * currentKnockdownFlySpeed * Time.deltaTime;
+			if( currentKnockdownFlySpeed > 0 )
+				transform.position 			+= (knockdownFlyToLeft? Vector3.left : Vector3.right) * currentKnockdownFlySpeed * Time.deltaTime;
 			float groundY = ConfigManager.groundY + knockdownGroundOffsetY;
 			if( transform.position.y > groundY )
 			{
@@ -286,6 +287,7 @@ public class BasePet : MonoBehaviour
 	/// </summary>
 	public 	void 		PlayAnimGetHitKnockdown(bool toLeft,float flyMult = 1)
 	{
+		currentKnockdownRecoverTime	= -1f;
 		twnFly.enabled 				= false;
 		ResetAnimatorTrigger("Attack",true);
 		ResetAnimatorTrigger("KnockdownRecover",true);
@@ -316,7 +318,7 @@ public class BasePet : MonoBehaviour
 	{
 		// Aims 0.7 units above the enemy's pivot. When keepTrackingEnemy is off, the hip only
 		// eases back to zero rotation.
-		if( petOwner.bcEnemy == null ) return;
+		if( petOwner == null || petOwner.bcEnemy == null ) return;
 		if( faceEnemyBlocked ) return;
 		if( isKnockdown ) return;
 

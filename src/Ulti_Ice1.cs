@@ -57,6 +57,7 @@ public class Ulti_Ice1 : SkillProjectile
             owner.StopAllActions(false);
             owner.SetIdle();
             owner.bcEnemy.onHookEnds -= OnHookEnds;
+            owner.onGettingAttacked -= onGettingAttacked;
         }
     }
 

@@ -31,9 +31,9 @@ public class Zeus : BaseCharacter
         base.UseSkillMedium(mult, skd, hardPoint);
 
 
-        // A medium skill hides the beam unless skillDataSmall's type is "ulti"; the null and
-        // active checks skip a missing or already hidden beam.
-        if (lbaUltiHands != null && lbaUltiHands.gameObject.activeSelf && skillDataSmall.type != "ulti")
+        // A medium skill hides the beam unless the skill used (skd, else skillDataSmall) is of type
+        // "ulti"; the null and active checks skip a missing or already hidden beam.
+        if (lbaUltiHands != null && lbaUltiHands.gameObject.activeSelf && (skd ?? skillDataSmall).type != "ulti")
         {
             lbaUltiHands.gameObject.SetActive(false);
         }

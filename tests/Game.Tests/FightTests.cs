@@ -271,4 +271,27 @@ public class FightTests
 			}
 		}
 	}
+
+	[Fact]
+	public void AClipsPositionEventMovesTheFighterAlikeWhereTheDecimalSeparatorIsAComma()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		using (TestGame game = StartTraining())
+		{
+			BaseCharEvent ev = GameManager.instance.char0.GetComponentInChildren<BaseCharEvent>(true);
+			try
+			{
+				System.Globalization.CultureInfo.CurrentCulture = comma;
+				// The clip's event sends its numbers with a point, whatever the device's locale.
+				Engine.RunOnMainThread(() => ev.SendMessage("SetPos", "0,0,0"));
+				Vector3 at = ev.transform.parent.localPosition;
+				Engine.RunOnMainThread(() => ev.SendMessage("SetPos", "0,0.5,1.5"));
+				Assert.Equal(at + new Vector3(-1.5f, 0.5f), ev.transform.parent.localPosition);
+			}
+			finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		}
+	}
 }

@@ -85,4 +85,27 @@ public class PetTests
 			Assert.DoesNotContain(pet.weapon2indicators, i => i.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void APetHitAgainWhileItLiesFliesBackAndLiesItsFullTimeBeforeItRises()
+	{
+		using (TestGame game = StartAsIronman())
+		{
+			BasePet pet = GameManager.instance.char0.myPet;
+			game.Do("IronmanPet PlayAnimGetHitKnockdown true");
+			for (int i = 0; i < 600 && (pet.isKnockdownFlying || pet.currentKnockdownRecoverTime > 0.2f); i++)
+				game.Wait(1f / 60);
+			Assert.True(pet.isKnockdown && !pet.isKnockdownFlying);
+			// Hit again just before it would rise: thrown anew, and down until its own time is up.
+			game.Do("IronmanPet PlayAnimGetHitKnockdown true");
+			Assert.True(pet.isKnockdownFlying);
+			game.Wait(1);
+			Assert.True(pet.isKnockdown);
+			Assert.False(pet.isFlying);
+			for (int i = 0; i < 10 && pet.isKnockdown; i++)
+				game.Wait(0.5f);
+			Assert.True(pet.isFlying);
+			Assert.Empty(game.Errors);
+		}
+	}
 }
