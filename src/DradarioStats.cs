@@ -49,7 +49,6 @@ public class UserStats
     public static UserStats FromJson(JsonData jData)
     {
         UserStats ret = new UserStats();
-        ret.dicStats = new Dictionary<UserStatType, int>();
         for (int i = 0; i < jData.Count; i++)
         {
             string key = jData.GetKeyByIndex(i);
@@ -105,6 +104,8 @@ public class UserStats
             string node = "/users/" + FirebaseMP.myUser.userId + "/userStats/";
             FirebaseMP.DatabaseRef.MPUpdateChildrenAsync(FirebaseMP.myUser.userStats.ToDictionary(node)).ContinueWith(task2 => { task.SetResult(!task2.IsFaulted); });
         }
+        else
+            task.SetResult(false);
         return task.Task;
     }
 
@@ -115,7 +116,7 @@ public class UserStats
         ConfigManager.DATA_GAMESAVE["userStats"][usType.ToString()] = myStats.dicStats[usType];
         if (upload && FirebaseMP.myUser != null)
         {
-            FirebaseMP.DatabaseRef.Child("/users/" + FirebaseMP.myUser.userId + "/userStats/" + usType.ToString()).MPSetValueAsync(val).ContinueWith(task2 => { task.SetResult(!task2.IsFaulted); });
+            FirebaseMP.DatabaseRef.Child("/users/" + FirebaseMP.myUser.userId + "/userStats/" + usType.ToString()).MPSetValueAsync(myStats.dicStats[usType]).ContinueWith(task2 => { task.SetResult(!task2.IsFaulted); });
         }
         else
         {
@@ -148,6 +149,7 @@ public class UserStats
         if (myStats.mostPlayedHeroes != null)
         {
             SaveMyMostPlayedToLocal();
+            MostPlayedToMyStats();
             if (upload && FirebaseMP.myUser != null)
                 FirebaseMP.DatabaseRef.MPUpdateChildrenAsync(myStats.GetMostPlayedDic("/users/" + FirebaseMP.myUser.userId + "/userStats/mostPlayed/")).ContinueWith(task2 => { task.SetResult(!task2.IsFaulted); });
             else

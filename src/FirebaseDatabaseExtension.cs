@@ -12,11 +12,13 @@ public static class FirebaseDatabaseExtension {
 
         FirebaseMP.MPValidate().ContinueWith(taskValid =>
         {
-            if (taskValid.Result)
+            if (!taskValid.IsFaulted && taskValid.Result)
                 db.SetValueAsync(value).ContinueWith(taskSet =>
                 {
                     tcs.SetResult(!taskSet.IsFaulted);
                 });
+            else
+                tcs.SetResult(false);
         });
 
         return tcs.Task;
@@ -34,11 +36,13 @@ public static class FirebaseDatabaseExtension {
 
         FirebaseMP.MPValidate().ContinueWith(taskValid =>
         {
-            if (taskValid.Result)
+            if (!taskValid.IsFaulted && taskValid.Result)
                 db.UpdateChildrenAsync(update).ContinueWith(taskUpdate =>
                 {
                     tcs.SetResult(!taskUpdate.IsFaulted);
                 });
+            else
+                tcs.SetResult(false);
         });
 
         return tcs.Task;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Threading.Tasks;
 using LitJson;
 
 public class PopUpGiftCode : PopUpBase2 {
@@ -49,7 +50,7 @@ public class PopUpGiftCode : PopUpBase2 {
 			else {
 				ShowError(taskRedeem.Result);
 			}
-		});
+		}, TaskScheduler.FromCurrentSynchronizationContext());
 	}
 
 	public void ShowError(int error){

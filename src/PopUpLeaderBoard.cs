@@ -145,6 +145,7 @@ public class PopUpLeaderBoard : PopUpBase2
 
     public void LoadUserOnline(LeaderboardType leaderboardType)
     {
+        int indexTab = this.indexTab; // the tab this load fills, though the player may open another before it ends
         tableLeaderBoard[indexTab].myAccount.hideObj.gameObject.SetActive(false);
         tableLeaderBoard[indexTab].myAccount.showObj.gameObject.SetActive(true);
         PopUpLoading.instance.isBackForm = false;
@@ -204,7 +205,7 @@ public class PopUpLeaderBoard : PopUpBase2
                                     {
                                         Debug.LogError(e);
                                     }
-                                }
+                                }, TaskScheduler.FromCurrentSynchronizationContext()
                             );
                         }
 
@@ -251,7 +252,7 @@ public class PopUpLeaderBoard : PopUpBase2
                                         }
 
                                         countLoad++;
-                                        if (countLoad >= task.Result.top.Count - 1)
+                                        if (countLoad >= task.Result.top.Count)
                                         {
                                             PopUpLoading.instance.gameObject.SetActive(false);
                                         }
@@ -260,7 +261,7 @@ public class PopUpLeaderBoard : PopUpBase2
                                     {
                                         Debug.LogError(e);
                                     }
-                                }
+                                }, TaskScheduler.FromCurrentSynchronizationContext()
                             );
                         }
                     }
@@ -269,7 +270,7 @@ public class PopUpLeaderBoard : PopUpBase2
                 {
                     Debug.LogError(e);
                 }
-            }
+            }, TaskScheduler.FromCurrentSynchronizationContext()
         );
     }
 
@@ -284,7 +285,7 @@ public class PopUpLeaderBoard : PopUpBase2
                 if (listUsersTop[kvp.Key].sttUser[i] > 0 && listUsersTop[kvp.Key].sttUser[i] <= 100)
                 {
                     Debug.Log("???" + i + "--" + listUsersTop[kvp.Key].sttUser[i] + "--" + kvp.Key);
-                    caseValuesMyAccount[i].Add(listUsersTop[kvp.Key].sttUser[i], kvp.Key);
+                    caseValuesMyAccount[i][listUsersTop[kvp.Key].sttUser[i]] = kvp.Key;
                 }
             }
         }
@@ -316,10 +317,12 @@ public class PopUpLeaderBoard : PopUpBase2
                 }
 
                 tableLeaderBoard[i].listUser.CreateObj(caseValuesMyAccount[i].Count);
+                List<int> ranks = new List<int>(caseValuesMyAccount[i].Keys);
+                ranks.Sort();
                 for (int j = 0; j < caseValuesMyAccount[i].Count; j++)
                 {
                     CardUser cardUser = tableLeaderBoard[i].listUser.listComponents[j].GetComponent<CardUser>();
-                    cardUser.idAccount = caseValuesMyAccount[i][j + 1];
+                    cardUser.idAccount = caseValuesMyAccount[i][ranks[j]];
                     cardUser.baseUser.gameObject.SetActive(tableLeaderBoard[i].myAccount.idAccount == cardUser.idAccount);
                     cardUser.sttUser.text = listUsersTop[cardUser.idAccount].sttUser[i] + string.Empty;
                     cardUser.nameUser.text = listUsersTop[cardUser.idAccount].nameUser;

@@ -90,6 +90,7 @@ public class PopUpLoginFB : PopUpBase2
         else
         {
             Debug.Log("COULD NOT LOG IN");
+            tabObject[0].SetActive(true);
         }
     }
 
@@ -120,6 +121,11 @@ public class PopUpLoginFB : PopUpBase2
         FirebaseMP.instance.SetUserNameAva(inputField.text, ConfigManager.DATA_GAMESAVE["avatar"].ToString()).ContinueWith((Task<bool> task) =>
             {
                 PopUpLoading.instance.gameObject.SetActive(false);
+                if (task.IsFaulted || !task.Result)
+                {
+                    PopUpWarning.instance.Show("Network Error", "Please try again later.", 0);
+                    return;
+                }
                 ConfigManager.DATA_GAMESAVE["nameAccount"] = inputField.text;
                 TopBar.instance.textUserName.text = inputField.text;
                 PopUpUserInfo.instance.textUserName.text = FirebaseMP.myUser.name;
@@ -138,7 +144,7 @@ public class PopUpLoginFB : PopUpBase2
                 }
 
                 Close();
-            }
+            }, TaskScheduler.FromCurrentSynchronizationContext()
         );
     }
 }

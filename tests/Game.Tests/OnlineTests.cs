@@ -18,6 +18,8 @@ public class OnlineTests : IDisposable
 		Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", db);
 		FirebaseMP.myUser = null;
 		FirebaseMP.ClearRankType();
+		PopUpLeaderBoard.listUsersTop = null;
+		PopUpLeaderBoard.lastTimeLoad = null;
 		TestGame game = new TestGame(scene, dataDir);
 		game.Wait(2);
 		return game;
@@ -92,6 +94,37 @@ public class OnlineTests : IDisposable
 			Assert.Equal("Ace Pilot", Db("users/" + FirebaseMP.myUser.userId + "/name").ToString());
 			Assert.Equal("fb", ConfigManager.DATA_GAMESAVE["loginMethod"].ToString());
 			Assert.Empty(game.Errors);
+		}
+	}
+
+	// Signed in before, the game signs in again by the saved method; while the server can't be reached it fails, and the
+	// choice of sign-in is offered again.
+	[Fact]
+	public void AFailedSignInOffersTheChoiceAgainAndStatsGoUpAsTotals()
+	{
+		using (TestGame game = Start())
+		{
+			ConfigManager.DATA_GAMESAVE["loginMethod"] = "gpgs";
+			Directory.CreateDirectory(Path.GetDirectoryName(db));
+			Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", Path.GetDirectoryName(db));
+			game.Do("PopUpGiftCode Open");
+			game.Wait(1);
+			PopUpLoginFB login = game.Find<PopUpLoginFB>();
+			Assert.True(login.tabObject[0].activeSelf);
+			Environment.SetEnvironmentVariable("FIREBASE_DB_FILE", db);
+			game.Do("PopUpLoginFB LoginGoogle");
+			game.Wait(1);
+			Assert.True(login.tabObject[1].activeSelf);
+			game.Do("InputFieldUserName OnValueChanged \"Ace Pilot\"");
+			game.Do("PopUpLoginFB ApplyNameAccount");
+			game.Wait(1);
+			Assert.True(game.Find<PopUpGiftCode>().gameObject.activeSelf);
+
+			// Gold Miner I and II each add account exp: the server holds the player's total.
+			foreach (int gold in new[] { 1000, 9000 })
+				ConfigManager.AddCurrency(CurrencyType.gold, gold, true, ItemSource.GalaxyNode);
+			game.Wait(1);
+			Assert.Equal(UserStats.GetFromMyStats(UserStatType.userExp), Db("users/" + FirebaseMP.myUser.userId + "/userStats/userExp").ToInt());
 		}
 	}
 
@@ -317,6 +350,37 @@ public class OnlineTests : IDisposable
 				if (tab < 4) Assert.Equal("Ace Pilot", rows[1].nameUser.text);
 			}
 			Assert.Equal("You are not yet scored. Play Team Arena to get in this leaderboard.", board.tableLeaderBoard[5].myAccount.nullUser.text);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	// The boards seen before are shown at once on a new menu, though players left them since.
+	[Fact]
+	public void LeaderboardOpensAfterAFightWhenPlayersLeftIt()
+	{
+		Seed("{\"users\":{\"zed\":{\"name\":\"Zed Top\",\"ava\":\"0\"},\"amy\":{\"name\":\"Amy Two\",\"ava\":\"0\"},\"bob\":{\"name\":\"Bob Low\",\"ava\":\"0\"}},"
+			+ "\"leaderboard\":{\"acclevel\":{\"zed\":{\"val\":99999,\"upd\":1},\"amy\":{\"val\":50000,\"upd\":1},\"bob\":{\"val\":0,\"upd\":1}}}}");
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Wait(3);
+			game.Do("PopUpLeaderBoard Open");
+			game.Wait(2);
+			game.Do("PopUpLeaderBoard Close");
+			// Amy and Bob leave the level board; five minutes on, it is loaded again.
+			EditDb(all => { JsonData board = all["leaderboard"]["acclevel"]; board.Remove("amy"); board.Remove("bob"); });
+			game.Wait(301);
+			game.Do("PopUpLeaderBoard Open");
+			game.Wait(2);
+			game.Do("PopUpLeaderBoard Close");
+			game.Do("GUIManager2 StartGame Training map_0");
+			game.Wait(2);
+			Engine.RunOnMainThread(() => GameManager.instance.char1.Die());
+			Assert.True(WaitFor(game, () => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main Menu"));
+			game.Wait(1);
+			game.Do("PopUpLeaderBoard Open");
+			game.Wait(2);
+			Assert.Equal("Zed Top", game.Find<PopUpLeaderBoard>().tableLeaderBoard[0].listUser.listComponents[0].GetComponent<CardUser>().nameUser.text);
 			Assert.Empty(game.Errors);
 		}
 	}
