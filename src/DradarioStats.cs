@@ -49,6 +49,7 @@ public class UserStats
     public static UserStats FromJson(JsonData jData)
     {
         UserStats ret = new UserStats();
+        ret.dicStats = new Dictionary<UserStatType, int>();
         for (int i = 0; i < jData.Count; i++)
         {
             string key = jData.GetKeyByIndex(i);
