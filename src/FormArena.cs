@@ -487,7 +487,7 @@ public class FormArena : FormBase2
     {
         for (int i = 0; i < listAllHero.Length; i++)
         {
-            listAllHero[i].healthBar.fillAmount = ConfigManager.DATA_GAMESAVE["bosses"][listAllHero[i].idHero]["arena"]["health"].ToFloat();
+            listAllHero[i].healthBar.fillAmount = ConfigManager.DATA_GAMESAVE["bosses"][listAllHero[i].idHero]["arena"]["health" + modeArena].ToFloat();
             if (ConfigManager.DATA_GAMESAVE["bosses"][listAllHero[i].idHero]["arena"]["health" + modeArena].ToFloat() > 0)
             {
                 listAllHero[i].diedObj.SetActive(false);
@@ -751,7 +751,7 @@ public class FormArena : FormBase2
             PopUpLoading.instance.gameObject.SetActive(false);
 
             factoryLog.gameObject.SetActive(true);
-            listLogs = taskLog.Result;
+            listLogs = taskLog.IsFaulted ? null : taskLog.Result;
 
             // Phan trang
             pageActive = 1;
@@ -765,7 +765,7 @@ public class FormArena : FormBase2
             {
                 factoryLog.CreateObj(0);
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public void RenderLog(Text pageText)
@@ -1032,7 +1032,7 @@ public class FormArena : FormBase2
             {
                 Debug.LogError(ex);
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     IEnumerator DelayScroll()
@@ -1273,7 +1273,7 @@ public class FormArena : FormBase2
             RenderListItemBuff();
             selectedItemId = null;
             PopUpLoading.instance.gameObject.SetActive(false);
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public void OnSelectItem(string idItem)
@@ -1310,12 +1310,15 @@ public class FormArena : FormBase2
                     FirebaseMP.AddTrapToMyPos(idItem).ContinueWith(task =>
                     {
                         Debug.Log("???3 Use Trap");
-                        invData[idItem] = invData[idItem].ToInt() - 1;
+                        if (task.Result)
+                        {
+                            invData[idItem] = invData[idItem].ToInt() - 1;
+                            FirebaseMP.myArena.AddLog(idItem, FirebaseMP.myUser.userId, string.Empty, 0);
+                        }
                         Match();
                         LoadAmountItem();
                         PopUpLoading.instance.gameObject.SetActive(false);
-                    });
-                    FirebaseMP.myArena.AddLog(idItem, FirebaseMP.myUser.userId, string.Empty, 0);
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                     break;
             }
 

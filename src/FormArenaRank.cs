@@ -51,7 +51,9 @@ public class FormArenaRank : FormBase2
 		if (cardCurrent.transform.GetSiblingIndex() != 0)
 		{
 			listRankObj.listComponents[cardCurrent.transform.GetSiblingIndex()] = listRankObj.listComponents[0];
-			listRankObj.listComponents[cardCurrent.transform.GetSiblingIndex()].transform.SetAsFirstSibling();
+			listRankObj.listComponents[cardCurrent.transform.GetSiblingIndex()].transform.SetSiblingIndex(cardCurrent.transform.GetSiblingIndex());
+			listRankObj.listComponents[0] = cardCurrent.gameObject;
+			cardCurrent.transform.SetAsFirstSibling();
 		}
 
 		if (cardCurrent.transform.GetSiblingIndex() != rankID)

@@ -306,10 +306,10 @@ public class GUIManager2 : BaseGameObject {
     public void ShowRankExpire(ArenaStats arenaStats, CardRank cardRankExpire)
     {
 
-        Debug.Log("???1? " +FirebaseMP.GetServerTime()+"_"+arenaStats.lastArenaEnded);
-        Debug.Log("???2?rank:"+arenaStats.rank);
+        Debug.Log("???1? " +FirebaseMP.GetServerTime()+"_"+arenaStats?.lastArenaEnded);
+        Debug.Log("???2?rank:"+arenaStats?.rank);
         float _time = ConfigManager.CONFIG_Arena["time"]["expire"].ToFloat();
-        if (arenaStats == null || string.IsNullOrEmpty(arenaStats.arenaId) || (arenaStats != null && ((FirebaseMP.GetServerTime() - arenaStats.lastArenaEnded).TotalMinutes > 0 && arenaStats.rank > 0)))
+        if (arenaStats != null && (string.IsNullOrEmpty(arenaStats.arenaId) || ((FirebaseMP.GetServerTime() - arenaStats.lastArenaEnded).TotalMinutes > 0 && arenaStats.rank > 0)))
         {
             cardRankExpire.gameObject.SetActive(true);
             TimeSpan time = FirebaseMP.GetServerTime() - arenaStats.lastArenaEnded;

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Random = UnityEngine.Random;
 
 public class PopUpFindMatch : PopUpBase2 {
@@ -38,7 +39,7 @@ public class PopUpFindMatch : PopUpBase2 {
 				Debug.LogError("PopUpFindMatch:FIND GAME FAILED");
 				FormVSArena.resultFindMatch = null;
 			}
-		});
+		}, TaskScheduler.FromCurrentSynchronizationContext());
 		StartCoroutine(FindMatchArena());
 		StartCoroutine(LoadError());
 		StartCoroutine(TweenRotation());
@@ -47,6 +48,7 @@ public class PopUpFindMatch : PopUpBase2 {
 	IEnumerator FindMatchArena(){
 		int timeDelay = UnityEngine.Random.Range(2, 4); 
 		yield return new WaitForSeconds(timeDelay);
+		yield return new WaitUntil(() => isCompleted);
 
 		if (isCompleted){
 			twnScale_fatherObj.PlayReverse();

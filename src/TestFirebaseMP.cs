@@ -5,6 +5,7 @@ using LitJson;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
+using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 using EvneLin;
 
@@ -139,7 +140,7 @@ public class TestFirebaseMP : MonoBehaviour
             {
                 Debug.LogError(e);
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public void RenderLists(List<ArenaMember>[] listsData)
@@ -196,11 +197,13 @@ public class TestFirebaseMP : MonoBehaviour
         if (string.IsNullOrEmpty(selectedItemId)) return;
 
         BlockInput(true);
+        string itemId = selectedItemId;
         FirebaseMP.myArena.AddBuffToMember(userId, selectedItemId).ContinueWith(task =>
         {
+            if (task.Result)
+                FirebaseMP.myArena.AddLog(itemId, FirebaseMP.myUser.userId, userId);
             FirebaseMP.SyncHost();
-        });
-        FirebaseMP.myArena.AddLog(selectedItemId, FirebaseMP.myUser.userId, userId);
+        }, TaskScheduler.FromCurrentSynchronizationContext());
 
         selectedItemId = null;
         txtSelectedItem.text = string.Empty;
@@ -224,9 +227,10 @@ public class TestFirebaseMP : MonoBehaviour
                 BlockInput(true);
                 FirebaseMP.AddTrapToMyPos(bId).ContinueWith(task =>
                 {
+                    if (task.Result)
+                        FirebaseMP.myArena.AddLog(bId, FirebaseMP.myUser.userId, string.Empty);
                     FirebaseMP.SyncHost();
-                });
-                FirebaseMP.myArena.AddLog(bId, FirebaseMP.myUser.userId, string.Empty);
+                }, TaskScheduler.FromCurrentSynchronizationContext());
                 break;
         }
     }
@@ -242,7 +246,7 @@ public class TestFirebaseMP : MonoBehaviour
             btnArena.SetActive(true);
 
             RenderLeaderboard();
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
         PopUpChangeName.SetActive(false);
         txtDesc.text = "Welcome " + FirebaseMP.myUser.name;
     }
@@ -259,7 +263,7 @@ public class TestFirebaseMP : MonoBehaviour
                 formArena.SetActive(true);
                 Match();
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public void OnClickLogin()
@@ -300,7 +304,7 @@ public class TestFirebaseMP : MonoBehaviour
         FirebaseMP.myUser.Save().ContinueWith((task) =>
         {
             BlockInput(false);
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public JsonData UserHeroesToListData(User user)
@@ -348,7 +352,7 @@ public class TestFirebaseMP : MonoBehaviour
                 {
                     Debug.LogError("FIND GAME FAILED");
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 
@@ -360,7 +364,7 @@ public class TestFirebaseMP : MonoBehaviour
             formPrefight.SetActive(false);
             Debug.LogWarning("ENDED GAME");
             Match();
-		});
+		}, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     public void OnClickFightNormal()
@@ -511,7 +515,7 @@ public class TestFirebaseMP : MonoBehaviour
                 {
                     txtLog.text = string.Empty;
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
     } 
 
@@ -624,12 +628,12 @@ public class TestFirebaseMP : MonoBehaviour
                     {
                         item.itemData["label"] = item.itemData["index"].ToString() + "  :  " + u.name + "  :  " + item.itemData["score"].ToString();
 						item.RenderItem();
-					});
+					}, TaskScheduler.FromCurrentSynchronizationContext());
                     
                 }
 
                 txtMyLBEntry.text = "MINE: " + lb.myEntry.index + "  :  " + FirebaseMP.myUser.name + "  :  " + lb.myEntry.score;
             }
-        });
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 }

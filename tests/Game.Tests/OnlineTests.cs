@@ -145,6 +145,10 @@ public class OnlineTests : IDisposable
 			game.Do("FormArena ReviveHero");
 			Assert.Equal(1f, ConfigManager.DATA_GAMESAVE["bosses"]["Goku"]["arena"]["healthSolo"].ToFloat());
 			Assert.Equal(900, ConfigManager.DATA_GAMESAVE["gold"].ToInt());
+			// The hero cards reloaded for the solo arena show its health.
+			ConfigManager.DATA_GAMESAVE["bosses"][arena.listAllHero[0].idHero]["arena"]["healthSolo"] = 0.5;
+			game.Do("FormArena ReloadCardHero Solo");
+			Assert.Equal(0.5f, arena.listAllHero[0].healthBar.fillAmount);
 
 			// The team arena: a team of three, edited in its pop-up.
 			game.Do("FromMainMenu ChangeForm FormFightArena 0");
@@ -154,6 +158,26 @@ public class OnlineTests : IDisposable
 			Assert.True(arena.gameObject.activeSelf);
 			Assert.Equal(3, Db("users/" + FirebaseMP.myUser.userId + "/team/heroes").Count);
 			Assert.Empty(game.Errors);
+		}
+	}
+
+	// A trap that the server refuses (the account was signed in elsewhere) is neither spent nor logged.
+	[Fact]
+	public void RefusedTrapKeepsTheItem()
+	{
+		using (TestGame game = Start())
+		{
+			SignIn(game, "Ace Pilot");
+			game.Do("FormFightArena OpenArenaSolo");
+			game.Wait(65);
+			string arenaPath = "arenas/solo/" + FirebaseMP.myArena.arenaId;
+			EditDb(all => all["users"][FirebaseMP.myUser.userId]["session"] = "another device");
+			JsonData inv = ConfigManager.DATA_GAMESAVE["arena"]["solo"]["inventory"];
+			inv["poison"] = 1;
+			game.Do("FormArena OnSelectItem poison");
+			game.Wait(2);
+			Assert.Equal(1, inv["poison"].ToInt());
+			Assert.False(Db(arenaPath).ContainsKey("logs"));
 		}
 	}
 
