@@ -67,7 +67,7 @@ public partial class ConfigManager : MonoBehaviour
             int count = 0;
             for (int i = 0; i < dailyQuestsData.Count; i++)
             {
-                if (dailyQuestsData[i]["progress"].ToFloat() >= 1f)
+                if (dailyQuestsData[i]["progress"].ToFloat() >= 100f)
                 {
                     count++;
                 }

@@ -151,8 +151,8 @@ public class FormBase2 : BaseGameObject
 		
 		if(GUIManager2.formCurrent.tabObject.Length > 0 && GUIManager2.formCurrent.tabObject.Length > index)
 		{
-			GUIManager2.formCurrent.tabObject[index].SetActive(true);
-			GUIManager2.formCurrent.tabObject[GUIManager2.formCurrent.tabOpen - 1].SetActive(false);
+			for(int i = 0; i < GUIManager2.formCurrent.tabObject.Length; i++)
+				GUIManager2.formCurrent.tabObject[i].SetActive(i == index);
 			GUIManager2.formCurrent.tabOpen = index + 1;
 		}
 	}	

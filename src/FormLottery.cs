@@ -190,6 +190,7 @@ public class FormLottery : FormBase
 		{
 			isQueuedVideoReward = false;
 			ConfigManager.DATA_GAMESAVE["lottery"]["tickets"] = ConfigManager.DATA_GAMESAVE["lottery"]["tickets"].ToInt() + 10;
+			ConfigManager.SaveGame();
 			GUIManager.instance.popUpMiscTop.ShowPopUp("CONGRATULATIONS", "You have claimed <color=yellow>10 free cubes</color>.");
 		}
 	}

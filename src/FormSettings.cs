@@ -27,6 +27,7 @@ public class FormSettings : FormBase
 
 	public void Refresh()
 	{
+		tHD.isOn = ConfigManager.SETTING_HD;
 		tBGM.isOn = ConfigManager.SETTING_BGM;
 		tSFX.isOn = ConfigManager.SETTING_SFX;
 	}

@@ -42,7 +42,7 @@ public class FromMainMenu : FormBase2
 		JsonData save = ConfigManager.DATA_GAMESAVE;
 
 		JsonData dailyReward = save["dailyReward"];
-		attentionDailyReward.SetActive(dailyReward["day"].ToInt() != FirebaseMP.GetServerTime().Day && dailyReward["dayAmount"].ToInt() < 28);
+		attentionDailyReward.SetActive(dailyReward["day"].ToInt() != (int)(FirebaseMP.GetServerTime().Ticks / System.TimeSpan.TicksPerDay) && dailyReward["dayAmount"].ToInt() < 28);
 
 		bool heroWaiting = false;
 		JsonData newHero = save["newHeroUnlock"];

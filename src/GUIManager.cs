@@ -957,6 +957,7 @@ public class GUIManager : BaseGameObject {
         float oldValue = float.Parse(txtEnergy.text.Split(new char[] { '/' })[0]);
         float newValue = ConfigManager.currentEnergy;
         if (Mathf.FloorToInt(oldValue) == Mathf.Floor(newValue)) {
+			txtEnergy.text = (Mathf.FloorToInt (newValue)) + "/" + ConfigManager.maxEnergy;
 			return;
 		}
 		if (oldValue != newValue) {

@@ -203,6 +203,7 @@ public class PopUpBuy : PopUpBase2
                 }
                 else
                 {
+                    int quantity = bundleQuantity * this.quantity;
                     ConfigManager.AddItemToInventory(itemId, quantity, source: (isLimited ? ItemSource.StoreLimited : ItemSource.StoreNormal));
                     PopUpCongratulation.instance.Show(itemId, quantity);
                 }

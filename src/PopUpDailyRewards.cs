@@ -62,7 +62,7 @@ public class PopUpDailyRewards : PopUpBase2 {
 		}
 
 		int day = ConfigManager.DATA_GAMESAVE["dailyReward"]["dayAmount"].ToInt();
-		if (ConfigManager.DATA_GAMESAVE["dailyReward"]["day"].ToInt() != serverTime.Day){
+		if (ConfigManager.DATA_GAMESAVE["dailyReward"]["day"].ToInt() != (int)(serverTime.Ticks / TimeSpan.TicksPerDay)){
 
 			if (day<28){
 				listDailyRewards[day].imgClaimed.gameObject.SetActive(true);
@@ -92,7 +92,7 @@ public class PopUpDailyRewards : PopUpBase2 {
 				AnalyticManager.ReportEventParam("DailyGift", new string[]{"Day", day.ToString()});
 			}
 
-			ConfigManager.DATA_GAMESAVE["dailyReward"]["day"] = serverTime.Day;
+			ConfigManager.DATA_GAMESAVE["dailyReward"]["day"] = (int)(serverTime.Ticks / TimeSpan.TicksPerDay);
 			day++;
 			ConfigManager.DATA_GAMESAVE["dailyReward"]["dayAmount"] = day;
 			FromMainMenu.instance.CheckAttention();

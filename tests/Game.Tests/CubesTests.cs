@@ -96,6 +96,15 @@ public class CubesTests
 			Assert.True(buy.twnColorWarning.enabled);
 			game.Do("PopUpBuy OnClickCancel");
 
+			// An entry sold in bundles of five: each one bought gives the bundle shown.
+			Engine.RunOnMainThread(() => PopUpBuy.instance.Show(LitJson.JsonMapper.ToObject("{\"id\":\"gacha_bronze\",\"value\":10,\"currencyType\":\"diamond\",\"quantity\":5}")));
+			game.Do("PopUpBuy OnClickPlus");
+			Assert.Equal("x10", buy.txtBundleQuantity.text);
+			game.Do("PopUpBuy OnClickBuy");
+			Assert.Equal(30, ConfigManager.DATA_GAMESAVE["diamond"].ToInt());
+			Assert.Equal(12, Gacha["gacha_bronze"]);
+			game.Do("PopUpCongratulation Close");
+
 			// A store pack: the store answers unpaid, nothing is credited.
 			Select(game, "gacha_legendary");
 			game.Do("FormCube OpenPopUpBuy");

@@ -153,6 +153,10 @@ public class OnlineTests : IDisposable
 			game.Wait(3);
 			Assert.True(arena.gameObject.activeSelf);
 			Assert.Equal(3, Db("users/" + FirebaseMP.myUser.userId + "/team/heroes").Count);
+			// The form opened with no tab picked shows the one picked, also when it is picked again.
+			game.Do("FormArena changeTab 0");
+			game.Do("FormArena changeTab 0");
+			Assert.True(arena.tabObject[0].activeSelf && !arena.tabObject[1].activeSelf);
 			Assert.Empty(game.Errors);
 		}
 	}

@@ -105,6 +105,27 @@ public class RewardsTests
 	}
 
 	[Fact]
+	public void AFinishedDailyQuestPaysAsTheQuestsDoneNotThoseBegun()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Wait(2);
+			// A later day's quests.
+			ConfigManager.DATA_GAMESAVE["dailyQuestRandomTime"] = FirebaseMP.Today.Ticks;
+			ConfigManager.RandomizeDailyQuests();
+			var quests = ConfigManager.dailyQuestsData;
+			string[] ids = quests.Keys.Where(k => k != "bonus").OrderBy(k => quests[k]["vars"]["times"].ToInt()).ToArray();
+			// The longest quest one short of done, the two others finished: the second one done pays the second quest's exp.
+			ConfigManager.AdvanceDailyQuest(ids[2], quests[ids[2]]["vars"]["times"].ToInt() - 1);
+			ConfigManager.AdvanceDailyQuest(ids[0], quests[ids[0]]["vars"]["times"].ToInt());
+			int exp = AccountExp;
+			ConfigManager.AdvanceDailyQuest(ids[1], quests[ids[1]]["vars"]["times"].ToInt());
+			Assert.Equal(exp + ConfigManager.GetAccExpAdd(AccountExpType.doneDailyQuest, 1), AccountExp);
+			Assert.Empty(game.Errors);
+		}
+	}
+
+	[Fact]
 	public void AchievementReachedFromPlayShowsACornerNotification()
 	{
 		using (TestGame game = new TestGame())
