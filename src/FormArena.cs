@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
+using Firebase.Extensions;
 
 public class FormArena : FormBase2
 {
@@ -746,7 +747,7 @@ public class FormArena : FormBase2
         for (int i = 0; i < 7; i++)
             textPage[i].gameObject.SetActive(false);
 
-        FirebaseMP.myArena.GenLog().ContinueWith((Task<List<ArenaLogEntry>> taskLog) =>
+        FirebaseMP.myArena.GenLog().ContinueWithOnMainThread((Task<List<ArenaLogEntry>> taskLog) =>
         {
             PopUpLoading.instance.gameObject.SetActive(false);
 
@@ -765,7 +766,7 @@ public class FormArena : FormBase2
             {
                 factoryLog.CreateObj(0);
             }
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
     }
 
     public void RenderLog(Text pageText)
@@ -944,7 +945,7 @@ public class FormArena : FormBase2
             return;
 
         Debug.Log("???Match");
-        FirebaseMP.instance.GetArenaMembers(FirebaseMP.selectedRankType).ContinueWith(task =>
+        FirebaseMP.instance.GetArenaMembers(FirebaseMP.selectedRankType).ContinueWithOnMainThread(task =>
         {
             if (!gameObject.activeSelf)
                 return;
@@ -1032,7 +1033,7 @@ public class FormArena : FormBase2
             {
                 Debug.LogError(ex);
             }
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
     }
 
     IEnumerator DelayScroll()
@@ -1255,7 +1256,7 @@ public class FormArena : FormBase2
         if (cardUser != null)
             twn_TableLeftPopUpItem.PlayReverse();
 
-        FirebaseMP.myArena.AddBuffToMember(idUser, selectedItemId).ContinueWith(task =>
+        FirebaseMP.myArena.AddBuffToMember(idUser, selectedItemId).ContinueWithOnMainThread(task =>
         {
             if (task.Result)
             {
@@ -1273,7 +1274,7 @@ public class FormArena : FormBase2
             RenderListItemBuff();
             selectedItemId = null;
             PopUpLoading.instance.gameObject.SetActive(false);
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
     }
 
     public void OnSelectItem(string idItem)
@@ -1307,7 +1308,7 @@ public class FormArena : FormBase2
                 case ArenaBuffTarget.currentPos:
                     Debug.Log("???2 currentPos");
                     PopUpLoading.instance.gameObject.SetActive(true);
-                    FirebaseMP.AddTrapToMyPos(idItem).ContinueWith(task =>
+                    FirebaseMP.AddTrapToMyPos(idItem).ContinueWithOnMainThread(task =>
                     {
                         Debug.Log("???3 Use Trap");
                         if (task.Result)
@@ -1318,7 +1319,7 @@ public class FormArena : FormBase2
                         Match();
                         LoadAmountItem();
                         PopUpLoading.instance.gameObject.SetActive(false);
-                    }, TaskScheduler.FromCurrentSynchronizationContext());
+                    });
                     break;
             }
 

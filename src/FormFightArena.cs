@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using Firebase.Extensions;
 
 // The arena's entry form: the player picks the solo or the team arena; FirebaseMP shows a season's result first,
 // else the arena opens.
@@ -28,12 +29,12 @@ public class FormFightArena : FormBase2
 
 	private void OpenArena(ArenaRankType rankType)
 	{
-		FirebaseMP.RefreshRank(rankType).ContinueWith((Task<bool> shownResult) =>
+		FirebaseMP.RefreshRank(rankType).ContinueWithOnMainThread((Task<bool> shownResult) =>
 		{
 			if (!shownResult.Result)
 			{
 				ChangeForm(FormArena.instance, 0);
 			}
-		}, TaskScheduler.Current);
+		});
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading.Tasks;
+using Firebase.Extensions;
 using Random = UnityEngine.Random;
 
 public class PopUpFindMatch : PopUpBase2 {
@@ -30,7 +30,7 @@ public class PopUpFindMatch : PopUpBase2 {
 		twnScale_fatherObj.PlayFromStart();
 		twnAlpha_fatherObj.PlayFromStart();
 
-		FirebaseMP.instance.FindGame(FirebaseMP.selectedRankType).ContinueWith(task => {
+		FirebaseMP.instance.FindGame(FirebaseMP.selectedRankType).ContinueWithOnMainThread(task => {
 			isCompleted = true;
 			if (!task.IsFaulted){
 				FormVSArena.resultFindMatch = task.Result;
@@ -39,7 +39,7 @@ public class PopUpFindMatch : PopUpBase2 {
 				Debug.LogError("PopUpFindMatch:FIND GAME FAILED");
 				FormVSArena.resultFindMatch = null;
 			}
-		}, TaskScheduler.FromCurrentSynchronizationContext());
+		});
 		StartCoroutine(FindMatchArena());
 		StartCoroutine(LoadError());
 		StartCoroutine(TweenRotation());

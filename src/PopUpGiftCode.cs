@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using System.Threading.Tasks;
+using Firebase.Extensions;
 using LitJson;
 
 public class PopUpGiftCode : PopUpBase2 {
@@ -39,7 +39,7 @@ public class PopUpGiftCode : PopUpBase2 {
 	
 	public void OnClickOK(){
 		PopUpLoading.instance.gameObject.SetActive(true);
-		FirebaseMP.RedeemGiftCode(ifCode.text).ContinueWith(taskRedeem => {
+		FirebaseMP.RedeemGiftCode(ifCode.text).ContinueWithOnMainThread(taskRedeem => {
 			PopUpLoading.instance.gameObject.SetActive(false);
 
 			if (taskRedeem.Result == 1){// redeem success
@@ -50,7 +50,7 @@ public class PopUpGiftCode : PopUpBase2 {
 			else {
 				ShowError(taskRedeem.Result);
 			}
-		}, TaskScheduler.FromCurrentSynchronizationContext());
+		});
 	}
 
 	public void ShowError(int error){

@@ -5,6 +5,7 @@ using LitJson;
 using EvneLin;
 using UnityEngine;
 using UnityEngine.UI;
+using Firebase.Extensions;
 
 public class PopUpLeaderBoard : PopUpBase2
 {
@@ -150,7 +151,7 @@ public class PopUpLeaderBoard : PopUpBase2
         tableLeaderBoard[indexTab].myAccount.showObj.gameObject.SetActive(true);
         PopUpLoading.instance.isBackForm = false;
         PopUpLoading.instance.gameObject.SetActive(true);
-        MPLeaderboard.Load(leaderboardType).ContinueWith((Task<MPLeaderboard> task) =>
+        MPLeaderboard.Load(leaderboardType).ContinueWithOnMainThread((Task<MPLeaderboard> task) =>
             {
                 try
                 {
@@ -165,7 +166,7 @@ public class PopUpLeaderBoard : PopUpBase2
                         if (task.Result.myEntry != null)
                         {
                             Debug.Log("???4" + task.Result.myEntry.userId);
-                            myAccount.Load(task.Result.myEntry.userId).ContinueWith((Task<bool> task2) =>
+                            myAccount.Load(task.Result.myEntry.userId).ContinueWithOnMainThread((Task<bool> task2) =>
                                 {
                                     try
                                     {
@@ -205,7 +206,7 @@ public class PopUpLeaderBoard : PopUpBase2
                                     {
                                         Debug.LogError(e);
                                     }
-                                }, TaskScheduler.FromCurrentSynchronizationContext()
+                                }
                             );
                         }
 
@@ -223,7 +224,7 @@ public class PopUpLeaderBoard : PopUpBase2
                         {
                             User user = new User();
                             int tem = i;
-                            user.Load(task.Result.top[tem].userId).ContinueWith((Task<bool> task2) =>
+                            user.Load(task.Result.top[tem].userId).ContinueWithOnMainThread((Task<bool> task2) =>
                                 {
                                     try
                                     {
@@ -261,7 +262,7 @@ public class PopUpLeaderBoard : PopUpBase2
                                     {
                                         Debug.LogError(e);
                                     }
-                                }, TaskScheduler.FromCurrentSynchronizationContext()
+                                }
                             );
                         }
                     }
@@ -270,7 +271,7 @@ public class PopUpLeaderBoard : PopUpBase2
                 {
                     Debug.LogError(e);
                 }
-            }, TaskScheduler.FromCurrentSynchronizationContext()
+            }
         );
     }
 

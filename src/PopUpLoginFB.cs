@@ -3,6 +3,7 @@ using EvneLin;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
+using Firebase.Extensions;
 
 public class PopUpLoginFB : PopUpBase2
 {
@@ -118,7 +119,7 @@ public class PopUpLoginFB : PopUpBase2
         }
 
         PopUpLoading.instance.gameObject.SetActive(true);
-        FirebaseMP.instance.SetUserNameAva(inputField.text, ConfigManager.DATA_GAMESAVE["avatar"].ToString()).ContinueWith((Task<bool> task) =>
+        FirebaseMP.instance.SetUserNameAva(inputField.text, ConfigManager.DATA_GAMESAVE["avatar"].ToString()).ContinueWithOnMainThread((Task<bool> task) =>
             {
                 PopUpLoading.instance.gameObject.SetActive(false);
                 if (task.IsFaulted || !task.Result)
@@ -144,7 +145,7 @@ public class PopUpLoginFB : PopUpBase2
                 }
 
                 Close();
-            }, TaskScheduler.FromCurrentSynchronizationContext()
+            }
         );
     }
 }

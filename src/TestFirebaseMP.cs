@@ -5,7 +5,7 @@ using LitJson;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
-using System.Threading.Tasks;
+using Firebase.Extensions;
 using UnityEngine.SceneManagement;
 using EvneLin;
 
@@ -119,7 +119,7 @@ public class TestFirebaseMP : MonoBehaviour
     public void Match()
     {
         BlockInput(true);
-        FirebaseMP.instance.GetArenaMembers(FirebaseMP.selectedRankType).ContinueWith(task =>
+        FirebaseMP.instance.GetArenaMembers(FirebaseMP.selectedRankType).ContinueWithOnMainThread(task =>
         {
             BlockInput(false);
             try {
@@ -140,7 +140,7 @@ public class TestFirebaseMP : MonoBehaviour
             {
                 Debug.LogError(e);
             }
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
     }
 
     public void RenderLists(List<ArenaMember>[] listsData)
@@ -198,12 +198,12 @@ public class TestFirebaseMP : MonoBehaviour
 
         BlockInput(true);
         string itemId = selectedItemId;
-        FirebaseMP.myArena.AddBuffToMember(userId, selectedItemId).ContinueWith(task =>
+        FirebaseMP.myArena.AddBuffToMember(userId, selectedItemId).ContinueWithOnMainThread(task =>
         {
             if (task.Result)
                 FirebaseMP.myArena.AddLog(itemId, FirebaseMP.myUser.userId, userId);
             FirebaseMP.SyncHost();
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
 
         selectedItemId = null;
         txtSelectedItem.text = string.Empty;
@@ -225,12 +225,12 @@ public class TestFirebaseMP : MonoBehaviour
                 break;
             case ArenaBuffTarget.currentPos:
                 BlockInput(true);
-                FirebaseMP.AddTrapToMyPos(bId).ContinueWith(task =>
+                FirebaseMP.AddTrapToMyPos(bId).ContinueWithOnMainThread(task =>
                 {
                     if (task.Result)
                         FirebaseMP.myArena.AddLog(bId, FirebaseMP.myUser.userId, string.Empty);
                     FirebaseMP.SyncHost();
-                }, TaskScheduler.FromCurrentSynchronizationContext());
+                });
                 break;
         }
     }
@@ -240,13 +240,13 @@ public class TestFirebaseMP : MonoBehaviour
     {
         selectedAvaId = FirebaseMP.GetRandomAvaId();
         BlockInput(true);
-        FirebaseMP.instance.SetUserNameAva(inputName.text, selectedAvaId).ContinueWith((task) =>
+        FirebaseMP.instance.SetUserNameAva(inputName.text, selectedAvaId).ContinueWithOnMainThread((task) =>
         {
             BlockInput(false);
             btnArena.SetActive(true);
 
             RenderLeaderboard();
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
         PopUpChangeName.SetActive(false);
         txtDesc.text = "Welcome " + FirebaseMP.myUser.name;
     }
@@ -256,14 +256,14 @@ public class TestFirebaseMP : MonoBehaviour
         FirebaseMP.selectedRankType = (ArenaRankType)rType;
 
         btnArena.SetActive(false);
-        FirebaseMP.RefreshRank(FirebaseMP.selectedRankType).ContinueWith((task) =>
+        FirebaseMP.RefreshRank(FirebaseMP.selectedRankType).ContinueWithOnMainThread((task) =>
         {
             if (!task.Result)
             {
                 formArena.SetActive(true);
                 Match();
             }
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
     }
 
     public void OnClickLogin()
@@ -301,10 +301,10 @@ public class TestFirebaseMP : MonoBehaviour
             FirebaseMP.myUser.teamStats.heroes = ArenaStats.GenRandomHeroStats(FirebaseMP.selectedRankType);
         }
         BlockInput(true);
-        FirebaseMP.myUser.Save().ContinueWith((task) =>
+        FirebaseMP.myUser.Save().ContinueWithOnMainThread((task) =>
         {
             BlockInput(false);
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
     }
 
     public JsonData UserHeroesToListData(User user)
@@ -337,7 +337,7 @@ public class TestFirebaseMP : MonoBehaviour
             pf_heroes[0].RenderList(UserHeroesToListData(FirebaseMP.myUser), false);
             pf_mmrs[0].text = "PR " + (FirebaseMP.selectedRankType==ArenaRankType.solo?FirebaseMP.myUser.soloStats.GetPowerRating():FirebaseMP.myUser.teamStats.GetPowerRating());
             BlockInput(true);
-            FirebaseMP.instance.FindGame(FirebaseMP.selectedRankType).ContinueWith((task) =>
+            FirebaseMP.instance.FindGame(FirebaseMP.selectedRankType).ContinueWithOnMainThread((task) =>
             {
                 
                 BlockInput(false);
@@ -352,19 +352,19 @@ public class TestFirebaseMP : MonoBehaviour
                 {
                     Debug.LogError("FIND GAME FAILED");
                 }
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+            });
         }
     }
 
     public void OnClickFight(int result)
     {
         BlockInput(true);
-		FirebaseMP.EndGame(result, 100,100).ContinueWith((task) =>
+		FirebaseMP.EndGame(result, 100,100).ContinueWithOnMainThread((task) =>
 		{
             formPrefight.SetActive(false);
             Debug.LogWarning("ENDED GAME");
             Match();
-		}, TaskScheduler.FromCurrentSynchronizationContext());
+		});
     }
 
     public void OnClickFightNormal()
@@ -504,7 +504,7 @@ public class TestFirebaseMP : MonoBehaviour
         if (logContainer.activeSelf)
         {
             BlockInput(true);
-            FirebaseMP.myArena.GenLog().ContinueWith((taskLog) =>
+            FirebaseMP.myArena.GenLog().ContinueWithOnMainThread((taskLog) =>
             {
                 BlockInput(false);
                 if (taskLog.Result != null)
@@ -515,7 +515,7 @@ public class TestFirebaseMP : MonoBehaviour
                 {
                     txtLog.text = string.Empty;
                 }
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+            });
         }
     } 
 
@@ -605,7 +605,7 @@ public class TestFirebaseMP : MonoBehaviour
 
     public void RenderLeaderboard()
     {
-        MPLeaderboard.Load(LeaderboardType.acclevel).ContinueWith(task =>
+        MPLeaderboard.Load(LeaderboardType.acclevel).ContinueWithOnMainThread(task =>
         {
             MPLeaderboard lb = task.Result;
             if (lb != null)
@@ -624,16 +624,16 @@ public class TestFirebaseMP : MonoBehaviour
                 foreach(ListItem item in listLBTop.items)
                 {
                     User u = new User();
-                    u.Load(item.itemData["userId"].ToString()).ContinueWith(taskU =>
+                    u.Load(item.itemData["userId"].ToString()).ContinueWithOnMainThread(taskU =>
                     {
                         item.itemData["label"] = item.itemData["index"].ToString() + "  :  " + u.name + "  :  " + item.itemData["score"].ToString();
 						item.RenderItem();
-					}, TaskScheduler.FromCurrentSynchronizationContext());
+					});
                     
                 }
 
                 txtMyLBEntry.text = "MINE: " + lb.myEntry.index + "  :  " + FirebaseMP.myUser.name + "  :  " + lb.myEntry.score;
             }
-        }, TaskScheduler.FromCurrentSynchronizationContext());
+        });
     }
 }

@@ -143,10 +143,7 @@ namespace UnityEngine
         {
             Task task = new Task(body);
             MainThreadScheduler.Instance.mainThread = System.Threading.Thread.CurrentThread;
-            System.Threading.SynchronizationContext old = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(UnitySynchronizationContext.Instance);
-            try { task.RunSynchronously(MainThreadScheduler.Instance); }
-            finally { System.Threading.SynchronizationContext.SetSynchronizationContext(old); }
+            task.RunSynchronously(MainThreadScheduler.Instance);
             if (task.IsFaulted) ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
         }
 
@@ -329,18 +326,6 @@ namespace UnityEngine
                 }
                 TryExecuteTask(task);
             }
-        }
-    }
-
-    // Unity's main-thread synchronization context: what is posted to it (TaskScheduler.FromCurrentSynchronizationContext,
-    // awaits) runs on the main thread at the next frame.
-    internal sealed class UnitySynchronizationContext : System.Threading.SynchronizationContext
-    {
-        internal static readonly UnitySynchronizationContext Instance = new UnitySynchronizationContext();
-
-        public override void Post(System.Threading.SendOrPostCallback d, object state)
-        {
-            Task.Factory.StartNew(() => d(state), System.Threading.CancellationToken.None, TaskCreationOptions.None, MainThreadScheduler.Instance);
         }
     }
 }

@@ -122,7 +122,7 @@ public class OnlineTests : IDisposable
 
 			// Gold Miner I and II each add account exp: the server holds the player's total.
 			foreach (int gold in new[] { 1000, 9000 })
-				ConfigManager.AddCurrency(CurrencyType.gold, gold, true, ItemSource.GalaxyNode);
+				Engine.RunOnMainThread(() => ConfigManager.AddCurrency(CurrencyType.gold, gold, true, ItemSource.GalaxyNode));
 			game.Wait(1);
 			Assert.Equal(UserStats.GetFromMyStats(UserStatType.userExp), Db("users/" + FirebaseMP.myUser.userId + "/userStats/userExp").ToInt());
 		}
