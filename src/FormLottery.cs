@@ -460,7 +460,7 @@ public class FormLottery : FormBase
 		RefreshTickets();
 	}
 
-	void OnClosePopUp(bool obj)
+	void OnClosePopUp(bool answer)
 	{
 		txtStart.gameObject.SetActive(true);
 	}

@@ -545,8 +545,8 @@ public class GUIManager : BaseGameObject {
 
         newHeroIds = new List<string>();
         for (int i = 0; i < ConfigManager.CONFIG_Game["storyHeroes"].Count; i++) {
-            string heroId2 = ConfigManager.baseHeroIds[ConfigManager.CONFIG_Game["storyHeroes"][i].ToInt()];
-			newHeroIds.Add(heroId2);
+            string storyHeroId = ConfigManager.baseHeroIds[ConfigManager.CONFIG_Game["storyHeroes"][i].ToInt()];
+			newHeroIds.Add(storyHeroId);
 		}
 		ConfigManager.currentHeroIds = newHeroIds.ToArray();
 
@@ -835,7 +835,7 @@ public class GUIManager : BaseGameObject {
         InputManager.isKeysEnabled = true;
     }
 
-    private void OnCloseHeroSlotUnlock(bool obj)
+    private void OnCloseHeroSlotUnlock(bool answer)
     {
         if (!string.IsNullOrEmpty(systemBossWeakened)) {
             ShowBossWeakened();
@@ -857,7 +857,7 @@ public class GUIManager : BaseGameObject {
         }
     }
 
-	private void OnCloseItemSlotUnlock(bool obj)
+	private void OnCloseItemSlotUnlock(bool answer)
 	{
 		if (!string.IsNullOrEmpty(newSystemUnlockId))
 		{

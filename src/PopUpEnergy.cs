@@ -104,9 +104,9 @@ public class PopUpEnergy : PopUpBase {
 		if (ConfigManager.currentEnergy < ConfigManager.maxEnergy) 
 		{
 			int _time = Mathf.CeilToInt ((Mathf.Ceil (ConfigManager.currentEnergy) - ConfigManager.currentEnergy) * ConfigManager.minsPerEnergy * 60);
-			int dt = _time / 60;
-			_time -= dt * 60;
-			txtTimer.text = string.Format ("Next energy in: <color=yellow>00:{0}{1}:{2}{3}</color>", dt < 10 ? "0" : string.Empty, dt, _time < 10 ? "0" : string.Empty, _time);
+			int minutes = _time / 60;
+			_time -= minutes * 60;
+			txtTimer.text = string.Format ("Next energy in: <color=yellow>00:{0}{1}:{2}{3}</color>", minutes < 10 ? "0" : string.Empty, minutes, _time < 10 ? "0" : string.Empty, _time);
 			btnYes.interactable = true;
 		} 
 		else
@@ -146,9 +146,9 @@ public class PopUpEnergy : PopUpBase {
 		}
 	}
 
-	void answerDiamond (bool obj)
+	void answerDiamond (bool answer)
 	{
-		if (obj) {
+		if (answer) {
 			Close ();
 			GUIManager.instance.formDiamond.Open ();
 		}
