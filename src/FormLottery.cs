@@ -344,7 +344,7 @@ public class FormLottery : FormBase
 			{
 				// Level up with exp
 				bool isLower = false;
-				if (items[snapIndex].heroLevel > (int)ConfigManager.GetHeroLevel(items[snapIndex].heroId))
+				if (items[snapIndex].heroLevel > ConfigManager.GetHeroLevel(items[snapIndex].heroId))
 				{
 					float realLevel = ConfigManager.GetHeroLevel(items[snapIndex].heroId);
 
