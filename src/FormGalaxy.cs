@@ -1311,8 +1311,8 @@ public class FormGalaxy : FormBase {
             for (int i = 0; i < classEnemies.Length; i++)        //initiate with -1:
                 classEnemies[i] = -1;
         } else {
-            GameObject temp = InitMap(planetConfig["type"].ToString());
-            GalaxyEnemyNode[] enemies = InitiateEnemiesHeroId(ref temp, systemId, planetId);
+            GameObject map = InitMap(planetConfig["type"].ToString());
+            GalaxyEnemyNode[] enemies = InitiateEnemiesHeroId(ref map, systemId, planetId);
             for (int i = 0; i < enemies.Length; i++) {
                 if (!string.IsNullOrEmpty(enemies[i].heroId)) {
                     classEnemies[ExtensionMethods.ToInt(ConfigManager.CONFIG_CHARACTERS[enemies[i].heroId]["type"])]++;
@@ -1334,14 +1334,14 @@ public class FormGalaxy : FormBase {
         return wheelData;
     }
     public void OnClickEmblem() {
-        string pb = planetConfig["dropType"].ToString();
-        JsonData pbConfig = ConfigManager.CONFIG_Equips["emblem"][pb];
-        Dictionary<string, int> pbData = ConfigManager.GetEmblemStats(pb);
-        string p = string.Empty;
-        foreach (var item in pbData) {
-            p += (p.Length == 0 ? string.Empty : "\n") + "\t" + (item.Key == "Crit Power" ? "CRIT PWR" : item.Key.ToUpper()) + " \t<color=#00DDFF>" + item.Value + "%</color>";
+        string emblemId = planetConfig["dropType"].ToString();
+        JsonData emblemConfig = ConfigManager.CONFIG_Equips["emblem"][emblemId];
+        Dictionary<string, int> emblemStats = ConfigManager.GetEmblemStats(emblemId);
+        string statsText = string.Empty;
+        foreach (var item in emblemStats) {
+            statsText += (statsText.Length == 0 ? string.Empty : "\n") + "\t" + (item.Key == "Crit Power" ? "CRIT PWR" : item.Key.ToUpper()) + " \t<color=#00DDFF>" + item.Value + "%</color>";
         }
-        GUIManager.instance.ShowSimpleTooltip("<color=#00ffff>" + pbConfig["name"].ToString().ToUpper() + "</color> - " + pbConfig["desc"].ToString().ToUpper() + "\n<size=25>" + p + "</size>"
+        GUIManager.instance.ShowSimpleTooltip("<color=#00ffff>" + emblemConfig["name"].ToString().ToUpper() + "</color> - " + emblemConfig["desc"].ToString().ToUpper() + "\n<size=25>" + statsText + "</size>"
             + "\n<color=#CCCCCC><i>The planet's boss is equipped with this\nemblem and may drop it when defeated.</i></color>", default(Vector3), imgSPEmblem.transform, false, -1f, 0, null, Vector3.right * 50);
     }
 

@@ -160,10 +160,10 @@ public class PopUpScan: PopUpBase2 {
     public void Land()
     {
         var jsonLoc = ConfigManager.DATA_GAMESAVE["TX_location"].ToString();
-        var arr = jsonLoc.Split('_');
+        var locParts = jsonLoc.Split('_');
 
-        FormChapter.idChapterSelect = int.Parse(arr[0]);
-        FormPlanet.idPlanetSelect = int.Parse(arr[1]);
+        FormChapter.idChapterSelect = int.Parse(locParts[0]);
+        FormPlanet.idPlanetSelect = int.Parse(locParts[1]);
 
         FormLanding.sttChapter = FormChapter.idChapterSelect;
         FormLanding.sttPlanet = FormPlanet.idPlanetSelect;
