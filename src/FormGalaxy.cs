@@ -1145,8 +1145,7 @@ public class FormGalaxy : FormBase {
     public GameObject InitMap(string pType) {
         if (!mapPool.ContainsKey(pType))
             mapPool.Add(pType, Resources.Load<GameObject>("Prefabs/GUI/Galaxy/PlanetMaps/" + pType));
-        GameObject temp = mapPool[pType];
-        return temp;
+        return mapPool[pType];
     }
     public JsonData planetConfig;
     public List<HeroId> planetSpawnedEnemies;
