@@ -376,10 +376,10 @@ public class FormCube : FormBase2 {
         int sumWeight = 0;
         cubeComponentInfoList = new List<CubeComponentInfo>();
 
-        IList<string> isLockedHeroList = new List<string>();
+        IList<string> unlockedHeroList = new List<string>();
         for (int i = 0; i < GUIManager2.listHerosRareUp.Count; i++) {
             if (ConfigManager.DATA_GAMESAVE["bosses"][GUIManager2.listHerosRareUp[i]]["unlocked"].ToBool()) {
-                isLockedHeroList.Add(GUIManager2.listHerosRareUp[i]);
+                unlockedHeroList.Add(GUIManager2.listHerosRareUp[i]);
             }
         }
 
@@ -414,8 +414,8 @@ public class FormCube : FormBase2 {
                 if (listTypeCube[indexCardSelected].idCube == "gacha_tutorial" && ConfigManager.DATA_GAMESAVE["teamHeroes"][0].ToString() == cubeComponentInfo.key) {
                 } else
                 if (listTypeCube[indexCardSelected].idCube == "gacha_platinum") {
-                    if (isLockedHeroList.Count < 3 && isLockedHeroList.Contains(cubeComponentInfo.key)) {
-                    } else if (isLockedHeroList.Count >= 3 && isLockedHeroList.Contains(cubeComponentInfo.key)) {
+                    if (unlockedHeroList.Count < 3 && unlockedHeroList.Contains(cubeComponentInfo.key)) {
+                    } else if (unlockedHeroList.Count >= 3 && unlockedHeroList.Contains(cubeComponentInfo.key)) {
                         sumWeight += Mathf.RoundToInt(cubeComponentInfo.weight * ConfigManager.CONFIG_Game["heroDupRate"].ToFloat());
                     } else {
                         sumWeight += cubeComponentInfo.weight;

@@ -33,11 +33,11 @@ public class PopUpUpdateLog : PopUpBase2
 
         for (int i = 0; i < count; i++)
         {
-            int temp = i;
+            int chapterIndex = i;
             listChapter.listComponents[i].GetComponent<Text>().text = ConfigManager.CONFIG_Game["updateLog"][i]["category"].ToString();
             listChapter.listComponents[i].GetComponent<Button>().onClick.RemoveAllListeners();
             listChapter.listComponents[i].GetComponent<Button>().onClick.AddListener(() => 
-            { ClickToChapter(temp); });
+            { ClickToChapter(chapterIndex); });
         }
 
         textUpdateLog.text = ConfigManager.CONFIG_Game["updateLogTitle"].ToString();
