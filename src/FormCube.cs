@@ -444,8 +444,7 @@ public class FormCube : FormBase2 {
             if (ConfigManager.CONFIG_Equips["gacha_pack"][listTypeCube[indexCardSelected].idCube].ContainsKey("currencyType")) {
                 string curType = ConfigManager.CONFIG_Equips["gacha_pack"][listTypeCube[indexCardSelected].idCube]["currencyType"].ToString();
                 int curValue = ConfigManager.CONFIG_Equips["gacha_pack"][listTypeCube[indexCardSelected].idCube]["price"].ToInt();
-                CurrencyType tempType2 = (CurrencyType) Enum.Parse(typeof(CurrencyType), curType);
-                ConfigManager.AddCurrency(tempType2, -curValue, true, ItemSource.Cube);
+                ConfigManager.AddCurrency((CurrencyType) Enum.Parse(typeof(CurrencyType), curType), -curValue, true, ItemSource.Cube);
                 TopBar.instance.RefreshResource();
             } else {
                 Debug.LogError("FormCubeSpin: Lỗi số lượng Cube");
@@ -466,8 +465,7 @@ public class FormCube : FormBase2 {
             case "gacha_pack":
                 string currencyType = ConfigManager.CONFIG_GachaComponent[cubeComponentInfoList[indexReward].key]["type"].ToString();
                 int amountCube = ConfigManager.CONFIG_GachaComponent[cubeComponentInfoList[indexReward].key]["amount"].ToInt();
-                CurrencyType tempType = (CurrencyType) Enum.Parse(typeof(CurrencyType), currencyType);
-                ConfigManager.AddCurrency(tempType, amountCube, true, ItemSource.Cube);
+                ConfigManager.AddCurrency((CurrencyType) Enum.Parse(typeof(CurrencyType), currencyType), amountCube, true, ItemSource.Cube);
                 curData["amountMoney"] = amountCube;
                 TopBar.instance.RefreshResource();
                 break;

@@ -48,7 +48,7 @@ public class PopUpDailyRewards : PopUpBase2 {
 		for (int i = 0; i < listDailyRewards.Length; i++){
 			JsonData item = new JsonData();
 			if (curList[i][0].ToString().In("money", "potion")){
-				item ["value"] = (int)Mathf.FloorToInt(curList[i][2].ToInt() * ConfigManager.myVIPBenefit.dailyGiftReward);
+				item ["value"] = Mathf.FloorToInt(curList[i][2].ToInt() * ConfigManager.myVIPBenefit.dailyGiftReward);
 			}
 			else {
 				item ["value"] = curList[i][2].ToInt();
