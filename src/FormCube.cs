@@ -376,10 +376,10 @@ public class FormCube : FormBase2 {
         int sumWeight = 0;
         cubeComponentInfoList = new List<CubeComponentInfo>();
 
-        IList<string> isLockedHeroList = new List<string>();
+        IList<string> unlockedHeroList = new List<string>();
         for (int i = 0; i < GUIManager2.listHerosRareUp.Count; i++) {
             if (ConfigManager.DATA_GAMESAVE["bosses"][GUIManager2.listHerosRareUp[i]]["unlocked"].ToBool()) {
-                isLockedHeroList.Add(GUIManager2.listHerosRareUp[i]);
+                unlockedHeroList.Add(GUIManager2.listHerosRareUp[i]);
             }
         }
 
@@ -414,8 +414,8 @@ public class FormCube : FormBase2 {
                 if (listTypeCube[indexCardSelected].idCube == "gacha_tutorial" && ConfigManager.DATA_GAMESAVE["teamHeroes"][0].ToString() == cubeComponentInfo.key) {
                 } else
                 if (listTypeCube[indexCardSelected].idCube == "gacha_platinum") {
-                    if (isLockedHeroList.Count < 3 && isLockedHeroList.Contains(cubeComponentInfo.key)) {
-                    } else if (isLockedHeroList.Count >= 3 && isLockedHeroList.Contains(cubeComponentInfo.key)) {
+                    if (unlockedHeroList.Count < 3 && unlockedHeroList.Contains(cubeComponentInfo.key)) {
+                    } else if (unlockedHeroList.Count >= 3 && unlockedHeroList.Contains(cubeComponentInfo.key)) {
                         sumWeight += Mathf.RoundToInt(cubeComponentInfo.weight * ConfigManager.CONFIG_Game["heroDupRate"].ToFloat());
                     } else {
                         sumWeight += cubeComponentInfo.weight;
@@ -444,8 +444,7 @@ public class FormCube : FormBase2 {
             if (ConfigManager.CONFIG_Equips["gacha_pack"][listTypeCube[indexCardSelected].idCube].ContainsKey("currencyType")) {
                 string curType = ConfigManager.CONFIG_Equips["gacha_pack"][listTypeCube[indexCardSelected].idCube]["currencyType"].ToString();
                 int curValue = ConfigManager.CONFIG_Equips["gacha_pack"][listTypeCube[indexCardSelected].idCube]["price"].ToInt();
-                CurrencyType tempType2 = (CurrencyType) Enum.Parse(typeof(CurrencyType), curType);
-                ConfigManager.AddCurrency(tempType2, -curValue, true, ItemSource.Cube);
+                ConfigManager.AddCurrency((CurrencyType) Enum.Parse(typeof(CurrencyType), curType), -curValue, true, ItemSource.Cube);
                 TopBar.instance.RefreshResource();
             } else {
                 Debug.LogError("FormCubeSpin: Lỗi số lượng Cube");
@@ -466,8 +465,7 @@ public class FormCube : FormBase2 {
             case "gacha_pack":
                 string currencyType = ConfigManager.CONFIG_GachaComponent[cubeComponentInfoList[indexReward].key]["type"].ToString();
                 int amountCube = ConfigManager.CONFIG_GachaComponent[cubeComponentInfoList[indexReward].key]["amount"].ToInt();
-                CurrencyType tempType = (CurrencyType) Enum.Parse(typeof(CurrencyType), currencyType);
-                ConfigManager.AddCurrency(tempType, amountCube, true, ItemSource.Cube);
+                ConfigManager.AddCurrency((CurrencyType) Enum.Parse(typeof(CurrencyType), currencyType), amountCube, true, ItemSource.Cube);
                 curData["amountMoney"] = amountCube;
                 TopBar.instance.RefreshResource();
                 break;
