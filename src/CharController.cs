@@ -386,12 +386,12 @@ public class CharController : MonoBehaviour {
 					} else {
 						if (targetBC.isUsingMiniShield)
 							targetBC.StopUsingMiniShield();
-						bool isNetActive = false;
+						bool attackOnArrival = false;
 						if (isAttack) {
 							// If the attack rest time has not elapsed or the enemy is changing
 							// height, the attack is dropped, but the cooldown stays spent.
 							if (targetBC.currentAttackRestTime <= 0f && !targetBC.bcEnemy.isChangingHeight) {
-								isNetActive = true;
+								attackOnArrival = true;
 								// Stops at the near edge of the enemy hitbox. For example, with
 								// the enemy at x=5 and a hitbox width of 2, a target of 7 reached
 								// from the left becomes 4.
@@ -408,7 +408,7 @@ public class CharController : MonoBehaviour {
 								return;
 							}
 						}
-						targetBC.DashTo(validPos, false, isNetActive);
+						targetBC.DashTo(validPos, false, attackOnArrival);
 					}
 				}
 			}

@@ -16,10 +16,10 @@ public class KeepLookingAt : MonoBehaviour
 	{
 		if (target != null)
 		{
-			float num = distance;
+			float previousDistance = distance;
 			distance = (target.parent.InverseTransformPoint(base.transform.position) - target.localPosition).magnitude;
 			base.transform.rotation = Quaternion.Euler(0f, 0f, EvneLin.Utils.Get2DRotationToward(target.position, base.transform.position) + offset);
-			if (ps != null && Mathf.Abs(distance - num) > 2f)
+			if (ps != null && Mathf.Abs(distance - previousDistance) > 2f)
 			{
 				ParticleSystem.MainModule main = ps.main;
 				main.startLifetime = distance / distanceOnLifeTime;
