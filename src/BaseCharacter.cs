@@ -173,7 +173,6 @@ public partial class BaseCharacter : MonoBehaviour
             }
             if (skillDataSmall.requireWeapon && objWeapon != null && !objWeapon.activeSelf)
                 return;
-            var curClip = currentClipName;
             isLackOfMana = false;
             if (isKnockdown || (!ignoreRangeRestriction && Mathf.Abs(transform.position.x - bcEnemy.transform.position.x) > GameManager.maxCharDistance && !bcEnemy.isDead))
                 return;
@@ -556,7 +555,7 @@ public partial class BaseCharacter : MonoBehaviour
                         if (isPlayer)
                         {
                             GameManager.instance.uiPowerMult.Show(skillDataSmall.type);
-                            GameManager.instance.uiPowerMult.SetLevel((int) Mathf.FloorToInt(_totalMedChargeMult));
+                            GameManager.instance.uiPowerMult.SetLevel(Mathf.FloorToInt(_totalMedChargeMult));
                         }
                         if(skillDataSmall.type == "bomb")
                             objBombTarget.SetMult(_totalMedChargeMult);
@@ -641,8 +640,7 @@ public partial class BaseCharacter : MonoBehaviour
         {
             if (LayerMask.LayerToName(col.gameObject.layer) == "Clickable")
                 return;
-            var me = col.gameObject;
-            var bc = me.GetComponent<BaseCharacter>();
+            var bc = col.gameObject.GetComponent<BaseCharacter>();
             if ((bc != null) && ((bc is MinionBase) == false) && bc.teamId != teamId && isCarried == false && bc.isCarried == false)
             {
                 if (isChangingHeight == false) //플레이어가 높짐낮춤 가능자세
