@@ -491,8 +491,8 @@ public partial class ConfigManager : MonoBehaviour
 
         if (!multiSpritePool.ContainsKey(path))
         {
-            Sprite[] monsterPortraitWide = Resources.LoadAll<Sprite>(path);
-            multiSpritePool.Add(path, monsterPortraitWide);
+            Sprite[] sprites = Resources.LoadAll<Sprite>(path);
+            multiSpritePool.Add(path, sprites);
         }
 
         return multiSpritePool[path][index];

@@ -308,18 +308,18 @@ public class GUIManager2 : BaseGameObject {
 
         Debug.Log("???1? " +FirebaseMP.GetServerTime()+"_"+arenaStats?.lastArenaEnded);
         Debug.Log("???2?rank:"+arenaStats?.rank);
-        float _time = ConfigManager.CONFIG_Arena["time"]["expire"].ToFloat();
+        float expireMinutes = ConfigManager.CONFIG_Arena["time"]["expire"].ToFloat();
         if (arenaStats != null && (string.IsNullOrEmpty(arenaStats.arenaId) || ((FirebaseMP.GetServerTime() - arenaStats.lastArenaEnded).TotalMinutes > 0 && arenaStats.rank > 0)))
         {
             cardRankExpire.gameObject.SetActive(true);
             TimeSpan time = FirebaseMP.GetServerTime() - arenaStats.lastArenaEnded;
-            int munberRankDown = (int)(time.TotalMinutes / _time);
+            int munberRankDown = (int)(time.TotalMinutes / expireMinutes);
             int rankCurrent = Mathf.Clamp(arenaStats.rank - munberRankDown, 0, 999);
             Debug.Log("???3?time:" + time.TotalMinutes + "_munberRankDown:" + munberRankDown + "_rankCurrent:" + rankCurrent);
             if (rankCurrent > 0)
             {
                int[] localRank=FirebaseMP.GetRankIndex(rankCurrent);
-               TimeSpan remainingTime = TimeSpan.FromMinutes((_time - time.TotalMinutes) + (_time * munberRankDown));
+               TimeSpan remainingTime = TimeSpan.FromMinutes((expireMinutes - time.TotalMinutes) + (expireMinutes * munberRankDown));
 
                 cardRankExpire.imageRank.sprite =  Resources.Load<Sprite>("Prefabs/GUI2/Rank/SampleSize/" + ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(localRank[0]) + localRank[1]);
                 cardRankExpire.timeCountDown.text = remainingTime.Days + "d " + remainingTime.Hours + "h " + (remainingTime.Minutes + 1) + "m ";

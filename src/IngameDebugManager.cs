@@ -21,41 +21,41 @@ public class IngameDebugManager : MonoBehaviour
         }
         this.unlockedHeroIds = new List<string>();
         this.foughtHeroIds = new List<string>();
-        foreach (string str in ConfigManager.baseHeroIds)
+        foreach (string heroId in ConfigManager.baseHeroIds)
         {
-            if (ConfigManager.IsHeroUnlocked(str))
+            if (ConfigManager.IsHeroUnlocked(heroId))
             {
-                this.unlockedHeroIds.Add(str);
+                this.unlockedHeroIds.Add(heroId);
             }
-            if (ConfigManager.GetHeroFightsAgainst(str) > 0)
+            if (ConfigManager.GetHeroFightsAgainst(heroId) > 0)
             {
-                this.foughtHeroIds.Add(str);
+                this.foughtHeroIds.Add(heroId);
             }
         }
         this.ddMap.ClearOptions();
-        foreach (string str2 in ConfigManager.fullMapIds)
+        foreach (string mapId in ConfigManager.fullMapIds)
         {
-            this.ddMap.options.Add(new Dropdown.OptionData(str2.ToUpper()));
+            this.ddMap.options.Add(new Dropdown.OptionData(mapId.ToUpper()));
         }
         this.ddPlayer.ClearOptions();
         this.ddEnemy.ClearOptions();
         if (ConfigManager.isLoggedInDebug || (Application.platform == RuntimePlatform.WindowsEditor))
         {
-            foreach (string str3 in ConfigManager.baseHeroIds)
+            foreach (string heroId in ConfigManager.baseHeroIds)
             {
-                this.ddPlayer.options.Add(new Dropdown.OptionData(ConfigManager.CONFIG_CHARACTERS[str3]["name"].ToString().ToUpper()));
-                this.ddEnemy.options.Add(new Dropdown.OptionData(ConfigManager.CONFIG_CHARACTERS[str3]["name"].ToString().ToUpper()));
+                this.ddPlayer.options.Add(new Dropdown.OptionData(ConfigManager.CONFIG_CHARACTERS[heroId]["name"].ToString().ToUpper()));
+                this.ddEnemy.options.Add(new Dropdown.OptionData(ConfigManager.CONFIG_CHARACTERS[heroId]["name"].ToString().ToUpper()));
             }
         }
         else
         {
-            foreach (string str4 in this.unlockedHeroIds)
+            foreach (string heroId in this.unlockedHeroIds)
             {
-                this.ddPlayer.options.Add(new Dropdown.OptionData(ConfigManager.CONFIG_CHARACTERS[str4]["name"].ToString().ToUpper()));
+                this.ddPlayer.options.Add(new Dropdown.OptionData(ConfigManager.CONFIG_CHARACTERS[heroId]["name"].ToString().ToUpper()));
             }
-            foreach (string str5 in this.foughtHeroIds)
+            foreach (string heroId in this.foughtHeroIds)
             {
-                this.ddEnemy.options.Add(new Dropdown.OptionData(ConfigManager.CONFIG_CHARACTERS[str5]["name"].ToString().ToUpper()));
+                this.ddEnemy.options.Add(new Dropdown.OptionData(ConfigManager.CONFIG_CHARACTERS[heroId]["name"].ToString().ToUpper()));
             }
         }
     }

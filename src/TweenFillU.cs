@@ -6,18 +6,18 @@ using UnityEngine.UI;
 public class TweenFillU : UITweener
 {
     public float from = 100f;
-    private Image rectT;
+    private Image image;
     public float to = 100f;
 
-    public Image cachedRectT
+    public Image cachedImage
     {
         get
         {
-            if (rectT == null)
+            if (image == null)
             {
-                rectT = GetComponent<Image>();
+                image = GetComponent<Image>();
             }
-            return rectT;
+            return image;
         }
     }
 
@@ -25,19 +25,19 @@ public class TweenFillU : UITweener
     {
         get
         {
-            return cachedRectT.fillAmount;
+            return cachedImage.fillAmount;
         }
         set
         {
-            cachedRectT.fillAmount = value;
+            cachedImage.fillAmount = value;
         }
     }
 
-    public static TweenFillU Begin(Image rectT, float duration, float width)
+    public static TweenFillU Begin(Image image, float duration, float fill)
     {
-        TweenFillU u = UITweener.Begin<TweenFillU>(rectT.gameObject, duration);
-        u.from = rectT.fillAmount;
-        u.to = width;
+        TweenFillU u = UITweener.Begin<TweenFillU>(image.gameObject, duration);
+        u.from = image.fillAmount;
+        u.to = fill;
         if (duration <= 0f)
         {
             u.Sample(1f, true);
