@@ -227,7 +227,7 @@ public partial class ConfigManager : UnityEngine.MonoBehaviour
         if (CONFIG_ACHIEVEMENTS[achievementName].ContainsKey("vars")
             && CONFIG_ACHIEVEMENTS[achievementName]["vars"].ContainsKey("times"))
         {
-            tmpData = (JsonData)CONFIG_ACHIEVEMENTS[achievementName]["vars"]["times"];
+            tmpData = CONFIG_ACHIEVEMENTS[achievementName]["vars"]["times"];
             if (tmpData.IsArray)
             {
                 i = 0;

@@ -60,7 +60,7 @@ public partial class ConfigManager : MonoBehaviour
         }
         timesDone += times;
         dailyQuestsData[questId]["timesDone"] = timesDone;
-        dailyQuestsData[questId]["progress"] = Mathf.Clamp(Mathf.RoundToInt(100f * (float)timesDone / (float)timesNeeded), 0, 100);
+        dailyQuestsData[questId]["progress"] = Mathf.Clamp(Mathf.RoundToInt(100f * timesDone / timesNeeded), 0, 100);
 
         if (questId != "bonus" && timesDone >= timesNeeded)
         {
@@ -193,7 +193,7 @@ public partial class ConfigManager : MonoBehaviour
             newNode["value"] = val;
 
             newNode["rewards"] = new JsonData();
-            float dif = newNode["vars"].ContainsKey("dif") ? (float)(newNode["vars"]["dif"].ToFloat() + 1f) : 1f;
+            float dif = newNode["vars"].ContainsKey("dif") ? newNode["vars"]["dif"].ToFloat() + 1f : 1f;
             if (confNode.ContainsKey("rewards"))
             {
                 for (int j = 0; j < confNode["rewards"].Count; j++)
