@@ -274,10 +274,10 @@ public class FormUpdate : FormBase2
 		}
 		rateScreen = (float)Screen.width / (float)Screen.height - 1.333f;
 		rateScreen /= 0.444f;
-		float num = 0.25f * rateScreen + 0.75f;
-		heroAndEmblemFull.localScale = new Vector3(num, num, 1f);
-		num = 0.2f * rateScreen + 0.8f;
-		IndexHeroObj.localScale = new Vector3(Mathf.Clamp(num, 0f, 1f), Mathf.Clamp(num, 0f, 1f), 1f);
+		float scale = 0.25f * rateScreen + 0.75f;
+		heroAndEmblemFull.localScale = new Vector3(scale, scale, 1f);
+		scale = 0.2f * rateScreen + 0.8f;
+		IndexHeroObj.localScale = new Vector3(Mathf.Clamp(scale, 0f, 1f), Mathf.Clamp(scale, 0f, 1f), 1f);
 		heroRankObj1.localPosition = new Vector3(112f * rateScreen - 112f, heroRankObj1.localPosition.y, heroRankObj1.localPosition.z);
 		heroRankObj2.localPosition = new Vector3(112f * rateScreen - 112f, heroRankObj2.localPosition.y, heroRankObj2.localPosition.z);
 		expHeroRankObj.localScale = new Vector3(0.9f + 0.1f * Mathf.Clamp(rateScreen, 0f, 1f), 1f, 1f);
@@ -315,7 +315,7 @@ public class FormUpdate : FormBase2
 		levelShow = ConfigManager.GetHeroLevel(idHeroActive);
 		rankUpIcon.SetActive(value: false);
 		expHeroImageFull.gameObject.SetActive(value: false);
-		float num = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+		float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
 		if (levelShow < 5)
 		{
 			if (levelHide - (float)levelShow >= 1f)
@@ -324,7 +324,7 @@ public class FormUpdate : FormBase2
 				expHeroImageFull.gameObject.SetActive(value: true);
 			}
 			expHeroImage.fillAmount = levelHide - (float)levelShow;
-			expHeroText.text = "Exp: " + Mathf.RoundToInt(num) + " / " + (ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt());
+			expHeroText.text = "Exp: " + Mathf.RoundToInt(expInLevel) + " / " + (ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt());
 		}
 		else
 		{
@@ -616,21 +616,21 @@ public class FormUpdate : FormBase2
 			{
 				emblemList[i].valueBuff[j] = jsonData[j].ToFloat();
 			}
-			EmblemBase emblemZZ = emblemList[i];
+			EmblemBase emblem = emblemList[i];
 			emblemList[i].buttonEquipItem.GetComponent<Button>().onClick.RemoveAllListeners();
 			emblemList[i].buttonEquipItem.GetComponent<Button>().onClick.AddListener(delegate
 			{
-				UsingEmblem(emblemZZ);
+				UsingEmblem(emblem);
 			});
 			emblemList[i].buttonEquipItem2.GetComponent<Button>().onClick.RemoveAllListeners();
 			emblemList[i].buttonEquipItem2.GetComponent<Button>().onClick.AddListener(delegate
 			{
-				UsingEmblem(emblemZZ);
+				UsingEmblem(emblem);
 			});
 			emblemList[i].buttonEquipItem3.GetComponent<Button>().onClick.RemoveAllListeners();
 			emblemList[i].buttonEquipItem3.GetComponent<Button>().onClick.AddListener(delegate
 			{
-				UsingEmblem(emblemZZ);
+				UsingEmblem(emblem);
 			});
 			for (int k = 0; k < GUIManager2.instance.keyBuff.Length; k++)
 			{
@@ -658,21 +658,21 @@ public class FormUpdate : FormBase2
 	public void LoadHeroDetail()
 	{
 		nameHero.text = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["name"].ToString();
-		int num = Mathf.RoundToInt(ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[0].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Health"].ToInt()));
-		healthHero.text = string.Empty + num;
-		int num2 = Mathf.RoundToInt(ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[1].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Mana"].ToInt()));
-		manaHero.text = string.Empty + num2;
+		int health = Mathf.RoundToInt(ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[0].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Health"].ToInt()));
+		healthHero.text = string.Empty + health;
+		int mana = Mathf.RoundToInt(ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[1].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Mana"].ToInt()));
+		manaHero.text = string.Empty + mana;
 		defenseHero.text = string.Empty + Mathf.RoundToInt(ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[2].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Armor"].ToInt()) * 1000f) / 10f + "%";
 		resistanceHero.text = string.Empty + Mathf.RoundToInt(ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[3].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Resist"].ToInt()) * 1000f) / 10f + "%";
 		speedHero.text = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["MoveSpeed"].ToString();
-		int num3 = Mathf.RoundToInt(100f * ConfigManager.CONFIG_CHARACTERS[idHeroActive]["meleeBonus"].ToFloat() + ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[4].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Melee"].ToInt()) * 100f);
-		meleeAttackHero.text = string.Empty + num3;
-		int num4 = Mathf.RoundToInt(100f * ConfigManager.CONFIG_CHARACTERS[idHeroActive]["spellBonus"].ToFloat() + ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[5].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Spell"].ToInt()) * 100f);
-		rangeAttackHero.text = string.Empty + num4;
+		int melee = Mathf.RoundToInt(100f * ConfigManager.CONFIG_CHARACTERS[idHeroActive]["meleeBonus"].ToFloat() + ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[4].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Melee"].ToInt()) * 100f);
+		meleeAttackHero.text = string.Empty + melee;
+		int spell = Mathf.RoundToInt(100f * ConfigManager.CONFIG_CHARACTERS[idHeroActive]["spellBonus"].ToFloat() + ConfigManager.GetTotalUpgradeAmount(idHeroActive, indexUpdate[5].name, ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["upgrades"]["Spell"].ToInt()) * 100f);
+		rangeAttackHero.text = string.Empty + spell;
 		critRateHero.text = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["CritRate"].ToFloat() * 100f + "%";
 		critDamageHero.text = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["CritMult"].ToFloat() * 100f + "%";
-		float num5 = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["GenMPPerSec"].ToFloat();
-		manaRegen.text = string.Empty + num5;
+		float manaPerSec = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["GenMPPerSec"].ToFloat();
+		manaRegen.text = string.Empty + manaPerSec;
 		for (int i = 0; i < GUIManager2.instance.keyBuff.Length; i++)
 		{
 			if (!(emblemHeroUsing != null) || !(emblemHeroUsing.valueBuff[i] != 0f))
@@ -682,10 +682,10 @@ public class FormUpdate : FormBase2
 			switch (GUIManager2.instance.keyBuff[i])
 			{
 			case "Health":
-				healthHero.text = healthHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)num / 100f + ")</color>";
+				healthHero.text = healthHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)health / 100f + ")</color>";
 				break;
 			case "Mana":
-				manaHero.text = manaHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)num2 / 100f + ")</color>";
+				manaHero.text = manaHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)mana / 100f + ")</color>";
 				break;
 			case "Armor":
 				defenseHero.text = defenseHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] + "%)</color>";
@@ -694,10 +694,10 @@ public class FormUpdate : FormBase2
 				resistanceHero.text = resistanceHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] + "%)</color>";
 				break;
 			case "Melee":
-				meleeAttackHero.text = meleeAttackHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)num3 / 100f + ")</color>";
+				meleeAttackHero.text = meleeAttackHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)melee / 100f + ")</color>";
 				break;
 			case "Spell":
-				rangeAttackHero.text = rangeAttackHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)num4 / 100f + ")</color>";
+				rangeAttackHero.text = rangeAttackHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)spell / 100f + ")</color>";
 				break;
 			case "CritRate":
 				critRateHero.text = critRateHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] + "%)</color>";
@@ -708,7 +708,7 @@ public class FormUpdate : FormBase2
 			case "HPRegen":
 				break;
 			case "MPRegen":
-				manaRegen.text = manaRegen.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * num5 / 100f + ")</color>";
+				manaRegen.text = manaRegen.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * manaPerSec / 100f + ")</color>";
 				break;
 			default:
 				print("FormUpdate: Lỗi kiểu Buff");
@@ -765,8 +765,8 @@ public class FormUpdate : FormBase2
 				{
 					skillList[i].unlockSkill[j].gameObject.SetActive(value: true);
 					skillList[i].unlockSkill[j].nameUnlockSkill.text = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["skill_" + (i + 1)]["unlock"].GetKeyByIndex(j);
-					int num = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["skill_" + (i + 1)]["unlock"][j].ToInt();
-					switch (num / 10)
+					int unlockLevel = ConfigManager.CONFIG_CHARACTERS[idHeroActive]["skill_" + (i + 1)]["unlock"][j].ToInt();
+					switch (unlockLevel / 10)
 					{
 					case 0:
 						skillList[i].unlockSkill[j].rankUnlockSkill.text = "D";
@@ -790,7 +790,7 @@ public class FormUpdate : FormBase2
 						print("FormUpdate: Lỗi Level");
 						break;
 					}
-					skillList[i].unlockSkill[j].levelUnlockSkill.text = string.Empty + num % 10;
+					skillList[i].unlockSkill[j].levelUnlockSkill.text = string.Empty + unlockLevel % 10;
 				}
 				else
 				{
@@ -862,56 +862,56 @@ public class FormUpdate : FormBase2
 		}
 		for (int j = 0; j < myItemExp.listComponents.Count; j++)
 		{
-			ListItemIcon component = myItemExp.listComponents[j].GetComponent<ListItemIcon>();
-			component.idItem = ConfigManager.CONFIG_Equips["fragExp"].GetKeyByIndex(j);
+			ListItemIcon item = myItemExp.listComponents[j].GetComponent<ListItemIcon>();
+			item.idItem = ConfigManager.CONFIG_Equips["fragExp"].GetKeyByIndex(j);
 			if (ConfigManager.CONFIG_Equips["fragExp"][j].ContainsKey("class"))
 			{
-				component.typeItem = ConfigManager.CONFIG_Equips["fragExp"][j]["class"].ToString();
-				switch (component.typeItem)
+				item.typeItem = ConfigManager.CONFIG_Equips["fragExp"][j]["class"].ToString();
+				switch (item.typeItem)
 				{
 				case "Fire":
-					component.transform.SetParent(classItemExp[1].transform);
-					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt() > 0)
+					item.transform.SetParent(classItemExp[1].transform);
+					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt() > 0)
 					{
 						classItemExpTitle[1].SetActive(true);
 						activeTypes++;
 					}
 					break;
 				case "Dark":
-					component.transform.SetParent(classItemExp[2].transform);
-					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt() > 0)
+					item.transform.SetParent(classItemExp[2].transform);
+					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt() > 0)
 					{
 						classItemExpTitle[2].SetActive(true);
 						activeTypes++;
 					}
 					break;
 				case "Toxic":
-					component.transform.SetParent(classItemExp[3].transform);
-					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt() > 0)
+					item.transform.SetParent(classItemExp[3].transform);
+					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt() > 0)
 					{
 						classItemExpTitle[3].SetActive(true);
 						activeTypes++;
 					}
 					break;
 				case "Ice":
-					component.transform.SetParent(classItemExp[4].transform);
-					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt() > 0)
+					item.transform.SetParent(classItemExp[4].transform);
+					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt() > 0)
 					{
 						classItemExpTitle[4].SetActive(true);
 						activeTypes++;
 					}
 					break;
 				case "Blood":
-					component.transform.SetParent(classItemExp[5].transform);
-					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt() > 0)
+					item.transform.SetParent(classItemExp[5].transform);
+					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt() > 0)
 					{
 						classItemExpTitle[5].SetActive(true);
 						activeTypes++;
 					}
 					break;
 				case "Electric":
-					component.transform.SetParent(classItemExp[6].transform);
-					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt() > 0)
+					item.transform.SetParent(classItemExp[6].transform);
+					if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt() > 0)
 					{
 						classItemExpTitle[6].SetActive(true);
 						activeTypes++;
@@ -924,9 +924,9 @@ public class FormUpdate : FormBase2
 			}
 			else
 			{
-				component.typeItem = "Neutral";
-				component.transform.SetParent(myItemExp.transform);
-				if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt() > 0)
+				item.typeItem = "Neutral";
+				item.transform.SetParent(myItemExp.transform);
+				if (ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt() > 0)
 				{
 					classItemExpTitle[0].SetActive(true);
 					activeTypes++;
@@ -934,16 +934,16 @@ public class FormUpdate : FormBase2
 			}
 
 			nullItemExp.SetActive(activeTypes == 0);
-			component.txtValue.text = "x" + ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt();
-			component.imgIcon.sprite = Resources.Load<Sprite>("Prefabs/GUI2/ItemIcons/" + component.idItem);
+			item.txtValue.text = "x" + ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt();
+			item.imgIcon.sprite = Resources.Load<Sprite>("Prefabs/GUI2/ItemIcons/" + item.idItem);
 			myItemExp.listComponents[j].SetActive(
-				ConfigManager.DATA_GAMESAVE["inventory"]["misc"][component.idItem].ToInt() > 0);
+				ConfigManager.DATA_GAMESAVE["inventory"]["misc"][item.idItem].ToInt() > 0);
 
-			int temp = j;
-			component.button.onClick.RemoveAllListeners();
-			component.button.onClick.AddListener(delegate
+			int itemIndex = j;
+			item.button.onClick.RemoveAllListeners();
+			item.button.onClick.AddListener(delegate
 			{
-				SelectItemExp(temp);
+				SelectItemExp(itemIndex);
 			});
 		}
 	}
@@ -1031,8 +1031,8 @@ public class FormUpdate : FormBase2
 			expNextCore.fillAmount = 0f;
 			if (levelShow < 5)
 			{
-				float num = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
-				textExp.text = string.Concat(Mathf.RoundToInt(num), "/", ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt());
+				float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+				textExp.text = string.Concat(Mathf.RoundToInt(expInLevel), "/", ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt());
 			}
 			else
 			{
@@ -1045,17 +1045,17 @@ public class FormUpdate : FormBase2
 		else
 		{
 			costUpgrade = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["useCost"].ToInt();
-			float num2 = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt();
+			float addExp = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt();
 			if (ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem].ContainsKey("class") && ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["class"].ToString().ToUpper() == textHeroClass.text)
 			{
-				num2 = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat();
+				addExp = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat();
 			}
-			float num3 = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+			float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
 			if (levelShow < 5)
 			{
-				float num4 = ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
-				expNextCore.fillAmount = expHeroImage.fillAmount + num2 / num4;
-				textExp.text = Mathf.RoundToInt(num3) + " + <color=#fbd151>" + num2 + "</color>/" + num4;
+				float expToNextLevel = ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+				expNextCore.fillAmount = expHeroImage.fillAmount + addExp / expToNextLevel;
+				textExp.text = Mathf.RoundToInt(expInLevel) + " + <color=#fbd151>" + addExp + "</color>/" + expToNextLevel;
 			}
 			else
 			{
@@ -1105,9 +1105,9 @@ public class FormUpdate : FormBase2
 
 	public void LoadCostUpgrade()
 	{
-		float num = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
-		float num2 = ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
-		maxAmountItem = Mathf.CeilToInt((num2 - num) / ((ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem].ContainsKey("class") && ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["class"].ToString().ToUpper() == textHeroClass.text) ? ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat() : (float)ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt()));
+		float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+		float expToNextLevel = ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+		maxAmountItem = Mathf.CeilToInt((expToNextLevel - expInLevel) / ((ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem].ContainsKey("class") && ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["class"].ToString().ToUpper() == textHeroClass.text) ? ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat() : (float)ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt()));
 		if (maxAmountItem < 1)
 		{
 			maxAmountItem = 1;
@@ -1119,15 +1119,15 @@ public class FormUpdate : FormBase2
 		inputFieldAmountItem.text = string.Empty + amountItem;
 		costUpgrade = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["useCost"].ToInt();
 		textCostUpgrade.text = string.Empty + costUpgrade;
-		float num3 = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt();
+		float addExp = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt();
 		if (ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem].ContainsKey("class") && ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["class"].ToString().ToUpper() == textHeroClass.text)
 		{
-			num3 = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat();
+			addExp = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat();
 		}
 		if (levelShow < 5)
 		{
-			expNextCore.fillAmount = expHeroImage.fillAmount + num3 / num2;
-			textExp.text = Mathf.RoundToInt(num) + " + <color=#fbd151>" + num3 + "</color>/" + num2;
+			expNextCore.fillAmount = expHeroImage.fillAmount + addExp / expToNextLevel;
+			textExp.text = Mathf.RoundToInt(expInLevel) + " + <color=#fbd151>" + addExp + "</color>/" + expToNextLevel;
 		}
 		else
 		{
