@@ -555,8 +555,8 @@ public class PopUpTeam : PopUpBase {
 		GUIManager.instance.popUpMisc.ShowPopUp("UNLOCK TRUE FORM", "Do you want to unlock this hero\'s true form with 2 diamonds?", OnAnswerUnlockTrueForm, false);
 	}
 	
-	void OnAnswerUnlockTrueForm (bool obj) {
-		if (obj) {
+	void OnAnswerUnlockTrueForm (bool answer) {
+		if (answer) {
 			int totalCost = 2;
 			if (ConfigManager.DATA_GAMESAVE ["diamond"].ToInt () >= totalCost) {
 				ConfigManager.AddCurrency (CurrencyType.diamond, -totalCost, false);
