@@ -181,7 +181,7 @@ public class FormSelectHeroLite : FormBase
 			if (isUnlocked)
 			{
 				var pr = ConfigManager.GetPowerRating(ConfigManager.DATA_GAMESAVE["bosses"].GetKeyByIndex(i));
-				int _dif = (int)ConfigManager.GetHeroLevel(_id);
+				int _dif = ConfigManager.GetHeroLevel(_id);
 				storyHeroButtons[i].imgPRIcon.sprite = Resources.Load<Sprite>("Prefabs/GUI/Shared/DifIcon"+_dif);
 				storyHeroButtons[i].txtPRVal.text = pr.ToString();
 			}

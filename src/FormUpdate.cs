@@ -315,15 +315,15 @@ public class FormUpdate : FormBase2
 		levelShow = ConfigManager.GetHeroLevel(idHeroActive);
 		rankUpIcon.SetActive(value: false);
 		expHeroImageFull.gameObject.SetActive(value: false);
-		float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+		float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
 		if (levelShow < 5)
 		{
-			if (levelHide - (float)levelShow >= 1f)
+			if (levelHide - levelShow >= 1f)
 			{
 				rankUpIcon.SetActive(value: true);
 				expHeroImageFull.gameObject.SetActive(value: true);
 			}
-			expHeroImage.fillAmount = levelHide - (float)levelShow;
+			expHeroImage.fillAmount = levelHide - levelShow;
 			expHeroText.text = "Exp: " + Mathf.RoundToInt(expInLevel) + " / " + (ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt());
 		}
 		else
@@ -381,9 +381,9 @@ public class FormUpdate : FormBase2
 		scrollEmblems.verticalNormalizedPosition = 1f;
 		for (int i = 0; i < emblemList.Length; i++)
 		{
-			emblemList[i].effectObj.GetComponent<TweenAlpha>().delay = (float)i * 0.05f;
+			emblemList[i].effectObj.GetComponent<TweenAlpha>().delay = i * 0.05f;
 			emblemList[i].effectObj.GetComponent<TweenAlpha>().PlayFromStart();
-			emblemList[i].effectObj.GetComponent<TweenPosition>().delay = (float)i * 0.05f;
+			emblemList[i].effectObj.GetComponent<TweenPosition>().delay = i * 0.05f;
 			emblemList[i].effectObj.GetComponent<TweenPosition>().PlayFromStart();
 		}
 		emblemUsingBaseObj.GetComponent<TweenScale>().PlayFromStart();
@@ -682,10 +682,10 @@ public class FormUpdate : FormBase2
 			switch (GUIManager2.instance.keyBuff[i])
 			{
 			case "Health":
-				healthHero.text = healthHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)health / 100f + ")</color>";
+				healthHero.text = healthHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * health / 100f + ")</color>";
 				break;
 			case "Mana":
-				manaHero.text = manaHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)mana / 100f + ")</color>";
+				manaHero.text = manaHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * mana / 100f + ")</color>";
 				break;
 			case "Armor":
 				defenseHero.text = defenseHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] + "%)</color>";
@@ -694,10 +694,10 @@ public class FormUpdate : FormBase2
 				resistanceHero.text = resistanceHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] + "%)</color>";
 				break;
 			case "Melee":
-				meleeAttackHero.text = meleeAttackHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)melee / 100f + ")</color>";
+				meleeAttackHero.text = meleeAttackHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * melee / 100f + ")</color>";
 				break;
 			case "Spell":
-				rangeAttackHero.text = rangeAttackHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * (float)spell / 100f + ")</color>";
+				rangeAttackHero.text = rangeAttackHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] * spell / 100f + ")</color>";
 				break;
 			case "CritRate":
 				critRateHero.text = critRateHero.text + "<color=#5EE833FF> (+" + emblemHeroUsing.valueBuff[i] + "%)</color>";
@@ -1031,7 +1031,7 @@ public class FormUpdate : FormBase2
 			expNextCore.fillAmount = 0f;
 			if (levelShow < 5)
 			{
-				float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+				float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
 				textExp.text = string.Concat(Mathf.RoundToInt(expInLevel), "/", ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt());
 			}
 			else
@@ -1050,7 +1050,7 @@ public class FormUpdate : FormBase2
 			{
 				addExp = amountItem * ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat();
 			}
-			float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+			float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
 			if (levelShow < 5)
 			{
 				float expToNextLevel = ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
@@ -1105,9 +1105,9 @@ public class FormUpdate : FormBase2
 
 	public void LoadCostUpgrade()
 	{
-		float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - (float)ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
+		float expInLevel = ConfigManager.DATA_GAMESAVE["bosses"][idHeroActive]["exp"].ToFloat() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
 		float expToNextLevel = ConfigManager.CONFIG_Game["expLevels"][levelShow + 1].ToInt() - ConfigManager.CONFIG_Game["expLevels"][levelShow].ToInt();
-		maxAmountItem = Mathf.CeilToInt((expToNextLevel - expInLevel) / ((ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem].ContainsKey("class") && ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["class"].ToString().ToUpper() == textHeroClass.text) ? ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat() : (float)ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt()));
+		maxAmountItem = Mathf.CeilToInt((expToNextLevel - expInLevel) / ((ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem].ContainsKey("class") && ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["class"].ToString().ToUpper() == textHeroClass.text) ? ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExpClass"].ToFloat() : ConfigManager.CONFIG_Equips["fragExp"][itemSelect.idItem]["addExp"].ToInt()));
 		if (maxAmountItem < 1)
 		{
 			maxAmountItem = 1;

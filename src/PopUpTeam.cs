@@ -505,7 +505,7 @@ public class PopUpTeam : PopUpBase {
 			data["gold"] = (float)Utils.GetUpgradeGold (level + 1, ConfigManager.upgradePriceBase, ConfigManager.upgradePriceRate);
 			data["rep"] = Mathf.RoundToInt(data["gold"].ToFloat() * ConfigManager.upgradeRepPerGold);
 
-			data["chance"] = (float)ConfigManager.upgradeSuccessChance[level/10];
+			data["chance"] = ConfigManager.upgradeSuccessChance[level/10];
 		} else {
 			data["desc"] = ConfigManager.CONFIG_Upgrades[i]["desc"].ToString() + ".";
 			data["incr"] = "MAX";
