@@ -63,8 +63,8 @@ public class HolmingProjectile : MonoBehaviour
         }
         else
         {
-            float num = Vector2.Distance(base.transform.position, target.position);
-            if (num < (hitDistance + offset))
+            float dist = Vector2.Distance(base.transform.position, target.position);
+            if (dist < (hitDistance + offset))
             {
                 isHit = true;
                 if (ps != null)
@@ -84,7 +84,7 @@ public class HolmingProjectile : MonoBehaviour
                 if (ps != null)
                 {
                     Color startColor = ps.startColor;
-                    startColor.a = (num - hitDistance - offset) / startDist;
+                    startColor.a = (dist - hitDistance - offset) / startDist;
                     ps.startColor = startColor;
                 }
                 currentCurveAmount += (Time.deltaTime * curveAmount) * 0.5f;

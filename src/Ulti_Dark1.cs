@@ -61,18 +61,18 @@ public class Ulti_Dark1 : SkillBomb
         {
             for (int j = 0; j < 2; j++)
             {
-                SkillProjectile sp3 = owner.CreateSkillMediumProjectile(sData);
+                SkillProjectile sp = owner.CreateSkillMediumProjectile(sData);
                 // j == 0 uses the point as it is and j == 1 mirrors its x offset, so each step
                 // spawns a left and right pair at the same height.
-                sp3.transform.position = new Vector3(transform.position.x + ( j == 0 ? sk1points[i].x : -sk1points[i].x) , transform.position.y + sk1points[i].y, transform.position.z);
-                sp3.hitType = AttackBox.HitType.Heavy;
-                sp3.moveSpeed = sp3.skillData.moveSpeed;
-                sp3.spreadDir = 0;
-                sp3.ignoreWalls = true;
-                sp3.ultiChargeAddRate = 0.33f;
-                sp3.Launch((transform.position - sp3.transform.position).normalized, true);
-                sp3.model.transform.rotation = Quaternion.LookRotation(sp3.targetDirection);
-                sp3.isUlti = true;
+                sp.transform.position = new Vector3(transform.position.x + ( j == 0 ? sk1points[i].x : -sk1points[i].x) , transform.position.y + sk1points[i].y, transform.position.z);
+                sp.hitType = AttackBox.HitType.Heavy;
+                sp.moveSpeed = sp.skillData.moveSpeed;
+                sp.spreadDir = 0;
+                sp.ignoreWalls = true;
+                sp.ultiChargeAddRate = 0.33f;
+                sp.Launch((transform.position - sp.transform.position).normalized, true);
+                sp.model.transform.rotation = Quaternion.LookRotation(sp.targetDirection);
+                sp.isUlti = true;
             }
 
             yield return new WaitForSeconds(0.1f);
@@ -90,13 +90,13 @@ public class Ulti_Dark1 : SkillBomb
 
     void Launch3()
     {
-        SkillProjectile sp3 = owner.CreateSkillMediumProjectile(2, true);
+        SkillProjectile sp = owner.CreateSkillMediumProjectile(2, true);
         // The multiplier is set two above the skill's maximum, then damage is cut to 0.66 of its
         // value, and the shot is aimed at this bomb's position.
-        sp3.SetMult((sp3.skillData.maxMult + 2), (sp3.skillData.maxMult + 2));
-        sp3.bombTarget = this.bombTarget;
-        sp3.damage *= 0.66f;
-        sp3.ultiChargeAddRate = 0.66f;
-        sp3.Launch(base.transform.position, true);
+        sp.SetMult((sp.skillData.maxMult + 2), (sp.skillData.maxMult + 2));
+        sp.bombTarget = this.bombTarget;
+        sp.damage *= 0.66f;
+        sp.ultiChargeAddRate = 0.66f;
+        sp.Launch(base.transform.position, true);
     }
 }

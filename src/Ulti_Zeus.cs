@@ -147,14 +147,14 @@ public class Ulti_Zeus : SkillBomb
 
         for (int i =0;i < walls.Length;i++)
         {
-            SkillProjectile sp3 = owner.CreateSkillMediumProjectile("Spirit Bomb 12 Zeus Ulti");
-            SkillBomb_Zeus sbz = (SkillBomb_Zeus)sp3;
+            SkillProjectile sp = owner.CreateSkillMediumProjectile("Spirit Bomb 12 Zeus Ulti");
+            SkillBomb_Zeus sbz = (SkillBomb_Zeus)sp;
             bombs[i] = sbz;
             sbz.isAutoAimed = false;
-            sp3.transform.SetParent(wallContainers[i]);
-            sp3.SetMult(3,3);
-            sp3.transform.position = transform.position;
-            sp3.Launch(walls[i].transform.position, true);
+            sp.transform.SetParent(wallContainers[i]);
+            sp.SetMult(3,3);
+            sp.transform.position = transform.position;
+            sp.Launch(walls[i].transform.position, true);
 
             if(i == walls.Length - 1)
             {
@@ -170,7 +170,7 @@ public class Ulti_Zeus : SkillBomb
             // one 0.05 s apart. After the loop, the last wall is joined back to the first bomb.
             if(i > 0)
             {
-                walls[i - 1].endObj = sp3.transform;
+                walls[i - 1].endObj = sp.transform;
                 walls[i - 1].gameObject.SetActive(true);
             }
 
