@@ -61,7 +61,7 @@ public class PetAI : MonoBehaviour
         {
             // Y returns to the owner's height only when the pet shares its lane or is outside the
             // camera vertically; otherwise the lane picked by MoveRandomly holds.
-            if(owner.heightLevel == owner.petOwner.heightLevel|| CameraFollow.IsOutsideCamVertical((Vector2)owner.transform.position, BaseCharacter.petOutsideCamOffset))
+            if(owner.heightLevel == owner.petOwner.heightLevel|| CameraFollow.IsOutsideCamVertical(owner.transform.position, BaseCharacter.petOutsideCamOffset))
                 moveTarget.y = owner.petOwner.transform.position.y + off.y;
         }
 

@@ -37,7 +37,7 @@ public class Ulti_Dark1 : SkillBomb
         for(int j = 0; j < sk1points.Length; j++)
         {
             float angle = (j + 1) * halfAngle - 180;
-            sk1points[j] = (Vector2)Utils.PointOnArc(radius,angle);
+            sk1points[j] = Utils.PointOnArc(radius,angle);
         }
     }
 
