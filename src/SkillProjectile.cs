@@ -383,8 +383,7 @@ public class SkillProjectile : AttackBox {
             // Every pellet points to the first projectile, so hits from all waves add up on it.
             sp.pelletOriSP = oriSP;
             sp.powerMult = powerMult;
-            Vector3 pos = transform.position;
-            sp.transform.position = pos;
+            sp.transform.position = transform.position;
             // Pellet i gets a random spread up to spreadPerMult times i, so pellet 0 has zero
             // spread and keeps the aim.
             sp.spreadDir = CalcSpreadRotationShort(owner.currentHardPoint.position, targetDirection, 

@@ -19,8 +19,7 @@ public class Ulti_Fire0 : SkillProjectile
     {
         if(kameDragon == null)
         {
-            GameObject obj = PoolManager.GetObject("Prefabs/Effects/" + addTname, true);
-            kameDragon = obj.GetComponent<KameDragon>();
+            kameDragon = PoolManager.GetObject("Prefabs/Effects/" + addTname, true).GetComponent<KameDragon>();
         }
 
         // Toggling off and then on reruns the pooled object's enable logic even when it was
