@@ -32,11 +32,11 @@ public class Ulti_Dark1 : SkillBomb
 
         sk1points = new Vector2[skill1shots / 2];
 
-        float halfAngle = 180 / (sk1points.Length + 1);
+        float angleStep = 180 / (sk1points.Length + 1);
 
         for(int j = 0; j < sk1points.Length; j++)
         {
-            float angle = (j + 1) * halfAngle - 180;
+            float angle = (j + 1) * angleStep - 180;
             sk1points[j] = Utils.PointOnArc(radius,angle);
         }
     }

@@ -48,7 +48,7 @@ public class Ulti_Zeus : SkillBomb
     float initRadius = 1.5f;
     float maxRadius = 2.5f;
     float oriLX;
-    int isSpinning;
+    int spinDirection;
 
     float currentExpireTime = -1;
     float oriExpireTime;
@@ -96,7 +96,7 @@ public class Ulti_Zeus : SkillBomb
 
         delayZapFrames = -1;
 
-        isSpinning = 0;
+        spinDirection = 0;
         transform.localRotation = Quaternion.Euler(Vector3.zero);
 
         lifeTime = -1;
@@ -131,7 +131,7 @@ public class Ulti_Zeus : SkillBomb
     {
         // This is 1 when the owner's starting x is greater and -1 otherwise; Update multiplies the
         // spin rate by it.
-        isSpinning = oriLX > targetDirection.x ? 1 : -1;
+        spinDirection = oriLX > targetDirection.x ? 1 : -1;
 
         owner.objWeapon.SetActive(false);
 
@@ -297,10 +297,10 @@ public class Ulti_Zeus : SkillBomb
             }
         }
 
-        if (isSpinning != 0)
+        if (spinDirection != 0)
         {
-            // 360 / 5 gives 72 degrees per second, one full turn every 5 s, signed by isSpinning.
-            transform.Rotate(Vector3.forward, Time.deltaTime * 360 / 5 * isSpinning);
+            // 360 / 5 gives 72 degrees per second, one full turn every 5 s, signed by spinDirection.
+            transform.Rotate(Vector3.forward, Time.deltaTime * 360 / 5 * spinDirection);
         }
 
         if(currentExpireTime > 0)
