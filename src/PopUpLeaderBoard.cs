@@ -223,33 +223,33 @@ public class PopUpLeaderBoard : PopUpBase2
                         for (int i = 0; i < task.Result.top.Count; i++)
                         {
                             User user = new User();
-                            int tem = i;
-                            user.Load(task.Result.top[tem].userId).ContinueWithOnMainThread((Task<bool> task2) =>
+                            int topIndex = i;
+                            user.Load(task.Result.top[topIndex].userId).ContinueWithOnMainThread((Task<bool> task2) =>
                                 {
                                     try
                                     {
-                                        CardUser cardUser = tableLeaderBoard[indexTab].listUser.listComponents[tem].GetComponent<CardUser>();
-                                        cardUser.idAccount = task.Result.top[tem].userId;
+                                        CardUser cardUser = tableLeaderBoard[indexTab].listUser.listComponents[topIndex].GetComponent<CardUser>();
+                                        cardUser.idAccount = task.Result.top[topIndex].userId;
                                         cardUser.baseUser.gameObject.SetActive(tableLeaderBoard[indexTab].myAccount.idAccount == cardUser.idAccount);
-                                        cardUser.sttUser.text = task.Result.top[tem].index + string.Empty;
+                                        cardUser.sttUser.text = task.Result.top[topIndex].index + string.Empty;
                                         cardUser.nameUser.text = user.name;
-                                        cardUser.rankPointUser.text = task.Result.top[tem].score + string.Empty;
+                                        cardUser.rankPointUser.text = task.Result.top[topIndex].score + string.Empty;
                                         FirebaseMP.ShowAvatar(cardUser.imageUser, user.avatarId);
-                                        if (listUsersTop.ContainsKey(task.Result.top[tem].userId))
+                                        if (listUsersTop.ContainsKey(task.Result.top[topIndex].userId))
                                         {
-                                            listUsersTop[task.Result.top[tem].userId].nameUser = user.name;
-                                            listUsersTop[task.Result.top[tem].userId].imageUser = user.avatarId;
-                                            listUsersTop[task.Result.top[tem].userId].sttUser[indexTab] = task.Result.top[tem].index;
-                                            listUsersTop[task.Result.top[tem].userId].value[indexTab] = task.Result.top[tem].score;
+                                            listUsersTop[task.Result.top[topIndex].userId].nameUser = user.name;
+                                            listUsersTop[task.Result.top[topIndex].userId].imageUser = user.avatarId;
+                                            listUsersTop[task.Result.top[topIndex].userId].sttUser[indexTab] = task.Result.top[topIndex].index;
+                                            listUsersTop[task.Result.top[topIndex].userId].value[indexTab] = task.Result.top[topIndex].score;
                                         }
                                         else
                                         {
                                             UserLeaderBoard userLeaderBoard = new UserLeaderBoard();
                                             userLeaderBoard.nameUser = user.name;
                                             userLeaderBoard.imageUser = user.avatarId;
-                                            userLeaderBoard.sttUser[indexTab] = task.Result.top[tem].index;
-                                            userLeaderBoard.value[indexTab] = task.Result.top[tem].score;
-                                            listUsersTop.Add(task.Result.top[tem].userId, userLeaderBoard);
+                                            userLeaderBoard.sttUser[indexTab] = task.Result.top[topIndex].index;
+                                            userLeaderBoard.value[indexTab] = task.Result.top[topIndex].score;
+                                            listUsersTop.Add(task.Result.top[topIndex].userId, userLeaderBoard);
                                         }
 
                                         countLoad++;
