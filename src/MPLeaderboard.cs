@@ -169,7 +169,7 @@ public class MPLeaderboard {
                     var resultMine = LitJson.JsonMapper.ToObject(snapMine);
                     int lbIndex = resultMine.ContainsKey("idx") ? resultMine["idx"].ToInt() : -1;
                     if (lbIndex >= 0) lbIndex++;
-                    if (lbIndex <= 100) lbIndex = -1;
+                    if (lbIndex <= topCount) lbIndex = -1;
                     leaderboard.myEntry = new MPLeaderboardEntry(FirebaseMP.myUser.userId, resultMine["val"].ToInt(), lbIndex, new DateTime(resultMine["upd"].ToLong()));
 
                     // result
