@@ -154,9 +154,9 @@ public class FormArena : FormBase2
         rankID = rank[0];
         rankLevel = rank[1];
 
-        txtRankName.text = (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + " " + (rankLevel + 1).ToRoman();
-        imgRank.sprite = Resources.Load<Sprite>("Prefabs/GUI2/Rank/SampleSize/" + (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + rankLevel);
-        Debug.Log("?????" + rankID + "_" + (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + rankLevel);
+        txtRankName.text = ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + " " + (rankLevel + 1).ToRoman();
+        imgRank.sprite = Resources.Load<Sprite>("Prefabs/GUI2/Rank/SampleSize/" + ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + rankLevel);
+        Debug.Log("?????" + rankID + "_" + ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + rankLevel);
 
 		if (FirebaseMP.selectedRankType == ArenaRankType.solo) {
 			tabObject [0].SetActive (true);
@@ -177,7 +177,7 @@ public class FormArena : FormBase2
         {
             int card = i;
             listMyItem.listComponents[i].GetComponent<CardCube>().idCard = i;
-            listMyItem.listComponents[i].GetComponent<CardCube>().idCube = (string)ConfigManager.CONFIG_Equips["arena"].GetKeyByIndex(i);
+            listMyItem.listComponents[i].GetComponent<CardCube>().idCube = ConfigManager.CONFIG_Equips["arena"].GetKeyByIndex(i);
             listMyItem.listComponents[i].GetComponent<CardCube>().nameCube.text = ConfigManager.CONFIG_Equips["arena"][i]["name"].ToString();
 			switch (ConfigManager.CONFIG_Equips["arena"][i]["target"].ToString()) 
 			{
@@ -192,12 +192,12 @@ public class FormArena : FormBase2
 				break;
 			}
 			
-            listMyItem.listComponents[i].GetComponent<CardCube>().info.text = (string)ConfigManager.CONFIG_Equips["arena"][i]["desc"].ToString();
-            listMyItem.listComponents[i].GetComponent<CardCube>().imageCube.sprite = Resources.Load<Sprite>("Prefabs/GUI2/ItemIcons/" + (string)ConfigManager.CONFIG_Equips["arena"].GetKeyByIndex(i));
+            listMyItem.listComponents[i].GetComponent<CardCube>().info.text = ConfigManager.CONFIG_Equips["arena"][i]["desc"].ToString();
+            listMyItem.listComponents[i].GetComponent<CardCube>().imageCube.sprite = Resources.Load<Sprite>("Prefabs/GUI2/ItemIcons/" + ConfigManager.CONFIG_Equips["arena"].GetKeyByIndex(i));
             listMyItem.listComponents[i].GetComponent<CardCube>().button.onClick.RemoveAllListeners();
             listMyItem.listComponents[i].GetComponent<CardCube>().button.onClick.AddListener(() =>
             {
-                OnSelectItem((string)ConfigManager.CONFIG_Equips["arena"].GetKeyByIndex(card));
+                OnSelectItem(ConfigManager.CONFIG_Equips["arena"].GetKeyByIndex(card));
             });
             listMyItem.listComponents[i].GetComponent<CardCube>().imageBase.rectTransform.sizeDelta = new Vector2(230f * Mathf.Clamp(rateScreen, 1f, 3f) + 495f, listMyItem.listComponents[i].GetComponent<CardCube>().imageBase.rectTransform.sizeDelta.y);
             listMyItem.listComponents[i].GetComponent<CardCube>().info.rectTransform.sizeDelta = new Vector2(228f * Mathf.Clamp(rateScreen, 1f, 3f) + 300f, listMyItem.listComponents[i].GetComponent<CardCube>().info.rectTransform.sizeDelta.y);
@@ -1208,7 +1208,7 @@ public class FormArena : FormBase2
         {
             int quantity = 0;
             JsonData Reward2 = new JsonData();
-            Reward2["icon"] = (string)ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]].GetKeyByIndex(i);
+            Reward2["icon"] = ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]].GetKeyByIndex(i);
             Debug.Log("????" + newRankID[0] + "-" + newRankID[1]);
             if (reward == 0) {
                 quantity = ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]][i][2].ToInt();
@@ -1224,12 +1224,12 @@ public class FormArena : FormBase2
             }
             if (quantity > 0) {
                 inventoryReward.Add(Reward2);
-                CurrencyType currencyType = (CurrencyType)Enum.Parse(typeof(CurrencyType), (string)ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]].GetKeyByIndex(i));
+                CurrencyType currencyType = (CurrencyType)Enum.Parse(typeof(CurrencyType), ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]].GetKeyByIndex(i));
                 ConfigManager.AddCurrency(currencyType, quantity, true, ItemSource.ArenaSeason);
             }
         }
-        string nameRank = (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(oldRankID[0]) + " " + (oldRankID[1] + 1).ToRoman();
-        PopUpCongratulationArenaEnd.instance.Show(inventoryReward, nameRank, (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(oldRankID[0]) + oldRankID[1], FirebaseMP.GetCurrentArenaStats().GetRankName(), (string)ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(currentRankID[0]) + currentRankID[1], reward, 0, isExpired: isExpired);
+        string nameRank = ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(oldRankID[0]) + " " + (oldRankID[1] + 1).ToRoman();
+        PopUpCongratulationArenaEnd.instance.Show(inventoryReward, nameRank, ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(oldRankID[0]) + oldRankID[1], FirebaseMP.GetCurrentArenaStats().GetRankName(), ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(currentRankID[0]) + currentRankID[1], reward, 0, isExpired: isExpired);
         TopBar.instance.RefreshResource();
 
         FirebaseMP.ClaimReward(FirebaseMP.selectedRankType);

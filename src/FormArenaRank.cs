@@ -76,9 +76,9 @@ public class FormArenaRank : FormBase2
 			}
 			else
 			{
-				card.imageRank.sprite = Resources.Load<Sprite>("Prefabs/GUI2/Rank/" + ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + (int)rankLevel);
-				card.nameRank.text = ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + " " + ((int)rankLevel + 1);
-				card.imageBarCore.rectTransform.localPosition = new Vector3(-411 + (int)rankLevel * 411, 0, 0);
+				card.imageRank.sprite = Resources.Load<Sprite>("Prefabs/GUI2/Rank/" + ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + rankLevel);
+				card.nameRank.text = ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + " " + (rankLevel + 1);
+				card.imageBarCore.rectTransform.localPosition = new Vector3(-411 + rankLevel * 411, 0, 0);
 				card.amountRankDown.text = ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + " I";
 				card.amountRankStand.text = ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + " II";
 				card.amountRankUp.text = ConfigManager.CONFIG_Arena["rank"].GetKeyByIndex(rankID) + " III";
