@@ -883,8 +883,8 @@ public class FormArena : FormBase2
                 if (!string.IsNullOrEmpty(actor))
                     if (listLogs[indexStart + i].endTime > default(DateTime))
                     {
-                        DateTime time2 = listLogs[indexStart + i].endTime.ToLocalTime();
-                        textInfo += ", lasts till " + time2.Month.ToString("d2") + "/" + time2.Day.ToString("d2") + "-" + time2.Hour.ToString("d2") + ":" + time2.Minute.ToString("d2");
+                        DateTime endTime = listLogs[indexStart + i].endTime.ToLocalTime();
+                        textInfo += ", lasts till " + endTime.Month.ToString("d2") + "/" + endTime.Day.ToString("d2") + "-" + endTime.Hour.ToString("d2") + ":" + endTime.Minute.ToString("d2");
                     }
                 textInfo += ".";
 
@@ -985,7 +985,7 @@ public class FormArena : FormBase2
                         for (int i = 0; i < listUser3.Length; i++)
                         {
                             listUser3[i] = listUser2.listComponents[i].GetComponent<CardUser>();
-                            int tem = i;
+                            int cardIndex = i;
 
                             float Rate = Mathf.Clamp(rateScreen, 0f, 1f);
 
@@ -998,7 +998,7 @@ public class FormArena : FormBase2
 
                             listUser3[i].baseUser.GetComponent<Button>().onClick.AddListener(() => 
                             {
-                                OnUseItem(listUser3[tem]);
+                                OnUseItem(listUser3[cardIndex]);
                             });
                         }
                         PopUpLoading.instance.gameObject.SetActive(false);
@@ -1207,23 +1207,23 @@ public class FormArena : FormBase2
         for (int i = 0; i < ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]].Count; i++)
         {
             int quantity = 0;
-            JsonData Reward2 = new JsonData();
-            Reward2["icon"] = ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]].GetKeyByIndex(i);
+            JsonData rewardItem = new JsonData();
+            rewardItem["icon"] = ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]].GetKeyByIndex(i);
             Debug.Log("????" + newRankID[0] + "-" + newRankID[1]);
             if (reward == 0) {
                 quantity = ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]][i][2].ToInt();
-                Reward2["value"] = "x" + quantity;
+                rewardItem["value"] = "x" + quantity;
             } else if (reward == 2)
             {
                 quantity = ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]][i][0].ToInt();
-                Reward2["value"] = "x" + quantity;
+                rewardItem["value"] = "x" + quantity;
             } else
             {
                 quantity = ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]][i][1].ToInt();
-                Reward2["value"] = "x" + quantity;
+                rewardItem["value"] = "x" + quantity;
             }
             if (quantity > 0) {
-                inventoryReward.Add(Reward2);
+                inventoryReward.Add(rewardItem);
                 CurrencyType currencyType = (CurrencyType)Enum.Parse(typeof(CurrencyType), ConfigManager.CONFIG_Arena["rank"][newRankID[0]][rankTypeString][newRankID[1]].GetKeyByIndex(i));
                 ConfigManager.AddCurrency(currencyType, quantity, true, ItemSource.ArenaSeason);
             }
