@@ -1260,8 +1260,7 @@ public class FormArena : FormBase2
         {
             if (task.Result)
             {
-                string item = selectedItemId;
-                Debug.Log("??Su dung Item" + item);
+                Debug.Log("??Su dung Item" + selectedItemId);
                 invData[selectedItemId] = invData[selectedItemId].ToInt() - 1;
                 FirebaseMP.myArena.AddLog(selectedItemId, FirebaseMP.myUser.userId, idUser, 0);
                 Match();
