@@ -16,7 +16,7 @@ public class ListArenaMembers : ListBase {
 
     // populate item prefabs with members
     foreach(var arenaMem in members) {
-      var itemEmptySlot = (Object.Instantiate(itemPrefab) as GameObject).GetComponent<ListItem_ArenaMember>();
+      var itemEmptySlot = Object.Instantiate(itemPrefab).GetComponent<ListItem_ArenaMember>();
       itemEmptySlot.transform.SetParent(this.itemContainer);
       itemEmptySlot.transform.localScale = Vector3.one;
 
