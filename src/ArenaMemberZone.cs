@@ -47,12 +47,12 @@ public class ArenaMemberZone : ListBase
         int i = 0;
         foreach (ArenaMember member in members)
         {
-            ListItem_ArenaMember list = Instantiate(itemPrefab).GetComponent<ListItem_ArenaMember>();
-            list.transform.SetParent(itemContainer);
-            list.transform.localScale = Vector3.one;
+            ListItem_ArenaMember listItem = Instantiate(itemPrefab).GetComponent<ListItem_ArenaMember>();
+            listItem.transform.SetParent(itemContainer);
+            listItem.transform.localScale = Vector3.one;
 
-            list.RenderArenaItem(member);
-            arenaListItems.Add(list);
+            listItem.RenderArenaItem(member);
+            arenaListItems.Add(listItem);
 
             if (member.userId == FirebaseMP.myUser.userId)
                 myUserIndex = i;

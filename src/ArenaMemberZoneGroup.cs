@@ -178,10 +178,10 @@ public class ArenaMemberZoneGroup : MonoBehaviour {
 
         foreach (ArenaMemberZone zone in zones)
             if (zone.arenaListItems != null)                
-                foreach (ListItem_ArenaMember list in zone.arenaListItems)
+                foreach (ListItem_ArenaMember listItem in zone.arenaListItems)
                 {
                     globalIndex++;
-                    list.txtIndex.text = globalIndex.ToString();
+                    listItem.txtIndex.text = globalIndex.ToString();
                 }
 
         

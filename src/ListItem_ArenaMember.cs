@@ -16,9 +16,9 @@ public class ListItem_ArenaMember : ListItem {
             listBuffs.gameObject.SetActive(true);
             JsonData _itemList = JsonMapper.ToObject("[]");
             foreach (var item in _itemData.negativeBuffs) {
-                JsonData _list = new JsonData();
-                _list["icon"] = item.Key;
-                _itemList.Add(_list);
+                JsonData _buff = new JsonData();
+                _buff["icon"] = item.Key;
+                _itemList.Add(_buff);
             }
             listBuffs.RenderList(_itemList);
         } else {

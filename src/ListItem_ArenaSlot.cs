@@ -10,11 +10,11 @@ public class ListItem_ArenaSlot : ListItem {
         if(_itemData.ContainsKey("buffs")) {
             JsonData _itemList = JsonMapper.ToObject("[]");
             for (int i = 0; i < _itemData["buffs"].Count; i++) {
-                JsonData _list = new JsonData();
-                _itemList.Add(_list);
+                JsonData _buff = new JsonData();
+                _itemList.Add(_buff);
                 string _id = _itemData["buffs"][i].ToString();
-                _list["id"] = _id;
-                _list["icon"] = _id;
+                _buff["id"] = _id;
+                _buff["icon"] = _id;
             }
             listBuffs.RenderList(_itemList);
         }
