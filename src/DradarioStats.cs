@@ -103,7 +103,7 @@ public class UserStats
         {
             FirebaseMP.myUser.userStats = myStats;
             string node = "/users/" + FirebaseMP.myUser.userId + "/userStats/";
-            FirebaseMP.DatabaseRef.MPUpdateChildrenAsync(FirebaseMP.myUser.userStats.ToDictionary(node)).ContinueWith(task2 => { task.SetResult(!task2.IsFaulted); });
+            FirebaseMP.DatabaseRef.MPUpdateChildrenAsync(FirebaseMP.myUser.userStats.ToDictionary(node)).ContinueWith(taskUpdate => { task.SetResult(!taskUpdate.IsFaulted); });
         }
         else
             task.SetResult(false);
@@ -117,7 +117,7 @@ public class UserStats
         ConfigManager.DATA_GAMESAVE["userStats"][usType.ToString()] = myStats.dicStats[usType];
         if (upload && FirebaseMP.myUser != null)
         {
-            FirebaseMP.DatabaseRef.Child("/users/" + FirebaseMP.myUser.userId + "/userStats/" + usType.ToString()).MPSetValueAsync(myStats.dicStats[usType]).ContinueWith(task2 => { task.SetResult(!task2.IsFaulted); });
+            FirebaseMP.DatabaseRef.Child("/users/" + FirebaseMP.myUser.userId + "/userStats/" + usType.ToString()).MPSetValueAsync(myStats.dicStats[usType]).ContinueWith(taskSet => { task.SetResult(!taskSet.IsFaulted); });
         }
         else
         {
@@ -133,7 +133,7 @@ public class UserStats
         ConfigManager.DATA_GAMESAVE["userStats"][usType.ToString()] = myStats.dicStats[usType];
         if (upload && FirebaseMP.myUser != null)
         {
-            FirebaseMP.DatabaseRef.Child("/users/" + FirebaseMP.myUser.userId + "/userStats/" + usType.ToString()).MPSetValueAsync(val).ContinueWith(task2 => { task.SetResult(!task2.IsFaulted); });
+            FirebaseMP.DatabaseRef.Child("/users/" + FirebaseMP.myUser.userId + "/userStats/" + usType.ToString()).MPSetValueAsync(val).ContinueWith(taskSet => { task.SetResult(!taskSet.IsFaulted); });
         }
         else
         {
@@ -152,7 +152,7 @@ public class UserStats
             SaveMyMostPlayedToLocal();
             MostPlayedToMyStats();
             if (upload && FirebaseMP.myUser != null)
-                FirebaseMP.DatabaseRef.MPUpdateChildrenAsync(myStats.GetMostPlayedDic("/users/" + FirebaseMP.myUser.userId + "/userStats/mostPlayed/")).ContinueWith(task2 => { task.SetResult(!task2.IsFaulted); });
+                FirebaseMP.DatabaseRef.MPUpdateChildrenAsync(myStats.GetMostPlayedDic("/users/" + FirebaseMP.myUser.userId + "/userStats/mostPlayed/")).ContinueWith(taskUpdate => { task.SetResult(!taskUpdate.IsFaulted); });
             else
                 task.SetResult(true);
         }

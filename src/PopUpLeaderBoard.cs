@@ -166,7 +166,7 @@ public class PopUpLeaderBoard : PopUpBase2
                         if (task.Result.myEntry != null)
                         {
                             Debug.Log("???4" + task.Result.myEntry.userId);
-                            myAccount.Load(task.Result.myEntry.userId).ContinueWithOnMainThread((Task<bool> task2) =>
+                            myAccount.Load(task.Result.myEntry.userId).ContinueWithOnMainThread((Task<bool> taskLoad) =>
                                 {
                                     try
                                     {
@@ -224,7 +224,7 @@ public class PopUpLeaderBoard : PopUpBase2
                         {
                             User user = new User();
                             int topIndex = i;
-                            user.Load(task.Result.top[topIndex].userId).ContinueWithOnMainThread((Task<bool> task2) =>
+                            user.Load(task.Result.top[topIndex].userId).ContinueWithOnMainThread((Task<bool> taskLoad) =>
                                 {
                                     try
                                     {
